@@ -1,0 +1,11 @@
+using Utils;
+
+namespace Baseball.DAO.Results
+{
+    /// <summary>
+    /// Empty base type for every server result.
+    /// </summary>
+    public class BaseResult
+    {
+    }
+}

@@ -1,0 +1,11 @@
+namespace Baseball.DAO.Results
+{
+    /// <summary>
+    /// Rewards for a league position.
+    /// </summary>
+    public class CollectLeaguePositionRewardsResult : BaseResult
+    {
+        public BalanceResult balance;
+        public ItemContainerResult itemContainer;
+    }
+}

@@ -1,0 +1,11 @@
+namespace Baseball.DAO.Results
+{
+    /// <summary>
+    /// Balance and fatigue after energizing.
+    /// </summary>
+    public class EnergizePitcherResult : BaseResult
+    {
+        public BalanceResult balance;
+        public double pitcherFatigue;
+    }
+}

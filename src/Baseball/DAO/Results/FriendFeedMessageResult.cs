@@ -1,0 +1,9 @@
+namespace Baseball.DAO.Results
+{
+    /// <summary>
+    /// Friend feed message, with nothing added to the base.
+    /// </summary>
+    public class FriendFeedMessageResult : BaseFeedMessageResult
+    {
+    }
+}

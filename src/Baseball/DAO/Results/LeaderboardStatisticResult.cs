@@ -1,0 +1,13 @@
+using Baseball.Request;
+
+namespace Baseball.DAO.Results
+{
+    /// <summary>
+    /// A leaderboard statistic id with its display label.
+    /// </summary>
+    public class LeaderboardStatisticResult : BaseResult
+    {
+        public LeaderboardStatistic id;
+        public string label;
+    }
+}

@@ -1,0 +1,9 @@
+namespace Baseball.DAO.Results
+{
+    /// <summary>
+    /// Store definition for pitcher energy; adds nothing to VirtualGoodResult.
+    /// </summary>
+    public class PitcherEnergyDefResult : VirtualGoodResult
+    {
+    }
+}

@@ -1,0 +1,10 @@
+namespace Baseball.DAO.Results
+{
+    /// <summary>
+    /// Player after a training milestone is chosen.
+    /// </summary>
+    public class SelectMilestoneResult : BaseResult
+    {
+        public PlayerResult player;
+    }
+}

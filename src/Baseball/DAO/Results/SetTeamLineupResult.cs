@@ -1,0 +1,16 @@
+using UnityEngine;
+using System.Collections.Generic;
+
+namespace Baseball.DAO.Results
+{
+    /// <summary>
+    /// Lineups and bench as player ids, with the updated team.
+    /// </summary>
+    public class SetTeamLineupResult : MonoBehaviour
+    {
+        public List<long> battingLineup;
+        public List<long> fieldingLineup;
+        public List<long> bench;
+        public TeamResult team;
+    }
+}

@@ -1,0 +1,10 @@
+namespace Baseball.DAO.Results
+{
+    public class TeamLogoDefResult : VirtualGoodResult
+    {
+        public TeamLogoType logoType;
+        public TeamLogoDefResult()
+        {
+        }
+    }
+}

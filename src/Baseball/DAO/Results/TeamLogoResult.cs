@@ -1,0 +1,7 @@
+namespace Baseball.DAO.Results
+{
+    public class TeamLogoResult : BaseResult
+    {
+        public string sku;
+    }
+}

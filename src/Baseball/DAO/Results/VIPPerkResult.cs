@@ -1,0 +1,11 @@
+namespace Baseball.DAO.Results
+{
+    public class VIPPerkResult : BaseResult
+    {
+        /// <summary>
+        /// Asset address and text for showing one perk.
+        /// </summary>
+        public string assetUrl;
+        public string description;
+    }
+}

@@ -1,0 +1,21 @@
+using p31.webservice;
+
+/// <summary>
+/// Blocks the friend team given by teamId. The server returns an empty response.
+/// </summary>
+public class BlockFriendRequest : Request
+{
+    public class Args : SessionArgs
+    {
+        public long teamId;
+    }
+
+    public class Response : EmptyResponse { }
+
+    public Response response;
+    public Args args = new Args();
+
+    public override string url { get { return GetMethodUrl("blockFriend"); } }
+    public override byte[] content { get { return Encode(args); } }
+    public override void Decode(UnityEngine.WWW www) { Decode(www, out response); }
+}

@@ -1,0 +1,15 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty placeholder component.
+/// </summary>
+public class ClubhouseCreateCanvas : MonoBehaviour
+{
+    void Start ()
+    {
+    }
+	
+    void Update ()
+    {
+    }
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+/// <summary>
+/// Drag item that only holds a prefab reference.
+/// </summary>
+public class RosterEntryDragItem : UIDragDropItem
+{
+    public GameObject prefab;
+}

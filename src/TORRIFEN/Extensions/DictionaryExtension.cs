@@ -1,0 +1,21 @@
+using System.Collections.Generic;
+
+namespace TORRIFEN.Extensions
+{
+	public static class DictionaryExtension
+	{
+		//NOTE: inefficient for large dictionaries
+		public static Dictionary<K, V> RemoveByValue<K, V>(this Dictionary<K, V> source, V value)
+		{
+			foreach (KeyValuePair<K, V> pair in source)
+			{
+				if (pair.Value.Equals(value) || object.ReferenceEquals(pair.Value, value))
+				{
+					source.Remove(pair.Key);
+					break;
+				}
+			}
+			return source;
+		}
+	}
+}

@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class Tuple
+{
+  public int value1;
+  public int value2;
+}
