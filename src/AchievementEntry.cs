@@ -130,7 +130,7 @@ public class AchievementEntry : MonoBehaviour
 
     private void RemoveDropShadows()
     {
-        UILabel.Effect effect = IsReadyAndCompleted ? UILabel.Effect.None : UILabel.Effect.DropShadow;
+        UILabel.Effect effect = IsReadyAndCompleted ? UILabel.Effect.None : UILabel.Effect.Shadow;
         title.effectStyle = effect;
         description.effectStyle = effect;
         progress.effectStyle = effect;

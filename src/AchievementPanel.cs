@@ -1,7 +1,6 @@
 using Baseball.DAO.Results;
 using System.Collections;
 using System.Collections.Generic;
-using UICanvasAndPanels;
 using UnityEngine;
 
 /// <summary>

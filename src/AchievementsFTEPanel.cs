@@ -1,6 +1,5 @@
 using System.Collections;
 using System.Collections.Generic;
-using UICanvasAndPanels;
 using UnityEngine;
 
 /// <summary>
@@ -26,16 +25,16 @@ public class AchievementsFTEPanel : SteppedFTEPanel
     /// </summary>
     public IEnumerator ShowTeamManagementIntro()
     {
-        yield return StartCoroutine(OpenFTE(isColorized: false));
+        yield return StartCoroutine(OpenFTE(showOverlay: false));
         yield return StartCoroutine(ShowFTESequence (achievementIntro));
-        yield return StartCoroutine(CloseFTE(isColorized: false));
+        yield return StartCoroutine(CloseFTE(showOverlay: false));
     }
 
     public IEnumerator ShowAchievementCollect()
     {
-        yield return StartCoroutine(OpenFTE(isColorized: false));
+        yield return StartCoroutine(OpenFTE(showOverlay: false));
         yield return StartCoroutine(ShowFTESequence (achievementCollect));
-        yield return StartCoroutine(CloseFTE(isColorized: false));
+        yield return StartCoroutine(CloseFTE(showOverlay: false));
     }
 
     /// <summary>

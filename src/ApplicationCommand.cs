@@ -44,6 +44,7 @@ public class ApplicationCommand : TypedBaseCommand<ApplicationCommand> {
 	
 	private IEnumerator RunApplication() {
 		EventLogic.LogAppLaunch();
+		MenuNavCommand.Create();
 		MusicCommand.Create();
 		// Waits one frame after creating MusicCommand before using MusicCommand.Instance.
 		yield return null;

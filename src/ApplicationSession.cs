@@ -3,7 +3,6 @@ using Baseball.DAO.Results;
 using Baseball.DAO.League;
 using P31RestKit;
 using System.Collections;
-using Plugins;
 
 /// <summary>
 /// Holds information about the current user and the state of the application under that users session.

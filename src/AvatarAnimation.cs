@@ -1,7 +1,5 @@
 using System;
 using System.Collections.Generic;
-using Constants;
-using Core;
 using UnityEngine;
 
 public class AvatarAnimation

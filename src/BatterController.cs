@@ -238,7 +238,7 @@ public class BatterController : MonoBehaviour
 		// Only a power swing has a separate miss state. A normal swing uses the same state whether
 		// it hits or misses.
 		return bigHitActive
-			? (swingType == SwingType.Miss ? AvatarAnimation.State.Batter_Power_Swing_Miss : AvatarAnimation.State.Batter_Power_Swing_And_Hit)
+			? (swingType == SwingType.Miss ? AvatarAnimation.State.Batter_Power_Miss : AvatarAnimation.State.Batter_Power_Swing_And_Hit)
 			: AvatarAnimation.State.Batter_Swing;
 	}
 	

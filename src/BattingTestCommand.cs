@@ -130,7 +130,7 @@ public class BattingTestCommand : TypedBaseCommand<BattingTestCommand>
 
 		// The game state has to advance before the pitch result is built, because the result reads
 		// the current count.
-		MockGameLogic.UpdateGameState(incrementPitchCount: true, swapCatcherAnim: false, incrementRunners: false);
+		MockGameLogic.UpdateGameState(isPlayerOnFirst: true, isPlayerOnSecond: false, isPlayerOnThird: false);
 
 		PrepareArcadePitchResult pitchResult = CreatePrepareArcadePitchResult();
 		
@@ -211,13 +211,13 @@ public class BattingTestCommand : TypedBaseCommand<BattingTestCommand>
 
 		result.miss = new PlayOutcomeResult {
 			pitchOutcome = PitchOutcome.Strike,
-			displayPitchOutcome = strikes == 2 ? PitchOutcome.StrikeOutMiss : PitchOutcome.StrikeMiss,
+			displayPitchOutcome = strikes == 2 ? PitchOutcome.StrikeOut : PitchOutcome.Strike,
 			batter = RunnerOutcome.AtBat,
 			runner1 = RunnerOutcome.FirstBase
 		};
 		result.missSteal2b = new PlayOutcomeResult {
 			pitchOutcome = PitchOutcome.Strike,
-			displayPitchOutcome = strikes == 2 ? PitchOutcome.StrikeOutMiss : PitchOutcome.StrikeMiss,
+			displayPitchOutcome = strikes == 2 ? PitchOutcome.StrikeOut : PitchOutcome.Strike,
 			batter = RunnerOutcome.AtBat,
 			runner1 = stealOutcome
 		};
@@ -233,13 +233,13 @@ public class BattingTestCommand : TypedBaseCommand<BattingTestCommand>
 		{
 			result.take = new PlayOutcomeResult {
 				pitchOutcome = PitchOutcome.Ball,
-				displayPitchOutcome = balls == 3 ? PitchOutcome.BallBase : PitchOutcome.BallOnly,
+				displayPitchOutcome = balls == 3 ? PitchOutcome.Walk : PitchOutcome.Ball,
 				batter = RunnerOutcome.AtBat,
 				runner1 = RunnerOutcome.FirstBase,
 			};
 			result.takeSteal2b = new PlayOutcomeResult {
 				pitchOutcome = PitchOutcome.Ball,
-				displayPitchOutcome = balls == 3 ? PitchOutcome.BallBase : PitchOutcome.BallOnly,
+				displayPitchOutcome = balls == 3 ? PitchOutcome.Walk : PitchOutcome.Ball,
 				batter = RunnerOutcome.AtBat,
 				runner1 = stealOutcome
 			};

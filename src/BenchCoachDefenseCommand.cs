@@ -1,7 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Com.CYVERA.Armory;
-using Com.CYVERA.Armory.Requests;
 using Baseball.DAO;
 using Baseball.DAO.Results;
 

@@ -2,8 +2,6 @@ using UnityEngine;
 using System;
 using System.Collections;
 using Baseball.DAO;
-using Com.CYVERA.Armory;
-using Com.CYVERA.Armory.Requests;
 
 /// <summary>
 /// Runs the offensive pause: pinch-hit for free (confirm), take over the at-bat (takeOver), or
@@ -161,7 +159,7 @@ public class BenchCoachOffenseCommand : TypedBaseCommand<BenchCoachOffenseComman
 		var physicalGrid = GameLogic.IsUserTeamHomeTeam ? simPanel.homeLineupGrid : simPanel.awayLineupGrid;
 		int entryIndex = physicalGrid.GetIndex(entryObject.transform);
 		// top of the lineup ( or left side of lineup ) gets the panel from the right
-		return entryIndex < 5 ? PauseBattingPanel.TweenDirection.RightToLeft : PauseBattingPanel.TweenDirection.LeftToRight;
+		return entryIndex < 5 ? PauseBattingPanel.TweenDirection.Down : PauseBattingPanel.TweenDirection.Up;
 	}
 	
 	/// <summary>
@@ -251,7 +249,7 @@ public class BenchCoachOffenseCommand : TypedBaseCommand<BenchCoachOffenseComman
 		// currency is charged. The server is told which one through currencyType.
 		var useToken = ApplicationSession.Instance.activeUser.balance.batterInterventionBalance > 0;
 
-		var currencyType = useToken ? CurrencyType.Energize : CurrencyType.Premium;
+		var currencyType = useToken ? CurrencyType.BatterInterventionToken : CurrencyType.Premium;
 
 		var request = new PinchHitAndControlRequest();
 		

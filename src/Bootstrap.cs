@@ -22,7 +22,7 @@ public class Bootstrap : MonoBehaviour
 
   EnvironmentConfig.Environment GetEnvironment() {
     EnvironmentConfig.Environment env = GetBuildEnvironment();
-    if (env != EnvironmentConfig.Environment.Default) return env;
+    if (env != EnvironmentConfig.Environment.None) return env;
 
     return environment;
   }

@@ -121,7 +121,7 @@ public class ClubhouseInfoCommand : TypedBaseCommand<ClubhouseInfoCommand>
 
         // Friend actions are allowed only when the creator passed canViewFriendActions.
         OpponentTeamCommand.PermissionFlags permissions =
-            (canViewFriendActions) ? OpponentTeamCommand.PermissionFlags.FriendActions : OpponentTeamCommand.PermissionFlags.None;
+            (canViewFriendActions) ? OpponentTeamCommand.PermissionFlags.CanViewFriendActions : OpponentTeamCommand.PermissionFlags.None;
 
         OpponentTeamCommand opponentCommand = OpponentTeamCommand.Create(this, entry.ClubhouseMember.teamId, permissions);
         yield return StartCoroutine(opponentCommand.RunAndWait());

@@ -1,6 +1,5 @@
 using System.Collections;
 using Baseball.DAO.Results;
-using Baseball.Models.Generated.BLL.Common;
 using UnityEngine;
 
 /// <summary>

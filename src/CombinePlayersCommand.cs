@@ -3,10 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine;
 using Baseball.DAO.Results;
-using Baseball.DAO.Requests;
-using Baseball.DAO.RequestArgs;
-using Baseball.DAO.Constants;
-using Baseball.Util;
 /*
   ___ ___  __  __ ___ ___ _  _ ___ 
  / __/ _ \|  \/  | _ ) __| \| | __|
@@ -100,7 +96,7 @@ public class CombinePlayersCommand : TypedBaseCommand<CombinePlayersCommand> {
         if(command is PlayerChoiceCommand) {
             PlayerChoiceCommand choiceCmd = activeCommand as PlayerChoiceCommand;
             // Back
-            if(choiceCmd.result == PlayerChoiceCommand.Result.Back) {
+            if(choiceCmd.result == PlayerChoiceCommand.Result.None) {
                 Exit();
                 return;
             }

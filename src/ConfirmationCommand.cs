@@ -1,5 +1,3 @@
-using Baseball.DAO.Requests;
-using Baseball.Util;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;

@@ -2,8 +2,6 @@ using Baseball.DAO.Results;
 
 using UnityEngine;
 
-using NORBENOR.Data.DataManager;
-using NORBENOR.Utils.UI;
 
 using TORRIFEN.Extensions;
 
@@ -59,11 +57,11 @@ public class CreditPackageEntry : MonoBehaviour
         if (currencyDefResult != null)
         {
             Value = currencyDefResult.value;
-            goldAmountLabel.text = Value.GetStringForCurrency();
+            goldAmountLabel.text = MathHelper.GetStringForCurrency(Value);
 
             if (loadImage)
             {
-                ImageLoader.instance.Load(this, currencyDefResult.assetUrl.GetExpandedMediaUrl(),
+                ImageLoader.instance.Load(this, MediaProvider.GetExpandedMediaUrl(currencyDefResult.assetUrl),
                     texture);
             }
         }

@@ -168,7 +168,7 @@ public class CreditPurchaseCommand : TypedBaseCommand<CreditPurchaseCommand>
 				ConfirmationPanel.ConfirmationType.Confirm, 
 				message: message, 
 				title: title,
-				showTimer: false
+				variables: null
 			);
 			
 			yield return StartCoroutine(confirm.RunAndWait());

@@ -1,10 +1,7 @@
 using Baseball.DAO.Results;
-using Baseball.Logic;
-using Baseball.Utilities;
 
 using UnityEngine;
 
-using NORBENOR.Utils.UI;
 
 using TORRIFEN.Extensions;
 
@@ -46,9 +43,9 @@ public class CurrencyBundleEntry : MonoBehaviour
 
     private void SetLabels()
     {
-        coinAmountLabel.text = Bundle.value.GetStringForCurrency();
+        coinAmountLabel.text = MathHelper.GetStringForCurrency(Bundle.value);
 
-        goldAmountLabel.text = Bundle.price.GetStringForCurrency();
+        goldAmountLabel.text = MathHelper.GetStringForCurrency(Bundle.price);
         // Resizes the label to its text so the price fits whatever number of digits it has.
         goldAmountLabel.AssumeNaturalSize();
     }
@@ -71,7 +68,7 @@ public class CurrencyBundleEntry : MonoBehaviour
 
     private void LoadTexture()
     {
-        ImageLoader.instance.Load(this, Bundle.assetUrl.GetExpandedMediaUrl(), texture);
+        ImageLoader.instance.Load(this, MediaProvider.GetExpandedMediaUrl(Bundle.assetUrl), texture);
     }
 
     /// <summary>

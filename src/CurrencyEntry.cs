@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using NORBENOR.Utils.UI;
 
 
 /// <summary>

@@ -43,12 +43,12 @@ public class DailyLoginRewardEntry : MonoBehaviour
         // in place and tracks only the newest.
         ItemEntry itemEntry = CreateRewardEntry(itemResult, isInvertedTooltip);
         ItemEntry.TooltipLocation tooltipLoc =
-            isInvertedTooltip ? ItemEntry.TooltipLocation.ABOVE : ItemEntry.TooltipLocation.BELOW;
+            isInvertedTooltip ? ItemEntry.TooltipLocation.Top : ItemEntry.TooltipLocation.Bottom;
 
         // Clubhouse currency rewards take their picture from the item's asset URL.
-        if (itemResult.itemType.IsClubhouseCurrencyItemType())
+        if (ClubhouseCurrencyLogic.IsClubhouseCurrencyItemType(itemResult.itemType))
         {
-            itemEntry.InitRewardUsingItemAssetUrl(itemResult, false, itemSize, tooltipLoc);
+            RewardLogic.InitRewardUsingItemAssetUrl(itemEntry, itemResult, false, itemSize, tooltipLoc);
         }
         else
         {
@@ -101,7 +101,7 @@ public class DailyLoginRewardEntry : MonoBehaviour
 
     private IEnumerator PlayIncreaseScaleAnimation()
     {
-        yield return StartCoroutine(playTween.PlayTweenAndWaitForFinish(increaseScaleTweenGroup,
+        yield return StartCoroutine(PlayTweenHelper.PlayTweenAndWaitForFinish(playTween, increaseScaleTweenGroup,
             AnimationOrTween.Direction.Forward));
     }
 
@@ -109,26 +109,26 @@ public class DailyLoginRewardEntry : MonoBehaviour
     {
         // mark reward pictures in previous day as already collected
         itemEntry.SetCompleted();
-        yield return StartCoroutine(playTween.PlayTweenAndWaitForFinish(markAlreadyCollectedTweenGroup,
+        yield return StartCoroutine(PlayTweenHelper.PlayTweenAndWaitForFinish(playTween, markAlreadyCollectedTweenGroup,
             AnimationOrTween.Direction.Forward));
     }
 
     private IEnumerator MarkReadyToCollect()
     {
-        yield return StartCoroutine(playTween.PlayTweenAndWaitForFinish(markReadyToCollectTweenGroup,
+        yield return StartCoroutine(PlayTweenHelper.PlayTweenAndWaitForFinish(playTween, markReadyToCollectTweenGroup,
             AnimationOrTween.Direction.Forward));
     }
 
     private IEnumerator PlayCollectAnimation()
     {
         itemEntry.SetCompleted();
-        yield return StartCoroutine(playTween.PlayTweenAndWaitForFinish(rewardCollectTweenGroup,
+        yield return StartCoroutine(PlayTweenHelper.PlayTweenAndWaitForFinish(playTween, rewardCollectTweenGroup,
             AnimationOrTween.Direction.Forward));
     }
 
     private IEnumerator MarkLocked()
     {
-        yield return StartCoroutine(playTween.PlayTweenAndWaitForFinish(markRewardLockedTweenGroup,
+        yield return StartCoroutine(PlayTweenHelper.PlayTweenAndWaitForFinish(playTween, markRewardLockedTweenGroup,
             AnimationOrTween.Direction.Forward));
     }
 }

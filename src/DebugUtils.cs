@@ -4,6 +4,7 @@ using System.Reflection;
 using System.Runtime.CompilerServices;
 using Object = UnityEngine.Object;
 using System.Diagnostics;
+using Debug = UnityEngine.Debug;
 
 public class DebugUtils
 {

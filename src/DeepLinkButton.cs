@@ -1,7 +1,5 @@
 using UnityEngine;
 
-using NORBENOR.Data.DataManager;
-using NORBENOR.Utils.UI;
 
 
 /// <summary>

@@ -138,7 +138,7 @@ public class EditTeamCommand : TypedBaseCommand<EditTeamCommand>
 		// Any rename token is used first; premium currency is only used, and its price only
 		// checked, when the token balance is zero.
 		var currencyType = ApplicationSession.Instance.activeUser.balance.teamRenameBalance > 0
-							? CurrencyType.TeamRename
+							? CurrencyType.TeamRenameToken
 							: CurrencyType.Premium;
 
 		if (currencyType == CurrencyType.Premium)

@@ -125,10 +125,10 @@ public class EndOfGameEarningsPanel : BasePanel
 	/// </summary>
 	public IEnumerator ShowEarnings()
 	{
-		yield return StartCoroutine(PlayTweenHelper.PlayTweenAndWaitForFinish(playTween, showGameEarningsTweenGroup));
-		yield return StartCoroutine(PlayTweenHelper.PlayTweenAndWaitForFinish(playTween, showOutcomeAndBonusTweenGroup));
-		yield return StartCoroutine(PlayTweenHelper.PlayTweenAndWaitForFinish(playTween, showTotalTweenGroup));
-		yield return StartCoroutine(PlayTweenHelper.PlayTweenAndWaitForFinish(playTween, translateEarningsTweenGroup));
+		yield return StartCoroutine(PlayTweenHelper.PlayTweenAndWaitForFinish(playTween, showGameEarningsTweenGroup, AnimationOrTween.Direction.Forward));
+		yield return StartCoroutine(PlayTweenHelper.PlayTweenAndWaitForFinish(playTween, showOutcomeAndBonusTweenGroup, AnimationOrTween.Direction.Forward));
+		yield return StartCoroutine(PlayTweenHelper.PlayTweenAndWaitForFinish(playTween, showTotalTweenGroup, AnimationOrTween.Direction.Forward));
+		yield return StartCoroutine(PlayTweenHelper.PlayTweenAndWaitForFinish(playTween, translateEarningsTweenGroup, AnimationOrTween.Direction.Forward));
 	}
 
 	public IEnumerator CloseDown()
@@ -138,7 +138,7 @@ public class EndOfGameEarningsPanel : BasePanel
 		StopAllCoroutines();
 		TweenHelper.SkipTweens(skippableTweens);
 		winVfxObject.SetActive(false);
-		yield return StartCoroutine(PlayTweenHelper.PlayTweenAndWaitForFinish(playTween, hideGameEarningsTweenGroup));
-		yield return StartCoroutine(PlayTweenHelper.PlayTweenAndWaitForFinish(playTween, exitTweenGroup));
+		yield return StartCoroutine(PlayTweenHelper.PlayTweenAndWaitForFinish(playTween, hideGameEarningsTweenGroup, AnimationOrTween.Direction.Forward));
+		yield return StartCoroutine(PlayTweenHelper.PlayTweenAndWaitForFinish(playTween, exitTweenGroup, AnimationOrTween.Direction.Forward));
 	}
 }

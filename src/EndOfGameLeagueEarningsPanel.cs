@@ -107,13 +107,13 @@ public class EndOfGameLeagueEarningsPanel : BasePanel
 
 	public IEnumerator ShowEarnings()
 	{
-		yield return StartCoroutine(PlayTweenHelper.PlayTweenAndWaitForFinish(playTween, showLeagueEarningsTweenGroup));
-		yield return StartCoroutine(PlayTweenHelper.PlayTweenAndWaitForFinish(playTween, showOutcomeAndBonusTweenGroup));
+		yield return StartCoroutine(PlayTweenHelper.PlayTweenAndWaitForFinish(playTween, showLeagueEarningsTweenGroup, AnimationOrTween.Direction.Forward));
+		yield return StartCoroutine(PlayTweenHelper.PlayTweenAndWaitForFinish(playTween, showOutcomeAndBonusTweenGroup, AnimationOrTween.Direction.Forward));
 		// The flare loop is started without waiting, so it keeps running through the total and
 		// translate steps.
-		PlayTweenHelper.PlayTweenGroup(playTween, flareLoopTweenGroup);
-		yield return StartCoroutine(PlayTweenHelper.PlayTweenAndWaitForFinish(playTween, showTotalTweenGroup));
-		yield return StartCoroutine(PlayTweenHelper.PlayTweenAndWaitForFinish(playTween, translateEarningsTweenGroup));
+		PlayTweenHelper.PlayTweenGroup(playTween, flareLoopTweenGroup, AnimationOrTween.Direction.Forward);
+		yield return StartCoroutine(PlayTweenHelper.PlayTweenAndWaitForFinish(playTween, showTotalTweenGroup, AnimationOrTween.Direction.Forward));
+		yield return StartCoroutine(PlayTweenHelper.PlayTweenAndWaitForFinish(playTween, translateEarningsTweenGroup, AnimationOrTween.Direction.Forward));
 	}
 
 	public IEnumerator CloseDown()
@@ -121,8 +121,8 @@ public class EndOfGameLeagueEarningsPanel : BasePanel
 		StopAllCoroutines();
 		TweenHelper.SkipTweens(skippableTweens);
 		leagueWinVfxObject.SetActive(false);
-		yield return StartCoroutine(PlayTweenHelper.PlayTweenAndWaitForFinish(playTween, hideGameEarningsTweenGroup));
-		yield return StartCoroutine(PlayTweenHelper.PlayTweenAndWaitForFinish(playTween, exitTweenGroup));
+		yield return StartCoroutine(PlayTweenHelper.PlayTweenAndWaitForFinish(playTween, hideGameEarningsTweenGroup, AnimationOrTween.Direction.Forward));
+		yield return StartCoroutine(PlayTweenHelper.PlayTweenAndWaitForFinish(playTween, exitTweenGroup, AnimationOrTween.Direction.Forward));
 	}
 
 	/// <summary>

@@ -33,12 +33,12 @@ public class EndOfGameNavPanel : BasePanel
 
 	public IEnumerator ShowNextButton()
 	{
-		yield return StartCoroutine(PlayTweenHelper.PlayTweenAndWaitForFinish(playTween, showNextButtonTweenGroup));
+		yield return StartCoroutine(PlayTweenHelper.PlayTweenAndWaitForFinish(playTween, showNextButtonTweenGroup, AnimationOrTween.Direction.Forward));
 	}
 
 	public IEnumerator HideNextButton()
 	{
-		yield return StartCoroutine(PlayTweenHelper.PlayTweenAndWaitForFinish(playTween, hideNextButtonTweenGroup));
+		yield return StartCoroutine(PlayTweenHelper.PlayTweenAndWaitForFinish(playTween, hideNextButtonTweenGroup, AnimationOrTween.Direction.Forward));
 	}
 
 	public void PlaySound()

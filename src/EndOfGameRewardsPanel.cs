@@ -5,7 +5,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Baseball.DAO.Game;
 using Baseball.DAO.Results;
-using Baseball.DAO.Rewards;
 using Baseball.DAO.League;
 
 // Class is only used for the BASIC EndOfGame scene, and is used for both a FriendlyGame and a LeagueGame so it can be showing coins and/or league points

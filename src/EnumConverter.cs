@@ -1,7 +1,6 @@
 using System;
 using UnityEngine;
 using Baseball;
-using Baseball.DAO.Sim;
 
 /// <summary>
 /// Static lookups that turn game enums into display text or related enums; no instance state is
@@ -150,14 +149,14 @@ public class EnumConverter
 	/// <summary>
 	/// Any statistic not listed, including new ones, is shown with the coins label.
 	/// </summary>
-	public static string LeaderboardStatisticToDisplayName(Baseball.LeaderboardStatistic stat)
+	public static string LeaderboardStatisticToDisplayName(LeaderboardStatistic stat)
 	{
 		switch (stat) {
-		case Baseball.LeaderboardStatistic.Hits:
+		case LeaderboardStatistic.Hits:
 			return StringTable.GetExpandedString ("leaderboard.valueHits");
-		case Baseball.LeaderboardStatistic.HomeRuns:
+		case LeaderboardStatistic.HomeRuns:
 			return StringTable.GetExpandedString ("leaderboard.valueHomeRuns");
-		case Baseball.LeaderboardStatistic.Strikeouts:
+		case LeaderboardStatistic.Strikeouts:
 			return StringTable.GetExpandedString ("leaderboard.valueStrikeouts");
 		default:
 			return StringTable.GetExpandedString ("leaderboard.valueCoins");
@@ -168,17 +167,17 @@ public class EnumConverter
 	/// AA, AAA and Major all share the Gold tier. Unknown ranks log an error and fall back to
 	/// Bronze.
 	/// </summary>
-	public static RewardTier PlayerRankToRewardTier(Baseball.PlayerRank playerRank) {
+	public static RewardTier PlayerRankToRewardTier(PlayerRank playerRank) {
 		switch (playerRank) {
-		case Baseball.PlayerRank.Rookie:
+		case PlayerRank.Rookie:
 			return RewardTier.Bronze;
-		case Baseball.PlayerRank.A:
+		case PlayerRank.A:
 			return RewardTier.Silver;
-		case Baseball.PlayerRank.AA:
+		case PlayerRank.AA:
 			return RewardTier.Gold;
-		case Baseball.PlayerRank.AAA:
+		case PlayerRank.AAA:
 			return RewardTier.Gold;
-		case Baseball.PlayerRank.Major:
+		case PlayerRank.Major:
 			return RewardTier.Gold;
 		default:
 			Debug.LogError("Unknown tier to correspond to PlayerRank of " + playerRank);

@@ -9,12 +9,12 @@ using UnityEngine;
 /// </summary>
 public class EnumHelper
 {
-	public static string ConvertPlayerRoleToLineup(Baseball.DAO.Game.PlayerRole role)
+	public static string ConvertPlayerRoleToLineup(PlayerRole role)
 	{
 		switch (role) {
-		case Baseball.DAO.Game.PlayerRole.Batter:
+		case PlayerRole.Batter:
 			return "B";
-		case Baseball.DAO.Game.PlayerRole.Pitcher:
+		case PlayerRole.Pitcher:
 			return "P";
 		default:
 			return string.Empty;

@@ -5,6 +5,7 @@ public class EnvironmentConfig
 {
     public static EnvironmentConfig instance { get; private set; }
 
+    [XmlIgnore]
     public string versionNumber { get; private set; }
 
     public static void Init(Environment env)

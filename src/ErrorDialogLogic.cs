@@ -57,7 +57,7 @@ public static class ErrorDialogLogic {
                 // We found a positive match so update our result.
 				if (filter.context.IsMatch(context) && filter.transportError.IsMatch(transportError) && filter.httpStatus.IsMatch(httpStatus) && filter.serverError.IsMatch(serverError)) {
 					if (MatchesAny(filter.type, types)) { 
-						if (filter.mode == ErrorDialogConfig.Filter.Mode.Include) {
+						if (filter.mode == ErrorDialogConfig.FilterMode.Include) {
 							compareCheck = ErrorDialogLogic.FilterResult.Include;
 						}
 						else {

@@ -1,7 +1,7 @@
 using Baseball.DAO;
 using Baseball.DAO.Game;
 using Baseball.DAO.Results;
-using GooglePurchaseManager;
+using static GooglePurchaseManager;
 using System.Collections.Generic;
 using UnityEngine;
 

@@ -18,7 +18,7 @@ public class FTEBattingParameters
 	
 	public const float kPitchSpeed = 50;
 	public const float kPitchTrajectorySpeed = 30;
-	public const Baseball.PitchType kPitchType = Baseball.PitchType.TwoSeamFastball;
+	public const PitchType kPitchType = PitchType.TwoSeamFastball;
 	
 	public static PrepareArcadePitchResult CreateStandardPitchResult()
 	{
@@ -49,7 +49,7 @@ public class FTEBattingParameters
 		
 		prepPitchResult.pitch = new PitchResult();
 		// Uses the literal pitch type, not kPitchType; keep the two in step when changing either.
-		prepPitchResult.pitch.pitchType = Baseball.PitchType.TwoSeamFastball;
+		prepPitchResult.pitch.pitchType = PitchType.TwoSeamFastball;
 		prepPitchResult.pitch.speed = kPitchSpeed;
 		prepPitchResult.pitch.trajectorySpeed = kPitchTrajectorySpeed;
 		

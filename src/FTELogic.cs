@@ -1,5 +1,4 @@
 using UnityEngine;
-using Baseball.Controllers;
 using Baseball.DAO.Game;
 using Baseball.DAO.Results;
 

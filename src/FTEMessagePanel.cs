@@ -1,10 +1,8 @@
 using System.Collections;
 
-using Baseball.Utilities;
 
 using UnityEngine;
 
-using NORBENOR.Utils.UI;
 
 
 /// <summary>

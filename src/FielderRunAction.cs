@@ -89,7 +89,7 @@ public class FielderRunAction
 
 	void TargetReached()
 	{
-		var state = targetMode == TargetMode.SlowAtDestination ? AvatarAnimation.State.Locomotion_Stop : AvatarAnimation.State.Locomotion_StopAndIdle;
+		var state = targetMode == TargetMode.SlowAtDestination ? AvatarAnimation.State.Run_To_Walk : AvatarAnimation.State.Walk_To_Stop;
 		fielderController.avatar.Play( state, 0f );
 		reachedTarget = true;
 	}

@@ -2,7 +2,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.IO;
 using Baseball.DAO.Game;
-using Baseball.DAO.Items;
 using Baseball.DAO.Results;
 using UnityEngine;
 

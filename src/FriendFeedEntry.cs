@@ -1,6 +1,4 @@
 using Baseball.DAO.Results;
-using Baseball.Logic;
-using Baseball.Utilities;
 
 using UnityEngine;
 
@@ -17,7 +15,7 @@ public class FriendFeedEntry : BaseFeedEntry
 
     public override bool IsFromUser(BaseFeedMessageResult message)
     {
-        return message.actor.IsUserTeam();
+        return ApplicationLogic.IsUserTeam(message.actor);
     }
 
     public void Init(string senderName, BaseFeedMessageResult message, bool showTeamLogo, string logoSku)

@@ -1,7 +1,6 @@
 using System.Collections;
 
 using Baseball.DAO.Results;
-using Baseball.Logic;
 
 using UnityEngine;
 
@@ -103,18 +102,18 @@ public class FriendListAcceptedEntry : FriendListEntry
 
     private void SetActions(FriendResult friend)
     {
-        var isUserTeam = friend.teamId.IsUserTeam();
+        var isUserTeam = FriendLogic.IsUserTeam(friend.teamId);
         actionsSection.SetActive(!isUserTeam);
         if (isUserTeam) { return; }
 
         actionsButton.friend = friend;
         // The pip marks either a pending game action or unread messages.
-        actionsPip.SetActive(friend.HasPendingGameActionForFriend() || friend.hasUnreadMessages);
+        actionsPip.SetActive(FriendLogic.HasPendingGameActionForFriend(friend) || friend.hasUnreadMessages);
     }
 
     private void SetBasicTeamData(FriendResult friend)
     {
-        var isUserTeam = friend.teamId.IsUserTeam();
+        var isUserTeam = FriendLogic.IsUserTeam(friend.teamId);
         localPlayer.SetActive(isUserTeam);
         friendPlayer.SetActive(!isUserTeam);
         closeButton.SetActive(!isUserTeam);
@@ -127,7 +126,7 @@ public class FriendListAcceptedEntry : FriendListEntry
 
     private void SetRecord(FriendResult friend)
     {
-        var isLocalPlayer = friend.teamId.IsUserTeam();
+        var isLocalPlayer = FriendLogic.IsUserTeam(friend.teamId);
 
         versusSection.SetActive(!isLocalPlayer);
         versusAllSection.SetActive(isLocalPlayer);
@@ -168,7 +167,7 @@ public class FriendListAcceptedEntry : FriendListEntry
     /// </summary>
     private int CompareByActions(FriendResult friend)
     {
-        if (friend.HasPendingGameActionForFriend() || friend.hasUnreadMessages) { return 1; }
+        if (FriendLogic.HasPendingGameActionForFriend(friend) || friend.hasUnreadMessages) { return 1; }
         return friend.friendlyGame != null ? 0 : -1;
     }
 

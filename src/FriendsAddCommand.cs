@@ -4,7 +4,6 @@ using System.IO;
 
 using UnityEngine;
 
-using Baseball.DAO.Items;
 
 /// <summary>
 /// Add-friends tab. The player enters a referral code, copies their own code, sends invites, or

@@ -1,8 +1,5 @@
-using Baseball.Logic;
-
 using UnityEngine;
 
-using NORBENOR.Data.DataManager;
 
 
 public class FriendsCanvas : MenuCanvas

@@ -4,7 +4,6 @@ using System.IO;
 
 using UnityEngine;
 
-using Baseball.DAO.Items;
 using Baseball.DAO.Results;
 
 /// <summary>

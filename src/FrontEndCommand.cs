@@ -197,7 +197,7 @@ public class FrontEndCommand : TypedBaseCommand<FrontEndCommand>
 		// false.
 		isFirstTime = false;
 
-		if(serverHandShake.result == ServerHandShakeCommand.Result.Auth)
+		if(serverHandShake.result == ServerHandShakeCommand.Result.NoSessionUnknownAuth)
 		{
 			// The server rejected the stored credentials, so the caller's auth loop runs again
 			// before the next handshake.

@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
 using Baseball.DAO.Results;
-using Baseball.Framework;
 
 public class GameHistoryPanel : BasePanel {
 	private List<GameHistoryEntry> entries = new List<GameHistoryEntry>();

@@ -123,7 +123,7 @@ public class GameRequestCommand : TypedBaseCommand<GameRequestCommand>
 		
 		sgr.args.energyLastValue = chosenPitcher.energyLastValue;
 		sgr.args.energyRegenStartDelta =chosenPitcher.energyRegenStartDelta;
-		sgr.args.startTime = chosenPitcher.startTime.GetUnixTimestamp();
+		sgr.args.startTime = DateTimeHelper.GetUnixTimestamp(chosenPitcher.startTime);
 		sgr.args.currentEnergy = chosenPitcher.GetPitcherEnergy();
 		
  		return sgr;

@@ -1,9 +1,5 @@
 using UnityEngine;
-using Mellalor.Utils;
 using Baseball.DAO.Results;
-using Mellalor.Utils.Commands;
-using Baseball.DAO.Plans.Commands;
-using Baseball.DAO.Models;
 using Baseball.DAO.Game;
 using Baseball.DAO.League;
 

@@ -1,5 +1,3 @@
-using Baseball.Framework;
-
 public class GameUpdatesPanel : BasePanel {
 	public UILabel systemMessage;
 	public UIButton okButton;

@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using UnityEngine;
-using Baseball.Framework;
 
 public class GenericPopupPanel : BasePanel {
 	public int ActiveButtonCount {

@@ -154,7 +154,7 @@ public class GooglePurchaseCommand : PurchaseCommand
 		extraParams["state"] = transaction.googlePurchase.purchaseState.ToString();
 		extraParams["purchase_time"] = transaction.googlePurchase.purchaseTime.ToString();
 		
-		EventLogic.LogEvent(EventLogic.EventName.PurchaseAwaitingConfirmation, "Credits", "InAppPurchases", "PurchaseProcessEvents", extraParams:extraParams);
+		EventLogic.LogEvent(EventLogic.EventName.PurchaseAwaitingConfirmation, "Credits", "InAppPurchases", "PurchaseProcessEvents", null, extraParams);
 		
 		Log("GOOGLE TRANSACTION PRODUCT ID " + transaction.googlePurchase.productId);
 		Log("GOOGLE TRANSACTION ORDER ID" + transaction.googlePurchase.orderId);

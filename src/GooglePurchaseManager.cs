@@ -615,10 +615,10 @@ public class GooglePurchaseManager
 
         EventLogic.LogEvent( 
                     eventName, 
-                    category:"Credits",
-                    screen:"InAppPurchases",
-                    source:"PurchaseProcessEvents",
-                    additionalParams:additionalParams );
+                    st1:"Credits",
+                    st2:"InAppPurchases",
+                    st3:"PurchaseProcessEvents",
+                    value:null, data:additionalParams );
     }
 
     private void LogTransactionEvent( EventLogic.EventName eventName, GooglePurchase transaction )
@@ -632,10 +632,10 @@ public class GooglePurchaseManager
 
         EventLogic.LogEvent( 
                     eventName,
-                    category:"Credits",
-                    screen:"InAppPurchases",
-                    source:"PurchaseProcessEvents",
-                    additionalParams:additionalParams);
+                    st1:"Credits",
+                    st2:"InAppPurchases",
+                    st3:"PurchaseProcessEvents",
+                    value:null, data:additionalParams);
     }
 
     private void LogErrorEvent( EventLogic.EventName eventName, string message, GoogleTransaction t = null )
@@ -660,10 +660,10 @@ public class GooglePurchaseManager
 
         EventLogic.LogEvent( 
                     eventName, 
-                    category:"Credits",
-                    screen:"InAppPurchases",
-                    source:"PurchaseProcessEvents",
-                    additionalParams:additionalParams);
+                    st1:"Credits",
+                    st2:"InAppPurchases",
+                    st3:"PurchaseProcessEvents",
+                    value:null, data:additionalParams);
     }
     
     // ---------------------------------------------------------

@@ -1,5 +1,4 @@
 using Baseball;
-using Baseball.UI;
 using System.Collections;
 
 /// <summary>
@@ -149,7 +148,7 @@ public class H2HCommand : TypedBaseCommand<H2HCommand>
 			if (gameData.friend.friendlyGame == null)
 				return false;
 			
-			return (gameData.friend.friendlyGame.state == P31.Challenges.Friendlies.FriendlyGameClientState.PlayTurn);
+			return (gameData.friend.friendlyGame.state == FriendlyGameClientState.PlayTurn);
 		}
 	}
 

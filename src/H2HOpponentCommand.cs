@@ -1,5 +1,4 @@
 using Baseball;
-using Baseball.UI;
 using System.Collections;
 using Baseball.DAO.Results;
 using UnityEngine;

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using Baseball.DAO.Results;
-using Baseball.Framework;
 using UnityEngine;
 using TORRIFEN.Extensions;
 

@@ -580,7 +580,7 @@ public class ImageLoader: MonoBehaviour
                                 Exception e = new Exception(descrip);
                                 string assetUrlBreadcrumb = "ImageLoader asset url: " + loadData.url;
                                 string responseBreadcrumb = string.Format("ImageLoader bytes: {0}. content-type: {1}", www.bytesDownloaded, contentType);
-                                string textBreadcrumb = www.text.GetPrintableCharacters(140);
+                                string textBreadcrumb = StringHelper.GetPrintableCharacters(www.text, 140);
                                 CrittercismAndroid.LeaveBreadcrumb( assetUrlBreadcrumb );
                                 CrittercismAndroid.LeaveBreadcrumb( responseBreadcrumb );
                                 CrittercismAndroid.LeaveBreadcrumb( textBreadcrumb );

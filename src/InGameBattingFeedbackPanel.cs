@@ -1,5 +1,4 @@
 using UnityEngine;
-using Baseball.Framework;
 
 public class InGameBattingFeedbackPanel : BasePanel {
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Baseball.Framework;
 
 public class InGameBattingPanel : BasePanel {
 	public Action<bool, Vector2> onPress;

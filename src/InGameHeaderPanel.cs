@@ -1,4 +1,3 @@
-using Baseball.DAO.Enums;
 using Baseball.DAO.Game;
 using Baseball.DAO.Results;
 using System.Collections;

@@ -264,7 +264,7 @@ public class InGameSimulationPanel : BasePanel
 
 		// Leaving the intro frame skips the slide, so the first half-inning starts with no
 		// side-change animation.
-		if (currentFrame != InningFrame.Intro) {
+		if (currentFrame != InningFrame.None) {
 			OnTeamChange();
 			bool isDone = false;
 			// Registered as one-shot, so the handler removes itself after the slide and does not

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Xml;
 using System.Xml.Serialization;
 using UnityEngine;
 
@@ -50,29 +51,57 @@ public class InterventionConfig
 		/// Null when the attribute is absent, unlike inning and isHomerunMeterFull, which default
 		/// to 0 and false.
 		/// </summary>
-		[XmlAttribute]
+		[XmlIgnore]
 		public int? outs;
 
-		[XmlAttribute]
+		// XmlSerializer reads no nullable attribute, so the attribute goes through its text.
+		[XmlAttribute("outs")]
+		public string outsText { get { return outs.HasValue ? XmlConvert.ToString(outs.Value) : null; } set { outs = string.IsNullOrEmpty(value) ? (int?)null : int.Parse(value); } }
+
+		[XmlIgnore]
 		public bool? runnerOnFirst;
 
-		[XmlAttribute]
+		// XmlSerializer reads no nullable attribute, so the attribute goes through its text.
+		[XmlAttribute("runnerOnFirst")]
+		public string runnerOnFirstText { get { return runnerOnFirst.HasValue ? XmlConvert.ToString(runnerOnFirst.Value) : null; } set { runnerOnFirst = string.IsNullOrEmpty(value) ? (bool?)null : XmlConvert.ToBoolean(value); } }
+
+		[XmlIgnore]
 		public bool? runnerOnSecond;
 
-		[XmlAttribute]
+		// XmlSerializer reads no nullable attribute, so the attribute goes through its text.
+		[XmlAttribute("runnerOnSecond")]
+		public string runnerOnSecondText { get { return runnerOnSecond.HasValue ? XmlConvert.ToString(runnerOnSecond.Value) : null; } set { runnerOnSecond = string.IsNullOrEmpty(value) ? (bool?)null : XmlConvert.ToBoolean(value); } }
+
+		[XmlIgnore]
 		public bool? runnerOnThird;
+
+		// XmlSerializer reads no nullable attribute, so the attribute goes through its text.
+		[XmlAttribute("runnerOnThird")]
+		public string runnerOnThirdText { get { return runnerOnThird.HasValue ? XmlConvert.ToString(runnerOnThird.Value) : null; } set { runnerOnThird = string.IsNullOrEmpty(value) ? (bool?)null : XmlConvert.ToBoolean(value); } }
 
 		[XmlAttribute]
 		public bool isHomerunMeterFull;
 
-		[XmlAttribute]
+		[XmlIgnore]
 		public bool? isBatterHot;
 
-		[XmlAttribute]
+		// XmlSerializer reads no nullable attribute, so the attribute goes through its text.
+		[XmlAttribute("isBatterHot")]
+		public string isBatterHotText { get { return isBatterHot.HasValue ? XmlConvert.ToString(isBatterHot.Value) : null; } set { isBatterHot = string.IsNullOrEmpty(value) ? (bool?)null : XmlConvert.ToBoolean(value); } }
+
+		[XmlIgnore]
 		public bool? isBatterCold;
 
-		[XmlAttribute]
+		// XmlSerializer reads no nullable attribute, so the attribute goes through its text.
+		[XmlAttribute("isBatterCold")]
+		public string isBatterColdText { get { return isBatterCold.HasValue ? XmlConvert.ToString(isBatterCold.Value) : null; } set { isBatterCold = string.IsNullOrEmpty(value) ? (bool?)null : XmlConvert.ToBoolean(value); } }
+
+		[XmlIgnore]
 		public bool? hasPinchHitters;
+
+		// XmlSerializer reads no nullable attribute, so the attribute goes through its text.
+		[XmlAttribute("hasPinchHitters")]
+		public string hasPinchHittersText { get { return hasPinchHitters.HasValue ? XmlConvert.ToString(hasPinchHitters.Value) : null; } set { hasPinchHitters = string.IsNullOrEmpty(value) ? (bool?)null : XmlConvert.ToBoolean(value); } }
 	}
 
 	#endregion

@@ -1,9 +1,6 @@
 using Baseball.DAO.Game;
-using Baseball.DAO.Plans.Commands;
 using Baseball.DAO.Results;
-using Mellalor.Utils;
 using UnityEngine;
-using Mellalor.Utils.Commands;
 
 
 public class InterventionLogic

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Baseball.DAO.User;
 
 public class InventoryFullPanel : BasePanel {
 

@@ -1,5 +1,4 @@
 using Baseball.DAO.Results;
-using Data_Types;
 
 public class LeaderboardDeepLink : DeepLink
 {

@@ -42,7 +42,7 @@ public class LeagueCollectRewardEntry : MonoBehaviour
 
         TrainingCardHolder trainingCardHolder = gameObject.GetComponent<TrainingCardHolder>();
 
-        trainingCardHolder.Init(trainingCardResult, enableCountLabel: false);
+        trainingCardHolder.Init(trainingCardResult);
 
         SetInfoLabels(displayName, quantity);
     }

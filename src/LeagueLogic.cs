@@ -3,26 +3,6 @@ using Baseball.DAO.League;
 using Baseball.DAO.Results;
 using UnityEngine;
 
-public enum Division
-{
-	DivI,
-	DivII,
-	DivIII,
-	None
-}
-
-public enum League
-{
-	Amateur,
-	Minors,
-	A,
-	AA,
-	AAA,
-	Majors,
-	AllStar,
-	HallOfFame
-}
-
 public static class LeagueLogic
 {
 	public static League LeagueDivisionToLeague(LeagueDivision leagueDivision)

@@ -1,5 +1,4 @@
 using System.Collections;
-using Baseball.Infrastructure.Coaching;
 
 /// <summary>
 /// Checkpoint tutorial for leagues, played as a sequence of steps.
@@ -27,8 +26,8 @@ public class LeaguesCheckpointFTEPanel : SteppedFTEPanel
     /// </summary>
     private IEnumerator ShowFTE(FTEStep[] fte)
     {
-        yield return StartCoroutine(OpenFTE(startingCoachTutorialHasFinished: true));
+        yield return StartCoroutine(OpenFTE(showOverlay: true));
         yield return StartCoroutine(ShowFTESequence(fte));
-        yield return StartCoroutine(CloseFTE(onHomescreenFromDirectionalFTE: true));
+        yield return StartCoroutine(CloseFTE(showOverlay: true));
     }
 }

@@ -76,13 +76,13 @@ public class LeaguesRecentGamesEntry : MonoBehaviour
 	{
 		DetailsActive = true;
 		playTween.tweenGroup = showDetailsTweenGroup;
-		playTween.Play(directionToPlay:true);
+		playTween.Play(true);
 	}
 
 	public void HideDetails()
 	{
 		DetailsActive = false;
 		playTween.tweenGroup = hideDetailsTweenGroup;
-		playTween.Play(directionToPlay:true);
+		playTween.Play(true);
 	}
 }

@@ -92,7 +92,7 @@ public class LevelRewardsPanel : BasePanel
 	public new ClickListener CreateClicklistener()
 	{
 		ClickListener clickListener = new ClickListener();
-		clickListener.Attach(allEntries);
+		allEntries.ForEach(e => clickListener.Attach(e.gameObject));
 		
 		return clickListener;
 	}

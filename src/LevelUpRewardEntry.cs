@@ -35,7 +35,7 @@ public class LevelUpRewardEntry : ItemEntry
 	public void PlayTween(int tweenGroup)
 	{
 		playTween.tweenGroup = tweenGroup;
-		playTween.Play( directionToPlay:true );
+		playTween.Play( true );
 	}
 
     public IEnumerator PlayTweenAndWait(int tweenGroup)
@@ -51,7 +51,7 @@ public class LevelUpRewardEntry : ItemEntry
                     isPlaying = false;
                 }
                 ));
-        playTween.Play(directionToPlay: true);
+        playTween.Play(true);
 
         // Waits one frame at a time until the tween reports finished.
         while (isPlaying)

@@ -121,7 +121,7 @@ public class LoadRenderObjectsCommand : TypedBaseCommand<LoadRenderObjectsComman
   private BatterController InstantiateRunner(GameObject prefab, int i)
   {
     var runner = Instantiate(prefab, field.objectRoot, GetRunnerName(i)).GetComponent<BatterController>();
-    runner.Init(i == 0 ? BatterController.Role.BATTER : BatterController.Role.RUNNER);
+    runner.Init(i == 0 ? BatterController.Role.Batter : BatterController.Role.Runner);
     return runner;
   }
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using UnityEngine;
 using Baseball.DAO.Results;
-using Baseball.Request;
 
 /// <summary>
 /// A color written as text with its alpha.

@@ -2,13 +2,6 @@ using System;
 using Baseball.DAO.Results;
 using UnityEngine;
 
-public enum LogoType
-{
-	Cap,
-	Primary,
-	Patch
-}
-	
 public static class LogoLogic
 {
 	public static string GetTeamLogoUrl(string sku, LogoType logoType, LogoSize logoSize) {

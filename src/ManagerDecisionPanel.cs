@@ -1,6 +1,5 @@
 using System;
 using Baseball.DAO.Results;
-using Baseball.Game;
 using UnityEngine;
 
 /// <summary>

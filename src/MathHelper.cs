@@ -1,7 +1,6 @@
 using System;
 
 using UnityEngine;
-using Util;
 using Object = UnityEngine.Object;
 
 /// <summary>
@@ -9,6 +8,11 @@ using Object = UnityEngine.Object;
 /// </summary>
 public static class MathHelper
 {
+	/// <summary>
+	/// Miles per hour to metres per second.
+	/// </summary>
+	public const float MPH_TO_MPS = 0.44704f;
+
 	/// <summary>
 	/// Return a string for the given time 
 	/// </summary>

@@ -2,7 +2,6 @@ using System;
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Server.GameData;
 
 /// Screen contents and coding for MenuPanels
 public class MenuPanel : BasePanel

@@ -59,7 +59,7 @@ public static class MockGameLogic
         gameSession.game.inning.onThird = playSummary.playerOnThird;
     }
 
-    public static void ForceHandedness(Baseball.DAO.Results.PlayerHandedness batterHandedness, Baseball.DAO.Results.PlayerHandedness pitcherHandedness)
+    public static void ForceHandedness(PlayerHandedness batterHandedness, PlayerHandedness pitcherHandedness)
     {
         // The same handedness goes to every player on both teams, so batters and pitchers alike
         // get the forced values.
@@ -129,7 +129,7 @@ public static class MockGameLogic
         game.awayTeam = CreateAwayTeam();
         game.inning = CreateInning();
         game.homeTeam = CreateHomeTeam();
-        game.state = Baseball.DAO.Game.GameState.Started;
+        game.state = GameState.Started;
         game.interactiveState = new Baseball.DAO.Game.InteractiveGameState();
 
         return game;
@@ -141,7 +141,7 @@ public static class MockGameLogic
         inning.atBatCount = 4;
         inning.batter = new Baseball.DAO.Game.Batter();
         inning.batter.playerId = 4;
-        inning.frame = Baseball.DAO.Results.InningFrame.Bottom;
+        inning.frame = InningFrame.Bottom;
         inning.number = 1;
 
         return inning;
@@ -198,61 +198,61 @@ public static class MockGameLogic
         for (int i = 0; i < 9; ++i)
         {
             // Positions are cast from 1 to 9, so the PlayerPosition enum must define those values.
-            result.Add(CreatePlayer(teamId, basePlayerId + i, (Baseball.DAO.Results.PlayerPosition)(i + 1)));
+            result.Add(CreatePlayer(teamId, basePlayerId + i, (PlayerPosition)(i + 1)));
         }
         return result;
     }
 
-    private static Baseball.DAO.Game.GamePlayer CreatePlayer(long teamId, long playerId, Baseball.DAO.Results.PlayerPosition position)
+    private static Baseball.DAO.Game.GamePlayer CreatePlayer(long teamId, long playerId, PlayerPosition position)
     {
         var gamePlayer = new Baseball.DAO.Game.GamePlayer();
         gamePlayer.battingHandedness = GetRandomBattingHandedness();
-        gamePlayer.facialHairType = EnumHelper.GetRandomValue<Baseball.DAO.Results.PlayerFacialHairType>();
+        gamePlayer.facialHairType = EnumHelper.GetRandomValue<PlayerFacialHairType>();
         gamePlayer.firstName = "Player";
-        gamePlayer.hairColor = EnumHelper.GetRandomValue<Baseball.DAO.Results.PlayerHairColor>();
-        gamePlayer.hairType = EnumHelper.GetRandomValue<Baseball.DAO.Results.PlayerHairType>();
+        gamePlayer.hairColor = EnumHelper.GetRandomValue<PlayerHairColor>();
+        gamePlayer.hairType = EnumHelper.GetRandomValue<PlayerHairType>();
         gamePlayer.id = playerId;
         // "D2" pads to two digits, so id 1 becomes "01".
         gamePlayer.jerseyNumber = playerId.ToString("D2");
         gamePlayer.lastName = playerId.ToString("D2");
-        gamePlayer.playerType = Baseball.DAO.Results.PlayerType.TORRIFEN;
+        gamePlayer.playerType = PlayerType.TORRIFEN;
         gamePlayer.primaryPosition = position;
-        gamePlayer.skinTone = EnumHelper.GetRandomValue<Baseball.DAO.Results.PlayerSkinTone>();
+        gamePlayer.skinTone = EnumHelper.GetRandomValue<PlayerSkinTone>();
         gamePlayer.teamId = teamId;
         gamePlayer.throwingHandedness = GetRandomThrowingHandedness();
         return gamePlayer;
     }
 
-    private static Baseball.DAO.Results.PlayerHandedness GetRandomBattingHandedness()
+    private static PlayerHandedness GetRandomBattingHandedness()
     {
         float prob = UnityEngine.Random.value;
         // The odds are 50% right, 25% left and 25% switch.
         if (prob < 0.5f)
         {
-            return Baseball.DAO.Results.PlayerHandedness.Right;
+            return PlayerHandedness.Right;
         }
         if (prob < 0.75f)
         {
-            return Baseball.DAO.Results.PlayerHandedness.Left;
+            return PlayerHandedness.Left;
         }
-        return Baseball.DAO.Results.PlayerHandedness.Switch;
+        return PlayerHandedness.Switch;
     }
 
-    private static Baseball.DAO.Results.PlayerHandedness GetRandomThrowingHandedness()
+    private static PlayerHandedness GetRandomThrowingHandedness()
     {
         // The odds are 25% left and 75% right.
         if (UnityEngine.Random.value < 0.25f)
         {
-            return Baseball.DAO.Results.PlayerHandedness.Left;
+            return PlayerHandedness.Left;
         }
-        return Baseball.DAO.Results.PlayerHandedness.Right;
+        return PlayerHandedness.Right;
     }
 
     private static Baseball.DAO.Game.Pitcher CreatePitcher(long id)
     {
         var pitcher = new Baseball.DAO.Game.Pitcher();
         pitcher.playerId = id;
-        pitcher.specialization = Baseball.DAO.Results.PlayerSpecialization.Starter;
+        pitcher.specialization = PlayerSpecialization.Starter;
         return pitcher;
     }
 }

@@ -109,7 +109,7 @@ public class NotificationLogic
 			// Date delays count from local midnight of the install day. Other delays count from
 			// the install moment. For example, a delay of one day and nine hours with the Date
 			// type fires at 09:00 the next day.
-			if (userEnabledTypeIdNotification.delayType == AppConfigVars.DelayType.Date)
+			if (userEnabledTypeIdNotification.delayType == AppConfigVars.Notification.DelayType.absolute)
 				notificationFireDate = installDateTime.Date + userEnabledTypeIdNotification.delay.Value;
 			else
 				notificationFireDate = installDateTime + userEnabledTypeIdNotification.delay.Value;

@@ -1,9 +1,6 @@
 using System.Collections.Generic;
-using Baseball.DAO.Plans.Commands;
 using Baseball.DAO.Results;
-using Mellalor.Utils;
 using UnityEngine;
-using Mellalor.Utils.Commands;
 
 public class OpponentLogic
 {

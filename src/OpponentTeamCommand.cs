@@ -177,11 +177,11 @@ public class OpponentTeamCommand : TypedBaseCommand<OpponentTeamCommand>
 				}
 				// The roster is hidden rather than destroyed so its tab and scroll state survive
 				// the player info view.
-				opponentRosterViewPanel.Hide(close: true);
+				opponentRosterViewPanel.Hide(hide: true);
 				infoCommand = PlayerInfoCommand.Create(this, componentInParent.Player, TeamInfo.team.logoSku);
 				yield return StartCoroutine(infoCommand.RunAndWait());
 				infoCommand.Destroy();
-				opponentRosterViewPanel.Hide(close: false);
+				opponentRosterViewPanel.Hide(hide: false);
 			}
 			else if (clickTarget == teamInfoPanel.viewLineupButton.gameObject)
 			{
@@ -189,7 +189,7 @@ public class OpponentTeamCommand : TypedBaseCommand<OpponentTeamCommand>
 				// lineup down and restores the info panel.
 				navHandle = MenuNavCommand.TemplateAllowBackOnly(navHandle);
 				MenuNavCommand.Instance.UpdateHandle(navHandle);
-				teamInfoPanel.Hide(close: true);
+				teamInfoPanel.Hide(hide: true);
 				opponentRosterViewPanel = OpponentRosterViewPanel.Create();
 				opponentRosterViewPanel.Init(TeamInfo.lineup, timeControls != null);
 				click.Append(opponentRosterViewPanel.CreateClickListener());
@@ -237,7 +237,7 @@ public class OpponentTeamCommand : TypedBaseCommand<OpponentTeamCommand>
 			// Friend actions need both the permission and canFriendOpponent.
 			teamInfoPanel = OpponentTeamPanel.Create(TeamInfo, canViewClubhouse, canPromoteOrDemote, canFriendOpponent ? canViewFriendActions : false);
 		}
-		teamInfoPanel.Init(TeamInfo, animate: true);
+		teamInfoPanel.Init(TeamInfo, playIntro: true);
 	}
 
 	/// <summary>
@@ -251,7 +251,7 @@ public class OpponentTeamCommand : TypedBaseCommand<OpponentTeamCommand>
 			opponentRosterViewPanel.Destroy();
 			navHandle = MenuNavCommand.TemplateAllHidden(navHandle);
 			MenuNavCommand.Instance.UpdateHandle(navHandle);
-			teamInfoPanel.Hide(close: false);
+			teamInfoPanel.Hide(hide: false);
 		}
 	}
 
@@ -279,12 +279,12 @@ public class OpponentTeamCommand : TypedBaseCommand<OpponentTeamCommand>
 			// On failure the info panel stays visible and the click loop resumes.
 			yield break;
 		}
-		teamInfoPanel.Hide(close: true);
+		teamInfoPanel.Hide(hide: true);
 		// The same friend-action permission is passed on to the clubhouse view.
-		ClubhouseInfoCommand infoCommand = ClubhouseInfoCommand.Create(this, clubhouseDataRequest.response.result.clubhouse, pitcher: false, canViewFriendActions);
+		ClubhouseInfoCommand infoCommand = ClubhouseInfoCommand.Create(this, clubhouseDataRequest.response.result.clubhouse, wasAppliedTo: false, canViewFriendActions);
 		yield return StartCoroutine(infoCommand.RunAndWait());
 		infoCommand.Destroy();
-		teamInfoPanel.Hide(close: false);
+		teamInfoPanel.Hide(hide: false);
 	}
 
 	private IEnumerator CheckForFriendActions()
@@ -315,23 +315,23 @@ public class OpponentTeamCommand : TypedBaseCommand<OpponentTeamCommand>
 		FriendshipSendRequestCommand sendCommand = FriendshipSendRequestCommand.Create(this, teamId);
 		yield return StartCoroutine(sendCommand.RunAndWait());
 		sendCommand.Destroy();
-		if (sendCommand.result == FriendshipSendRequestCommand.Result.OK)
+		if (sendCommand.result == FriendshipSendRequestCommand.Result.Success)
 		{
 			// The panel is re-initialised without animation so the friend button reflects the new
 			// state.
-			teamInfoPanel.Init(TeamInfo, animate: false);
+			teamInfoPanel.Init(TeamInfo, playIntro: false);
 		}
 	}
 
 	private IEnumerator UpdateFriendshipState(FriendResult friend)
 	{
-		FriendshipStateUpdateButton.ActionType friendshipRequestType = (FriendLogic.IsIncomingPending(friend) ? FriendshipStateUpdateButton.ActionType.Accept : FriendshipStateUpdateButton.ActionType.CancelRequest);
+		FriendshipStateUpdateButton.ActionType friendshipRequestType = (FriendLogic.IsIncomingPending(friend) ? FriendshipStateUpdateButton.ActionType.AcceptRequest : FriendshipStateUpdateButton.ActionType.CancelRequest);
 		FriendshipStateUpdateCommand updateCommand = FriendshipStateUpdateCommand.Create(this, friendshipRequestType, friend);
 		yield return StartCoroutine(updateCommand.RunAndWait());
 		updateCommand.Destroy();
-		if (updateCommand.result == FriendshipStateUpdateCommand.Result.OK)
+		if (updateCommand.result == FriendshipStateUpdateCommand.Result.Success)
 		{
-			teamInfoPanel.Init(TeamInfo, animate: false);
+			teamInfoPanel.Init(TeamInfo, playIntro: false);
 		}
 	}
 

@@ -164,11 +164,11 @@ public class OptionsCommand : TypedBaseCommand<OptionsCommand>
 
 	private IEnumerator BindAccount()
 	{
-		optionsPanel.Hide(close: true);
+		optionsPanel.Hide(hide: true);
 		bindEmailCommand = TypedBaseCommand<BindEmailCommand>.Create(this);
 		yield return StartCoroutine(bindEmailCommand.RunAndWait());
 		bindEmailCommand.Destroy();
-		optionsPanel.Hide(close: false);
+		optionsPanel.Hide(hide: false);
 		// Labels are refreshed only on success, since only a bound account changes the save and
 		// restore text.
 		if (bindEmailCommand.result == BindEmailCommand.Result.Ok)
@@ -179,23 +179,23 @@ public class OptionsCommand : TypedBaseCommand<OptionsCommand>
 
 	private IEnumerator TORRIFENLoyalty()
 	{
-		optionsPanel.Hide(close: true);
+		optionsPanel.Hide(hide: true);
 		LoyaltyBonusCommand loyaltyBonusCommand = TypedBaseCommand<LoyaltyBonusCommand>.Create(this);
 		yield return StartCoroutine(loyaltyBonusCommand.RunAndWait());
 		loyaltyBonusCommand.Destroy();
 		optionsPanel.RefreshLoyaltyButton();
-		optionsPanel.Hide(close: false);
+		optionsPanel.Hide(hide: false);
 	}
 
 	private IEnumerator SwingTraining()
 	{
-		optionsPanel.Hide(close: true);
+		optionsPanel.Hide(hide: true);
 		SwingTrainingCommand swingTrainingCommand = SwingTrainingCommand.CreateNoCoinAwards(this, backdropPanel);
 		yield return StartCoroutine(swingTrainingCommand.RunAndWait());
 		swingTrainingCommand.Destroy();
 		// The backdrop is shown again here because swing training may hide it.
-		backdropPanel.Hide(close: false);
-		optionsPanel.Hide(close: false);
+		backdropPanel.Hide(hide: false);
+		optionsPanel.Hide(hide: false);
 	}
 
 	private void ShowEmptyHandle()

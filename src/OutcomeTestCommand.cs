@@ -366,7 +366,7 @@ public class OutcomeTestCommand : TypedBaseCommand<OutcomeTestCommand>
 		float distance = pitchTypeParameters.breakDistanceFeet.GetRandomValue();
 
 		// Mirrors the break angle so a left-hander's pitch breaks the opposite way.
-		if (pitcher.handedness == PlayerHandedness.Left)
+		if (pitcher.handedness == AvatarAnimation.Handedness.Left)
 		{
 			angle *= -1.0f;
 		}

@@ -105,7 +105,7 @@ public class PausePitchingPanel : BasePanel {
     /// </summary>
     private List<PlayerCardHolder> allRelievers = new List<PlayerCardHolder>();
 
-    private PitcherFatique pitcherFatiqueValue = PitcherFatique.Fine;
+    private PitcherFatique pitcherFatiqueValue = PitcherFatique.Normal;
 
     /// <summary>
     /// Shared with CreateClicklistener, so reliever cards made later are attached to the same
@@ -455,7 +455,7 @@ public class PausePitchingPanel : BasePanel {
         playerCardHolder.alphaSelection = true;
         playerCardHolder.showStreakIndicator = true;
         playerCardHolder.Init(gamePlayer, PlayerCardHolder.Scale.Default, PlayerCardHolder.SelectionType.None);
-        playerCardHolder.Deselect(showVisuals: false);
+        playerCardHolder.Deselect();
 
         allRelievers.Add(playerCardHolder);
 
@@ -499,7 +499,7 @@ public class PausePitchingPanel : BasePanel {
     /// the state Close needs to exit it.
     /// </summary>
     void PitcherStatus() {
-        if (pitcherFatiqueValue == PitcherFatique.Fine) {
+        if (pitcherFatiqueValue == PitcherFatique.Normal) {
             return;
         }
 

@@ -2,7 +2,6 @@ using System;
 using System.Collections;
 
 using UnityEngine;
-using Util;
 
 public class PinchAndZoom : MonoBehaviour
 {

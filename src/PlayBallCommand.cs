@@ -199,7 +199,7 @@ public class PlayBallCommand : TypedBaseCommand<PlayBallCommand> {
 
 			// If the abandon request fails, the game state on the client can no longer be trusted,
 			// so the whole application restarts instead of going back to the game.
-			if (erc.CommandResult != ExecuteRequestCommand.Result.OK) {
+			if (erc.CommandResult != InGameExecuteRequestCommand.Result.Success) {
 				ApplicationCommand.instance.RestartApplication();
 				yield break;
 			}

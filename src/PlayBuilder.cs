@@ -1,4 +1,3 @@
-using Assets.Scripts;
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -2479,7 +2478,7 @@ public class PlayBuilder
             return;
         }
         
-        if (this.swingInput.contactPosition == SwingInput.ContactPosition.Middle && UnityEngine.Random.value < 0.25f)
+        if (this.swingInput.contactPosition == SwingInput.ContactPosition.Normal && UnityEngine.Random.value < 0.25f)
         {
             BuildLineDriveAlmostCaught(
                 PlayerPosition.FirstBase, PlayerPosition.ThirdBase, PlayerPosition.ShortStop);
@@ -2519,7 +2518,7 @@ public class PlayBuilder
             return;
         }
 
-        if (this.swingInput.contactPosition == SwingInput.ContactPosition.Middle && UnityEngine.Random.value < 0.25f)
+        if (this.swingInput.contactPosition == SwingInput.ContactPosition.Normal && UnityEngine.Random.value < 0.25f)
         {
             BuildLineDriveAlmostCaught(PlayerPosition.FirstBase);
         }
@@ -3164,7 +3163,7 @@ public class PlayBuilder
 
     private float GetHomeRunTrajectoryDuration()
     {
-        if (swingInput == null || swingInput.contactPosition == SwingInput.ContactPosition.Middle)
+        if (swingInput == null || swingInput.contactPosition == SwingInput.ContactPosition.Normal)
         {
             return 2.75f;
         }
@@ -3963,7 +3962,7 @@ public class PlayBuilder
     private void DropBat(float time, Timeline.PlayMode playMode)
     {
         // Only playing forward drops the bat. Scrubbing backward leaves it as it is.
-        if (playMode == Timeline.PlayMode.Forward)
+        if (playMode == Timeline.PlayMode.Play)
         {
             var bat = RenderObjectController.instance.batController;
             bat.gameObject.SetActive(false);

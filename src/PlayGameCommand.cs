@@ -1,7 +1,6 @@
 using System.Collections;
 using UnityEngine;
 
-using Baseball.Hardware;
 
 /// <summary>
 /// Requests the match from the server, shows a loading panel or an interstitial video, loads the 3D

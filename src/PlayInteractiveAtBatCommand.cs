@@ -111,12 +111,12 @@ public class PlayInteractiveAtBatCommand : TypedBaseCommand<PlayInteractiveAtBat
 			PrepareArcadePitchRequest preparePitch = new PrepareArcadePitchRequest();
 			preparePitch.args.gameId = ApplicationSession.Instance.activeGameSession.id;
 
-			ExecuteRequestCommand inGameErc = InGameExecuteRequestCommand.Create(this, preparePitch,
+			InGameExecuteRequestCommand inGameErc = InGameExecuteRequestCommand.Create(this, preparePitch,
 				"Preparing pitch...");
 			yield return StartCoroutine(inGameErc.RunAndWait());
 			inGameErc.Destroy();
 
-			if (inGameErc.CommandResult != ExecuteRequestCommand.Result.OK) {
+			if (inGameErc.CommandResult != InGameExecuteRequestCommand.Result.Success) {
 				CommandResult = Result.Failed;
 				yield break;
 			}
@@ -165,7 +165,7 @@ public class PlayInteractiveAtBatCommand : TypedBaseCommand<PlayInteractiveAtBat
 			yield return StartCoroutine(inGameErc.RunAndWait());
 			inGameErc.Destroy();
 
-			if (inGameErc.CommandResult != ExecuteRequestCommand.Result.OK) {
+			if (inGameErc.CommandResult != InGameExecuteRequestCommand.Result.Success) {
 				CommandResult = Result.Failed;
 				yield break;
 			}
@@ -265,11 +265,11 @@ public class PlayInteractiveAtBatCommand : TypedBaseCommand<PlayInteractiveAtBat
 			battingBoostRequest.args.gameId = ApplicationSession.Instance.activeGameSession.id;
 			battingBoostRequest.args.currencyType = currencyType;
 
-			ExecuteRequestCommand erc = InGameExecuteRequestCommand.Create(this, battingBoostRequest, "Purchasing Player Boost");
+			InGameExecuteRequestCommand erc = InGameExecuteRequestCommand.Create(this, battingBoostRequest, "Purchasing Player Boost");
 			yield return StartCoroutine(erc.RunAndWait());
 			erc.Destroy();
 
-			if (erc.CommandResult == ExecuteRequestCommand.Result.OK) {
+			if (erc.CommandResult == InGameExecuteRequestCommand.Result.Success) {
 				GameLogic.HandlePurchasePlayerBoost(battingBoostRequest.response.result);
 
 				// A successful purchase changes the current pitch, so the pitch that is in

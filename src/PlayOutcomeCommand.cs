@@ -2,8 +2,6 @@ using UnityEngine;
 
 using System;
 
-using Timeline = Fields.Timeline;
-
 /// <summary>
 /// Plays back a recorded play on its scene timeline. With ProcessInput it can be scrubbed from the
 /// keyboard, and it shows a safe or out call for stolen-base outcomes.

@@ -129,7 +129,7 @@ public class PlayerCardHolder : MonoBehaviour
             }
 
             // Attribute indices 0 to 2. The first call uses CreateAttribute's default argument.
-            attribute1.Init(playerResult.CreateAttribute());
+            attribute1.Init(playerResult.CreateAttribute(0));
             attribute2.Init(playerResult.CreateAttribute(1));
             attribute3.Init(playerResult.CreateAttribute(2));
         }

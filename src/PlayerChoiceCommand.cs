@@ -1,9 +1,7 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using Baseball.DAO.Database;
 using Baseball.DAO.Results;
-using UltimateFractalsFree;
 
 /// <summary>
 /// Lets the player pick a pitcher or a batter. On back, the result stays None.

@@ -117,11 +117,11 @@ public class PlayerCombinePanel : BasePanel
         upgradeRankLabel.text = EnumHelper.GetRankString(nextRank);
 
         // Set the tints if needed.
-        if (nextRank >= PlayerRank.RankC && nextRank < PlayerRank.RankB)
+        if (nextRank >= PlayerRank.A && nextRank < PlayerRank.AA)
         {
             this.PlayTween(silverTintTweenGroup);
         }
-        else if (nextRank >= PlayerRank.RankB)
+        else if (nextRank >= PlayerRank.AA)
         {
             this.PlayTween(goldTintTweenGroup);
         }

@@ -165,7 +165,7 @@ public class PlayerInfoEntry : MonoBehaviour
 			attribute.Init(player.CreateAttribute(i));
 			
 			// Hall2 and above counts as the top rank for attribute display.
-			if (player.rank >= PlayerRank.Hall2)
+			if (player.rank >= PlayerRank.HallOfFame)
 			{
 				attribute.SetMaxRank();
 			}
@@ -196,7 +196,7 @@ public class PlayerInfoEntry : MonoBehaviour
 		{
 			MaxedAttribute attribute = GetAttribute(i);
 			attribute.Init(player.CreateAttribute(i));
-			if (player.rank >= PlayerRank.Hall2)
+			if (player.rank >= PlayerRank.HallOfFame)
 			{
 				attribute.SetMaxRank();
 			}

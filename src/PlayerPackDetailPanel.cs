@@ -155,7 +155,7 @@ public class PlayerPackDetailPanel : BasePanel
         }
         else
         {
-            ClubhouseCurrencyLogic.LoadCurrencyTexture(this.packCurrencyTexture, ClubhouseCurrencyLogic.ClubhouseCurrencyType.Basic, ItemSize.Small);
+            ClubhouseCurrencyLogic.LoadCurrencyTexture(this.packCurrencyTexture, ClubhouseCurrencyLogic.ClubhouseCurrencyType.Basic, ItemSize.Small, false);
         }
 
         // Lets the table lay itself out again one frame later, after the currency icon has been

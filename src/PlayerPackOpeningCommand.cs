@@ -1,4 +1,3 @@
-using Baseball.DAO.Arguments;
 using UnityEngine;
 using System.Collections;
 using Baseball.DAO.Results;

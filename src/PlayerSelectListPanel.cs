@@ -1,5 +1,4 @@
 using Baseball.DAO.Results;
-using Baseball.DAO.Services.Common;
 using System.Collections.Generic;
 using UnityEngine;
 

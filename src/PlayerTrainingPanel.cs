@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Collections;
 using Baseball.DAO.Results;
-using Baseball.UI;
 
 /// <summary>
 /// Training screen for one player: up to five card slots, a per-attribute card summary, bonus intro

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Baseball.UI;
 
 /// <summary>
 /// Opens the FTE, runs the PremiumPack steps in order, then closes it, each step waiting for the

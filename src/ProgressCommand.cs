@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using Baseball.DAO.Requests;
 using Baseball.DAO.Results;
 using Prime31;
 
@@ -100,13 +99,13 @@ public class ProgressCommand : TypedBaseCommand<ProgressCommand>
         {
             foreach (ItemResult item in itemContainer.displayItems)
             {
-                if (item.itemType == Baseball.ItemType.BasicCurrencyPackage)
+                if (item.itemType == ItemType.BasicCurrencyPackage)
                 {
                     // Quantities accumulate, so two basic packages of 100 and 50 subtract 150 from
                     // the shown balance.
                     softCurrency += item.quantity;
                 }
-                else if (item.itemType == Baseball.ItemType.PremiumCurrencyPackage)
+                else if (item.itemType == ItemType.PremiumCurrencyPackage)
                 {
                     premiumCurrency += item.quantity;
                 }

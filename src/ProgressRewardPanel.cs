@@ -92,14 +92,14 @@ public class ProgressRewardPanel : BasePanel
 		ProgressRewardDefResult rewardDef = ShowTierProgess ? ProgressLogic.PreviousTier : ProgressLogic.CurrentTier;
 		
 		
-		timerSection.SetActive(!AccountLogic.IsWinStreakActive);
+		timerSection.SetActive(!ApplicationLogic.IsWinStreakActive);
 		
 		bool tierFound = false;
 		GameObject centerOnTier = null;
 		int tierIndex = 0;
 		foreach( ProgressRewardDefResult r in progressGoal.rewards )
 		{
-			GameObject newTier = NGUITools.AddChild(entryGrid.gameObject, tierEntry);
+			GameObject newTier = NGUITools.AddChild(entryGrid.gameObject, this.tierEntry);
 			ProgressRewardTierEntry tierEntry = newTier.GetComponent<ProgressRewardTierEntry>();
 			tierEntry.Init(r, rewardDef, this);
 			tiers.Add(tierEntry);
@@ -219,7 +219,7 @@ public class ProgressRewardPanel : BasePanel
 	{
 		foreach( ItemResult item in itemContainer.displayItems )
 		{
-			GameObject newReward = NGUITools.AddChild(rewardsGrid.gameObject, rewardEntry);
+			GameObject newReward = NGUITools.AddChild(rewardsGrid.gameObject, this.rewardEntry);
 			LevelUpRewardEntry rewardEntry = newReward.GetComponent<LevelUpRewardEntry>();
 			rewardEntry.Init(item);
 			rewardEntries.Add(rewardEntry);

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using Baseball.DAO.Requests;
 using Baseball.DAO.Results;
 
 /// <summary>
@@ -47,7 +46,7 @@ public class PurchaseConfirmationCommand : TypedBaseCommand<PurchaseConfirmation
             confirmationPanel.Hide(true);
             // After the funds flow the command ends without accepting, so the caller sees Cancel
             // even if gold was bought.
-            InsufficientFundsCommand fundsCommand = InsufficientFundsCommand.Create(this, tokenButtonParams.currencyType, null);
+            InsufficientFundsCommand fundsCommand = InsufficientFundsCommand.Create(this, tokenButtonParams.currencyType);
             yield return StartCoroutine(fundsCommand.RunAndWait());
             fundsCommand.Destroy();
             yield break;
@@ -63,7 +62,7 @@ public class PurchaseConfirmationCommand : TypedBaseCommand<PurchaseConfirmation
 
     private bool PromptForInsufficientCurrency()
     {
-        return !tokenButtonParams.useToken && !GameLogic.HasEnoughCurrency(tokenButtonParams.cost, Baseball.CurrencyType.Premium);
+        return !tokenButtonParams.useToken && !GameLogic.HasEnoughCurrency(tokenButtonParams.cost, CurrencyType.Premium);
     }
 
     private void CreateHandle()

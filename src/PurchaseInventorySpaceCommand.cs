@@ -1,7 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using Baseball;
-using Baseball.DAO.Requests;
 using Baseball.DAO.Results;
 
 /// <summary>
@@ -26,7 +25,7 @@ public class PurchaseInventorySpaceCommand : TypedBaseCommand<PurchaseInventoryS
         int goldCost = ApplicationSession.Instance.activeUser.balance.inventoryIncreasePrice;
         if (!GameLogic.HasEnoughCurrency(goldCost, CurrencyType.Premium))
         {
-            InsufficientFundsCommand fundsCommand = InsufficientFundsCommand.Create(this, CurrencyType.Premium, null);
+            InsufficientFundsCommand fundsCommand = InsufficientFundsCommand.Create(this, CurrencyType.Premium);
             yield return StartCoroutine(fundsCommand.RunAndWait());
             fundsCommand.Destroy();
             // Balance is checked again because the funds flow may have topped it up; if still

@@ -1,6 +1,5 @@
 using System.Collections;
 using UnityEngine;
-using Baseball.DAO.Requests;
 using Baseball.DAO.Results;
 
 /// <summary>

@@ -1,7 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using Baseball;
-using Baseball.DAO.Requests;
 using Baseball.DAO.Results;
 
 /// <summary>
@@ -134,7 +133,7 @@ public class QuickGameChoiceCommand : TypedBaseCommand<QuickGameChoiceCommand>
     
     private IEnumerator ShowInsufficientFunds()
     {
-        InsufficientFundsCommand fundsCommand = InsufficientFundsCommand.Create(this, quickGameUnlock.currency, null);
+        InsufficientFundsCommand fundsCommand = InsufficientFundsCommand.Create(this, quickGameUnlock.currency);
         yield return StartCoroutine(fundsCommand.RunAndWait());
         fundsCommand.Destroy();
     }

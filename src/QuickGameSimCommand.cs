@@ -16,7 +16,7 @@ public class QuickGameSimCommand : TypedBaseCommand<QuickGameSimCommand>
 
     protected override IEnumerator RunInternal()
     {
-        Baseball.DAO.Requests.QuickGameSimRequest quickGameSimRequest = new Baseball.DAO.Requests.QuickGameSimRequest();
+        QuickGameSimRequest quickGameSimRequest = new QuickGameSimRequest();
         quickGameSimRequest.args.gameId = ApplicationSession.Instance.activeGameSession.id;
 
         InGameExecuteRequestCommand inGameErc = InGameExecuteRequestCommand.Create(this, quickGameSimRequest, "Running sim...");
@@ -30,7 +30,7 @@ public class QuickGameSimCommand : TypedBaseCommand<QuickGameSimCommand>
         }
 
         // The game is marked finished before the server result is committed.
-        GameLogic.CurrentGame.state = Baseball.GameState.Finished;
+        GameLogic.CurrentGame.state = GameState.Finished;
         GameLogic.HandleCommit(quickGameSimRequest.response.result);
     }
 }

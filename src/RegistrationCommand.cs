@@ -1,10 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections;
-using Baseball.DAO.Requests;
 using Baseball.DAO.Results;
-using Baseball.ValueObjects;
-using Baseball.Constants;
 using System.Collections.Generic;
 
 /// <summary>

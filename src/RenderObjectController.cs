@@ -1,4 +1,3 @@
-using BriroVia.MobileML;
 using Baseball.DAO.Game;
 using UnityEngine;
 using System.Collections;

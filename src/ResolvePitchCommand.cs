@@ -1,4 +1,3 @@
-using BaseballGame.Audio;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -904,7 +903,7 @@ public class ResolvePitchCommand : TypedBaseCommand<ResolvePitchCommand>
         var goodOutcome = PlayLogic.IsPositivePitchOutcome(result.displayPitchOutcome);
         var color = goodOutcome ? ColorHelper.outcomeGreen : ColorHelper.outcomeRed;
 
-        var messageCommand = InGameMessageCommand.Create(this, message, color, createNewGroup: false);
+        var messageCommand = InGameMessageCommand.Create(this, message, color, offsetMessage: false);
         yield return StartCoroutine(messageCommand.RunAndWait());
         messageCommand.Destroy();
     }
@@ -1393,7 +1392,7 @@ public class ResolvePitchCommand : TypedBaseCommand<ResolvePitchCommand>
         var breakDistance = param.breakDistanceFeet.GetRandomValue();
 
         // A left-handed pitcher mirrors the break angle.
-        var invert = RenderObjectController.instance.pitcherController.handedness == Handedness.Left;
+        var invert = RenderObjectController.instance.pitcherController.handedness == AvatarAnimation.Handedness.Left;
         if (invert)
         {
             breakAngle *= -1;

@@ -1,6 +1,5 @@
 using Baseball.DAO;
 using Baseball.DAO.Results;
-using SBC.DAO.Requests;
 using System;
 using System.Collections;
 using System.Collections.Generic;

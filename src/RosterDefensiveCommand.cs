@@ -1,4 +1,3 @@
-using SBC.DAO.Requests;
 using System;
 using System.Collections;
 using System.Collections.Generic;

@@ -539,7 +539,7 @@ public class RosterLogic
 	public static float BuffAmount(BuffEffectType effectType) {
 		var buff = GetBuff(effectType);
 		// A missing buff counts as 0, so callers can use the amount without a null check.
-		return buff != null ? buff.amount : 0;
+		return buff != null ? (float)buff.amount : 0;
 	}
 
 	private static BuffResult GetBuff(BuffEffectType effectType) {

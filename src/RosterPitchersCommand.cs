@@ -1,5 +1,4 @@
 using Baseball.DAO.Results;
-using SBC.DAO.Requests;
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -212,7 +211,7 @@ public class RosterPitchersCommand : TypedBaseCommand<RosterPitchersCommand>
         this.rosterPitchersPanel.Hide(false);
         this.navHandle = MenuNavCommand.TemplateAllowBackOnly(this.navHandle);
         MenuNavCommand.Instance.UpdateHandle(this.navHandle);
-        container.ConfirmChoice(userConfirmedDrop ? RosterDragDropContainer.ProceedChoice.Proceed : RosterDragDropContainer.ProceedChoice.Cancel);
+        container.ConfirmChoice(userConfirmedDrop ? RosterDragDropContainer.ProceedChoice.Continue : RosterDragDropContainer.ProceedChoice.Cancel);
     }
 
     private void OnDragStart()

@@ -291,7 +291,7 @@ public class RosterPitchersPanel : BasePanel {
 
             //Player Entry Setup
             RosterEntryBig bigPlayerEntry = playerEntry.GetComponent<RosterEntryBig>();
-            bigPlayerEntry.Init(entry, type == EntryType.Inactive ? DisplayType.INACTIVE_PITCHER : DisplayType.ACTIVE_PITCHER, inactiveGrid.gameObject);
+            bigPlayerEntry.Init(entry, type == EntryType.Inactive ? DisplayType.Dragable : DisplayType.Info, inactiveGrid.gameObject);
             bigPlayerEntry.restriction = UIDragDropItem.Restriction.Horizontal;
             bigPlayerEntry.OnEntryDragStart += OnRosterEntryDragStart;
             bigPlayerEntry.OnEntryDragEnd += OnRosterEntryDragEnd;
@@ -340,7 +340,7 @@ public class RosterPitchersPanel : BasePanel {
         }
 
         var players = RosterLogic.AllPitchers.FindAll((pr) => { return !invalidIds.Contains(pr.id); });
-        players.Sort(CompareHelper.CompareMultiple(PlayerResult.CompareByPitcherSpezialization, PlayerResult.CompareBySumOfPitcherAttributes));
+        players.Sort(CompareHelper.CompareMultiple<PlayerResult>(PlayerResult.CompareByPitcherSpezialization, PlayerResult.CompareBySumOfPitcherAttributes));
 
         return players;
     }

@@ -1,4 +1,3 @@
-using SBC.DAO.Requests;
 using System.Collections;
 using UnityEngine;
 
@@ -40,7 +39,7 @@ public class ServerHandShakeCommand : TypedBaseCommand<ServerHandShakeCommand>
         GetSessionCommand getSessionCommand = GetSessionCommand.Create(this, userId, deviceId);
         yield return base.StartCoroutine(getSessionCommand.RunAndWait());
         getSessionCommand.Destroy();
-        if (getSessionCommand.result == GetSessionCommand.Result.UnknownAuth)
+        if (getSessionCommand.result == GetSessionCommand.Result.FailedUnknownAuth)
         {
             this.result = ServerHandShakeCommand.Result.NoSessionUnknownAuth;
             yield break;
@@ -60,7 +59,7 @@ public class ServerHandShakeCommand : TypedBaseCommand<ServerHandShakeCommand>
         InitialDataCommand initialData = TypedBaseCommand<InitialDataCommand>.Create(this);
         yield return base.StartCoroutine(initialData.RunAndWait());
         initialData.Destroy();
-        if (initialData.result != InitialDataCommand.Result.Ok)
+        if (initialData.result != InitialDataCommand.Result.Success)
         {
             this.result = ServerHandShakeCommand.Result.NoInitialData;
             yield break;

@@ -26,7 +26,7 @@ public class SkillIconEntrySmall : MonoBehaviour
     {
         var selectedSkill = SkillsLogic.SelectedSkillForMilestone(player, mileStone, abilityId);
 
-        if (selectedSkill != BuffEffectType.UnKnown)
+        if (selectedSkill != BuffEffectType.None)
         {
             activeSection.SetActive(true);
 

@@ -72,7 +72,7 @@ public class SkillSelectCommand : TypedBaseCommand<SkillSelectCommand>
 
 				skillsPanel.SwitchTab(skillsPanel.attrib1Toggle.toggleCollider);
 
-				yield return StartCoroutine(SwitchToSkill(isBatter ? PlayerAbilityId.BattingActiveAbility1 : PlayerAbilityId.PitchingActiveAbility1));
+				yield return StartCoroutine(SwitchToSkill(isBatter ? PlayerAbilityId.BattingVision : PlayerAbilityId.PitchingFocus));
 			}
 			else if (clickTarget == skillsPanel.attrib2Toggle.toggleCollider && clickTarget != lastSelectedTab)
 			{
@@ -80,7 +80,7 @@ public class SkillSelectCommand : TypedBaseCommand<SkillSelectCommand>
 
 				skillsPanel.SwitchTab(skillsPanel.attrib2Toggle.toggleCollider);
 
-				yield return StartCoroutine(SwitchToSkill(isBatter ? PlayerAbilityId.BattingActiveAbility2 : PlayerAbilityId.PitchingActiveAbility2));
+				yield return StartCoroutine(SwitchToSkill(isBatter ? PlayerAbilityId.BattingPower : PlayerAbilityId.PitchingSpeed));
 			}
 			else if (clickTarget == skillsPanel.attrib3Toggle.toggleCollider && clickTarget != lastSelectedTab)
 			{
@@ -88,7 +88,7 @@ public class SkillSelectCommand : TypedBaseCommand<SkillSelectCommand>
 
 				skillsPanel.SwitchTab(skillsPanel.attrib3Toggle.toggleCollider);
 
-				yield return StartCoroutine(SwitchToSkill(isBatter ? PlayerAbilityId.BattingActiveAbility3 : PlayerAbilityId.PitchingActiveAbility3));
+				yield return StartCoroutine(SwitchToSkill(isBatter ? PlayerAbilityId.BattingLuck : PlayerAbilityId.PitchingMojo));
 			}
 			else if (clickTarget == skillsPanel.assignButton.gameObject)
 			{

@@ -154,7 +154,7 @@ public class SkillsCommand : TypedBaseCommand<SkillsCommand>
 			{
 				skillDefinition.role = PlayerRole.Batter;
 			}
-			else if (command1.result == PlayerChoiceCommand.Result.Back)
+			else if (command1.result == PlayerChoiceCommand.Result.None)
 			{
 				Exit();
 				return;

@@ -356,7 +356,7 @@ public class SkillsLogic
         {
             return 0;
         }
-        return buffResult.amount;
+        return (float)buffResult.amount;
     }
 
     public static bool IsBuffActive(PlayerBase player, BuffEffectType effectType)

@@ -1,6 +1,5 @@
 using System;
 using Baseball.DAO.Results;
-using GameMgr;
 using UnityEngine;
 
 /// <summary>

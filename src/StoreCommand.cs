@@ -3,7 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
 using Baseball.DAO.Results;
-using Baseball.DAO.TransferObjects;
 using UnityEngine;
 
 public class StoreCommand : TypedBaseCommand<StoreCommand>

@@ -69,7 +69,7 @@ public class StorePacksPanel : BasePanel
             var virtualGoodEntry = entry.GetComponent<VirtualGoodEntry>();
             // Names use the running count, so the grid order follows insertion order.
             entry.name = "Item_0000" + allEntries.Count;
-            virtualGoodEntry.Init(vg, StoreCategory.Packs);
+            virtualGoodEntry.Init(vg, StoreCategory.Packs, null, null);
             // The listener is replaced by whatever each entry returns, so the field always holds
             // the latest listener, which is what CreateClicklistener hands out.
             click = virtualGoodEntry.AppendClickListener(click);

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using Baseball.Utilities;
 
 /// <summary>
 /// Runs the batting tutorial; it only ends through Exit, which sets result to Auth after a
@@ -123,7 +122,7 @@ public class SwingTrainingCommand : TypedBaseCommand<SwingTrainingCommand>
 		yield return StartCoroutine(fteAimDragCommand.RunAndWait());
 		fteAimDragCommand.Destroy();
         activeCommand = null;
-		fteMenuPanel.Hide();
+		fteMenuPanel.Hide(true);
 
         bool firstGuidedSwing = true;
 		// Never ends on its own; the loop only stops when Exit tears the command down from a menu
@@ -256,7 +255,7 @@ public class SwingTrainingCommand : TypedBaseCommand<SwingTrainingCommand>
         battingTrainingCommand.OnContact -= OnContact;
         battingTrainingCommand.Destroy();
         activeCommand = null;
-        fteMenuPanel.Hide();
+        fteMenuPanel.Hide(true);
 	}
 
 	private IEnumerator UnguidedBatting()
@@ -285,12 +284,12 @@ public class SwingTrainingCommand : TypedBaseCommand<SwingTrainingCommand>
 			timesTriedToBat++;
 			yield return StartCoroutine(BattingFeedbackMessage(message));
         }
-        fteMenuPanel.Hide();
+        fteMenuPanel.Hide(true);
 	}
 
 	private IEnumerator CompleteFTE()
 	{
-		fteMenuPanel.Hide();
+		fteMenuPanel.Hide(true);
 		timesTriedToBat = 0;
 		if (!firstHitCoinsAwarded)
 		{

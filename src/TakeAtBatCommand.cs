@@ -21,8 +21,8 @@ public class TakeAtBatCommand : TypedBaseCommand<TakeAtBatCommand>
             yield break;
         }
         
-        var controlByTokenRequest = new Soltavo.Requests.PurchaseBatterInterventionUsingTokenRequest();
-        var controlRequest = new Soltavo.Requests.PurchaseBatterInterventionUsingCurrencyRequest();
+        var controlByTokenRequest = new PurchaseBatterInterventionUsingTokenRequest();
+        var controlRequest = new PurchaseBatterInterventionUsingCurrencyRequest();
 
         // Uses a batter token when the balance has any; otherwise the purchase is paid with
         // currency.

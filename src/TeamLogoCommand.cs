@@ -69,7 +69,7 @@ public class TeamLogoCommand : TypedBaseCommand<TeamLogoCommand>
 
 	private IEnumerator SaveAndExit()
 	{
-		var changeLogoRequest = new Soltavo.Requests.ChangeTeamLogoRequest();
+		var changeLogoRequest = new ChangeTeamLogoRequest();
 		changeLogoRequest.args.logoSku = logoSku;
 		ExecuteRequestCommand erc = ExecuteRequestCommand.Create(this, changeLogoRequest, "SAVING TEAM LOGO");
 		yield return StartCoroutine(erc.RunAndWait());

@@ -72,7 +72,7 @@ public class TeamManagementCommand : TypedBaseCommand<TeamManagementCommand>
 
     private IEnumerator AchievementProgressUpdate()
     {
-        var uncollectedRequest = new Soltavo.Requests.HasUncollectedAchievementsRequest();
+        var uncollectedRequest = new HasUncollectedAchievementsRequest();
         var erc = ExecuteRequestCommand.Create(this, uncollectedRequest, "Checking for Achievement Progress");
         yield return StartCoroutine(erc.RunAndWait());
         erc.Destroy();
@@ -251,7 +251,7 @@ public class TeamManagementCommand : TypedBaseCommand<TeamManagementCommand>
                 NotifyComplete();
             }
 
-            if (combineCommand.result == CombinePlayersCommand.Result.Cancel)
+            if (combineCommand.result == CombinePlayersCommand.Result.TeamManagement)
             {
                 StartCoroutine(UpdateAchievements());
             } 

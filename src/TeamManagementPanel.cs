@@ -263,7 +263,7 @@ public class TeamManagementPanel : BasePanel
 
 		List<UIButton> buttonsToEnable = new List<UIButton>(listOfActiveButtons);
 
-		c.EnableButtonsInList(buttonsToEnable);
+		c.EnableButtonsInList(buttonsToEnable, true);
 	}
 
 	#endregion

@@ -92,4 +92,20 @@ public class TimeHelper
 	{
 		return string.Format("{0}d ago", span.Days);
 	}
+
+	/// <summary>
+	/// Start mark for OutTime, in seconds since startup.
+	/// </summary>
+	public static float InTime()
+	{
+		return UnityEngine.Time.realtimeSinceStartup;
+	}
+
+	/// <summary>
+	/// Seconds elapsed since the InTime mark, e.g. "0.125s".
+	/// </summary>
+	public static string OutTime(float inTime)
+	{
+		return string.Format("{0:0.000}s", UnityEngine.Time.realtimeSinceStartup - inTime);
+	}
 }

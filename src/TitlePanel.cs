@@ -194,7 +194,7 @@ public class TitlePanel : BasePanel
 		// one for messageDuration seconds.
 		while (true)
 		{
-			List<string> scrambledSequence = ListHelper.Shuffle(LoadingMessageConfig.MessageSequence);
+			List<string> scrambledSequence = new List<string>(ListHelper.Shuffle(LoadingMessageConfig.MessageSequence));
 			foreach (string arbitraryMessage in scrambledSequence)
 			{
 				assetLoadingMessage.text = arbitraryMessage;

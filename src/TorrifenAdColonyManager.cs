@@ -1,7 +1,6 @@
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
-using Torrifen.Utils;
 
 public class TorrifenAdColonyManager : UnityEngine.MonoBehaviour
 {

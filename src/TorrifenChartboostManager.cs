@@ -1,7 +1,6 @@
 using System.Collections;
 using UnityEngine;
 using ChartboostSDK;
-using Torrifen.Utils;
 
 public class TorrifenChartboostManager : UnityEngine.MonoBehaviour
 {

@@ -219,7 +219,7 @@ public class TrainingCommand : TypedBaseCommand<TrainingCommand>
             {
                 trainingDefinition.trainingType = TrainingType.Batter;
             }
-            else if(PlayerChoiceCommand.Result.Back == result.result)
+            else if(PlayerChoiceCommand.Result.None == result.result)
             {
                 Exit();
                 return;

@@ -68,13 +68,13 @@ public class TrainingSelectPlayerCommand : TypedBaseCommand<TrainingSelectPlayer
                 if (entry == null || entry.Player == null) continue;
                                 
                 // preserveState keeps tab and scroll position while player info is shown on top.
-                selectPanel.Hide(preserveState: true);
+                selectPanel.Hide(hide: true);
 
                 PlayerInfoCommand playerInfo = PlayerInfoCommand.Create(this, entry.Player, ApplicationSession.Instance.activeUser.team.logoSku);
                 yield return StartCoroutine(playerInfo.RunAndWait());
                 playerInfo.Destroy();
 
-                selectPanel.Hide(preserveState: false);
+                selectPanel.Hide(hide: false);
             }
             //Click Tab Button
             else if (clickTarget.name.Contains("Tab"))

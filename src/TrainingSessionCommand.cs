@@ -1,7 +1,6 @@
 using System;
 using System.Collections;
 using System.Collections.Generic;
-using Baseball.Activities.Results;
 using Baseball.DAO.Results;
 using UnityEngine;
 

@@ -125,7 +125,7 @@ public static class UserLogic
     /// </summary>
     private static bool NeedsToBeRemoved(BuffResult bResult)
     {
-        return (bResult.buffType >= BuffEffectType.Training && bResult.buffType <= BuffEffectType.BoostCardStrength);
+        return (bResult.buffType >= BuffType.SkillGameBuff && bResult.buffType <= BuffType.SkillUpgradeTargetBuff);
     }
 
     public static void SetAuthenticated()
@@ -204,7 +204,7 @@ public static class UserLogic
     public static CurrencyType GetPlayerBattingBoostCurrency
     {
         // Spend a batting boost token while any are held; otherwise charge premium currency.
-        get { return (PlayerBoostCount() > 0) ? CurrencyType.PlayerBattingBoost : CurrencyType.Premium; }
+        get { return (PlayerBoostCount() > 0) ? CurrencyType.PlayerBattingBoostToken : CurrencyType.Premium; }
     }
     
     public static void SetGameCenterIdentifier(string id)
@@ -692,11 +692,11 @@ public static class UserLogic
         // the cast below never yields a speed beyond Ludicrous.
         if(!PlayerPrefs.HasKey("user.simSpeed"))
         {
-            PlayerPrefs.SetInt("user.simSpeed", (int)GameSession.SimSpeeds.Normal);
+            PlayerPrefs.SetInt("user.simSpeed", (int)GameSession.SimSpeeds.Norm);
         }
-        else if(PlayerPrefs.GetInt("user.simSpeed") > (int)GameSession.SimSpeeds.Ludicrous)
+        else if(PlayerPrefs.GetInt("user.simSpeed") > (int)GameSession.SimSpeeds.Fast)
         {
-            PlayerPrefs.SetInt("user.simSpeed", (int)GameSession.SimSpeeds.Ludicrous);
+            PlayerPrefs.SetInt("user.simSpeed", (int)GameSession.SimSpeeds.Fast);
         }
 
         return (GameSession.SimSpeeds)PlayerPrefs.GetInt("user.simSpeed");

@@ -79,7 +79,7 @@ public class VIPProgressPanel : BasePanel
 	{
 		CreateHeader();
 
-		foreach (var x in VIPLogic.AllVIPLevels)
+		foreach (Baseball.DAO.Results.VIPLevelResult x in VIPLogic.AllVIPLevels)
 		{
 			CreateEntry(x);
 		}

@@ -1,7 +1,6 @@
 using System;
 using System.Collections.Generic;
 using Baseball.DAO.Results;
-using Drive;
 using System.Xml.Serialization;
 using UnityEngine;
 

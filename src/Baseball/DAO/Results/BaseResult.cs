@@ -1,5 +1,3 @@
-using Utils;
-
 namespace Baseball.DAO.Results
 {
     /// <summary>

@@ -8,9 +8,9 @@ namespace Baseball.DAO.Results
     /// </summary>
     public class LeaderboardEventUncollectedRewardResult : BaseResult
     {
-        public Request.TimeWindow window;
+        public TimeWindow window;
 
-        public Request.LeaderboardStatistic statistic;
+        public LeaderboardStatistic statistic;
 
         public long startsOnDelta;
 

@@ -1,5 +1,3 @@
-using Baseball.Request;
-
 namespace Baseball.DAO.Results
 {
     /// <summary>

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Baseball.Request;
 
 namespace Baseball.DAO.Results
 {

@@ -1,0 +1,59 @@
+// Stand-in for the Unity player: sets up the boot scene, runs frames on real time and reads commands from standard input.
+using System;
+using System.Collections.Concurrent;
+using System.Diagnostics;
+using System.Linq;
+using System.Threading;
+using UnityEngine;
+
+namespace Host
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            for (int i = 0; i + 1 < args.Length; i += 2)
+            {
+                if (args[i] == "--data") EngineHost.persistentDataPath = args[i + 1];
+                else if (args[i] == "--device") EngineHost.deviceUniqueIdentifier = args[i + 1];
+                else if (args[i] == "--resources") EngineHost.resourcesPath = args[i + 1];
+            }
+            System.IO.Directory.CreateDirectory(EngineHost.persistentDataPath);
+            BootScene();
+
+            var commands = new BlockingCollection<string>();
+            var reader = new Thread(() =>
+            {
+                string line;
+                while ((line = Console.ReadLine()) != null) commands.Add(line);
+                commands.Add("quit");
+            }) { IsBackground = true };
+            reader.Start();
+
+            var clock = Stopwatch.StartNew();
+            double last = 0;
+            while (!EngineHost.quitRequested)
+            {
+                string command;
+                while (commands.TryTake(out command))
+                {
+                    if (command.Trim() == "quit") { EngineHost.Quit(); return 0; }
+                    Console.WriteLine(Commands.Run(command));
+                }
+                double now = clock.Elapsed.TotalSeconds;
+                EngineHost.Frame((float)(now - last));
+                last = now;
+                Thread.Sleep(15);
+            }
+            return 0;
+        }
+
+        /// <summary>The boot scene: a root "Globals" kept across loads, and an object carrying Bootstrap.</summary>
+        public static void BootScene()
+        {
+            var globals = new GameObject("Globals");
+            UnityEngine.Object.DontDestroyOnLoad(globals);
+            new GameObject("Bootstrap").AddComponent<Bootstrap>();
+        }
+    }
+}

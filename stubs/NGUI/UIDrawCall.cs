@@ -1,0 +1,7 @@
+// Stand-in for NGUI's UIDrawCall: the render queue a batch of widgets is drawn with.
+using UnityEngine;
+
+public class UIDrawCall : MonoBehaviour
+{
+	public int renderQueue = 3000;
+}

@@ -1,0 +1,10 @@
+// Stand-in for NGUI's UIRoot: the top of a UI hierarchy with its scaling settings.
+using UnityEngine;
+
+public class UIRoot : MonoBehaviour
+{
+	public enum Scaling { Flexible, Constrained, ConstrainedOnMobiles }
+
+	public Scaling scalingStyle = Scaling.Flexible;
+	public int manualHeight = 720;
+}

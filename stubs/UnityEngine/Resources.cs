@@ -1,0 +1,181 @@
+// Stand-in for the Unity engine's Resources: text files from the Resources folder, blank placeholders for the rest.
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.IO;
+using System.Reflection;
+
+namespace UnityEngine
+{
+    public static class Resources
+    {
+        const int PlaceholderDepth = 3;
+        static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
+
+        public static Object Load(string path) { return Load(path, typeof(Object)); }
+
+        public static T Load<T>(string path) where T : Object { return (T)Load(path, typeof(T)); }
+
+        public static Object Load(string path, Type type)
+        {
+            if (path == null) return null;
+            if (type == null) type = typeof(Object);
+            string key = path.Replace('\\', '/').Trim('/').ToLowerInvariant();
+            string name = Path.GetFileName(path.Replace('\\', '/').TrimEnd('/'));
+            Object asset;
+            if (type.IsAssignableFrom(typeof(TextAsset)))
+            {
+                if (cache.TryGetValue("text|" + key, out asset) && Object.IsAlive(asset)) return asset;
+                string file = FindFile(path);
+                if (file != null)
+                {
+                    asset = new TextAsset(File.ReadAllBytes(file)) { name = name };
+                    cache["text|" + key] = asset;
+                    return asset;
+                }
+                if (type == typeof(TextAsset)) return null;
+            }
+            if (type == typeof(Object) || type == typeof(GameObject) || typeof(Component).IsAssignableFrom(type))
+            {
+                GameObject template;
+                if (!cache.TryGetValue("prefab|" + key, out asset) || !Object.IsAlive(asset))
+                {
+                    asset = template = Template(name);
+                    cache["prefab|" + key] = template;
+                }
+                else template = (GameObject)asset;
+                if (!typeof(Component).IsAssignableFrom(type)) return template;
+                return template.GetComponent(type) ?? AddTemplateComponent(template, type);
+            }
+            string otherKey = type.FullName + "|" + key;
+            if (cache.TryGetValue(otherKey, out asset) && Object.IsAlive(asset)) return asset;
+            asset = Placeholder(type, name);
+            if (asset != null) cache[otherKey] = asset;
+            return asset;
+        }
+
+        public static ResourceRequest LoadAsync(string path, Type type) { return new ResourceRequest(Load(path, type)); }
+
+        public static void UnloadAsset(Object assetToUnload)
+        {
+            foreach (string key in new List<string>(cache.Keys))
+                if (ReferenceEquals(cache[key], assetToUnload)) cache.Remove(key);
+        }
+
+        public static AsyncOperation UnloadUnusedAssets() { return new AsyncOperation(true); }
+
+        public static Object[] FindObjectsOfTypeAll(Type type)
+        {
+            var found = new List<Object>(Object.FindObjects(type, true, false));
+            foreach (Object asset in cache.Values)
+                if (Object.IsAlive(asset) && !(asset is GameObject) && type.IsInstanceOfType(asset) && !found.Contains(asset)) found.Add(asset);
+            return found.ToArray();
+        }
+
+        internal static Object Placeholder(Type type, string name)
+        {
+            if (type == null || type == typeof(Object) || type == typeof(GameObject)) return Template(name);
+            if (typeof(Component).IsAssignableFrom(type)) return type.IsAbstract ? null : AddTemplateComponent(Template(name), type);
+            if (!typeof(Object).IsAssignableFrom(type) || type.IsAbstract || typeof(TextAsset).IsAssignableFrom(type)) return null;
+            var blank = (Object)Object.CreateBlank(type);
+            blank.name = name;
+            return blank;
+        }
+
+        internal static void ClearCache() { cache.Clear(); }
+
+        internal static void Forget(GameObject root)
+        {
+            if (!root.isAsset) return;
+            foreach (string key in new List<string>(cache.Keys))
+                if (ReferenceEquals(cache[key], root)) cache.Remove(key);
+        }
+
+        static GameObject Template(string name)
+        {
+            var go = new GameObject(name);
+            go.isAsset = true;
+            return go;
+        }
+
+        static Component AddTemplateComponent(GameObject template, Type type)
+        {
+            if (type.IsAbstract) return null;
+            Component c = template.AddComponent(type);
+            FillFields(c, 0, new List<Component> { c });
+            return c;
+        }
+
+        static void FillFields(Component c, int depth, List<Component> chain)
+        {
+            for (Type t = c.GetType(); t != null && !Object.IsEngineCoreType(t); t = t.BaseType)
+            {
+                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (f.IsNotSerialized || f.IsInitOnly || (!f.IsPublic && !IsMarkedSerialized(f))) continue;
+                    Type ft = f.FieldType;
+                    object current = f.GetValue(c);
+                    if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
+                    {
+                        if (Object.IsAlive(current as Object) || ft.IsAbstract) continue;
+                        Component ancestor = chain.Find(a => a.GetType() == ft);
+                        if (ancestor != null) { f.SetValue(c, ancestor); continue; }
+                        var child = new GameObject(f.Name);
+                        child.transform.Attach(c.transform);
+                        if (ft == typeof(GameObject)) { f.SetValue(c, child); continue; }
+                        if (ft == typeof(Transform)) { f.SetValue(c, child.transform); continue; }
+                        Component value = child.AddComponent(ft);
+                        f.SetValue(c, value);
+                        if (depth < PlaceholderDepth)
+                        {
+                            chain.Add(value);
+                            FillFields(value, depth + 1, chain);
+                            chain.RemoveAt(chain.Count - 1);
+                        }
+                    }
+                    else if (current == null && ft.IsArray && IsObjectType(ft.GetElementType()))
+                        f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (current == null && ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && IsObjectType(ft.GetGenericArguments()[0]))
+                        f.SetValue(c, Activator.CreateInstance(ft));
+                }
+            }
+        }
+
+        static bool IsObjectType(Type t) { return typeof(Object).IsAssignableFrom(t); }
+
+        static bool IsMarkedSerialized(FieldInfo f)
+        {
+            foreach (object a in f.GetCustomAttributes(false))
+                if (a.GetType().Name == "SerializeField") return true;
+            return false;
+        }
+
+        static string FindFile(string path)
+        {
+            string dir = EngineHost.resourcesPath;
+            if (string.IsNullOrEmpty(dir) || !Directory.Exists(dir)) return null;
+            string[] parts = path.Replace('\\', '/').Split(new[] { '/' }, StringSplitOptions.RemoveEmptyEntries);
+            if (parts.Length == 0) return null;
+            for (int i = 0; i < parts.Length - 1; i++)
+            {
+                dir = Match(Directory.GetDirectories(dir), parts[i], false);
+                if (dir == null) return null;
+            }
+            return Match(Directory.GetFiles(dir), parts[parts.Length - 1], true);
+        }
+
+        static string Match(string[] entries, string name, bool withoutExtension)
+        {
+            string loose = null;
+            Array.Sort(entries, StringComparer.Ordinal);
+            foreach (string entry in entries)
+            {
+                if (withoutExtension && entry.EndsWith(".meta", StringComparison.OrdinalIgnoreCase)) continue;
+                string entryName = withoutExtension ? Path.GetFileNameWithoutExtension(entry) : Path.GetFileName(entry);
+                if (entryName == name) return entry;
+                if (loose == null && string.Equals(entryName, name, StringComparison.OrdinalIgnoreCase)) loose = entry;
+            }
+            return loose;
+        }
+    }
+}
