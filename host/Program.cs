@@ -48,11 +48,21 @@ namespace Host
             return 0;
         }
 
-        /// <summary>The boot scene: a root "Globals" kept across loads, and an object carrying Bootstrap.</summary>
+        /// <summary>
+        /// The boot scene: a root "Globals" kept across loads with the scene-placed image loader and palette,
+        /// the UI camera, and an object carrying Bootstrap.
+        /// </summary>
         public static void BootScene()
         {
             var globals = new GameObject("Globals");
             UnityEngine.Object.DontDestroyOnLoad(globals);
+            globals.AddComponent<ImageLoader>();
+            globals.AddComponent<GameColors>();
+            var uiCamera = new GameObject("UI Camera");
+            UnityEngine.Object.DontDestroyOnLoad(uiCamera);
+            uiCamera.AddComponent<Camera>();
+            uiCamera.AddComponent<UICamera>();
+            uiCamera.AddComponent<CameraHelper>();
             new GameObject("Bootstrap").AddComponent<Bootstrap>();
         }
     }

@@ -71,6 +71,9 @@ public class StartupTests : IDisposable
     [Fact]
     public void SeededDeviceReachesTheMainMenu()
     {
+        var exceptions = new System.Collections.Generic.List<string>();
+        Application.LogCallback collect = (condition, stackTrace, type) => { if (type == LogType.Exception) exceptions.Add(condition); };
+        Application.logMessageReceived += collect;
         Boot("device-0001");
         Assert.True(RunUntil(() => ApplicationSession.Instance != null && ApplicationSession.Instance.activeUser != null), "initial data arrives");
         Host.Commands.Run("send TitlePanel OnFinishedFadeOut");
@@ -81,14 +84,45 @@ public class StartupTests : IDisposable
         Assert.Equal(25000, user.balance.basic);
         Assert.Equal(150, user.balance.premium);
         Assert.Equal("user-0001", PlayerPrefs.GetString("user.id"));
+        Application.logMessageReceived -= collect;
+        Assert.Empty(exceptions);
     }
 
+    /// <summary>
+    /// The game starts once per process (its static set-up runs once), so the second start runs the host program
+    /// itself, driven through its commands the way the README's sample session is.
+    /// </summary>
     [Fact]
     public void RefusedDeviceGoesToTheFirstTimeFlow()
     {
-        Boot("device-unknown");
-        Assert.True(RunUntil(Shows<GameIntroCommand>), "the first-time flow starts");
-        Assert.False(PlayerPrefs.HasKey("user.id"));
-        Assert.False(Shows<MenuPanel>());
+        var start = new ProcessStartInfo("dotnet")
+        {
+            RedirectStandardInput = true,
+            RedirectStandardOutput = true,
+            UseShellExecute = false,
+        };
+        foreach (var arg in new[] { Path.Combine(AppContext.BaseDirectory, "Host.dll"), "--device", "device-unknown",
+            "--data", EngineHost.persistentDataPath, "--resources", EngineHost.resourcesPath })
+            start.ArgumentList.Add(arg);
+        var output = new System.Text.StringBuilder();
+        using (var host = Process.Start(start))
+        {
+            host.OutputDataReceived += (sender, e) => { lock (output) output.AppendLine(e.Data); };
+            host.BeginOutputReadLine();
+            Func<string, bool> shown = text => { lock (output) return output.ToString().Contains(text); };
+            var clock = Stopwatch.StartNew();
+            while (!shown("panel FTEBattingIntroPanel") && clock.Elapsed.TotalSeconds < 60)
+            {
+                host.StandardInput.WriteLine(shown("panel TitlePanel") ? "send TitlePanel OnFinishedLogoFlow" : "screen");
+                if (shown("sent OnFinishedLogoFlow")) host.StandardInput.WriteLine("send TitlePanel OnFinishedFadeOut");
+                host.StandardInput.WriteLine("screen");
+                Thread.Sleep(300);
+            }
+            host.StandardInput.WriteLine("quit");
+            Assert.True(host.WaitForExit(10000));
+        }
+        var log = output.ToString();
+        Assert.Contains("panel FTEBattingIntroPanel", log);
+        Assert.DoesNotContain("panel MenuPanel", log);
     }
 }

@@ -12,6 +12,8 @@ namespace UnityEngine
         internal bool activeSelfValue = true;
         internal bool keptOnLoad;
         internal bool isAsset;
+        // A blank placeholder stands for prefab content that isn't shipped: asked for a component it lacks, it grows a blank one.
+        internal bool isBlank;
         readonly Transform ownTransform;
 
         public GameObject() : this("New Game Object") { }
@@ -61,7 +63,9 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 
-        public Component AddComponent(Type type)
+        public Component AddComponent(Type type) { return AddComponent(type, true); }
+
+        internal Component AddComponent(Type type, bool wake)
         {
             if (destroyed) throw new MissingReferenceException("The object of type 'GameObject' has been destroyed but you are still trying to access it.");
             foreach (CustomAttributeData a in type.GetCustomAttributesData())
@@ -74,8 +78,7 @@ namespace UnityEngine
                 }
             }
             Component c = AttachNew(type);
-            MonoBehaviour mb = c as MonoBehaviour;
-            if (mb != null && activeInHierarchy) EngineHost.Wake(mb);
+            if (wake) Wake(c);
             return c;
         }
 
@@ -83,14 +86,26 @@ namespace UnityEngine
         {
             foreach (Component c in components)
                 if (!c.destroyed && c is T) return (T)(object)c;
-            return default(T);
+            return (T)(object)Blank(typeof(T));
         }
 
         public Component GetComponent(Type type)
         {
             foreach (Component c in components)
                 if (!c.destroyed && type.IsInstanceOfType(c)) return c;
-            return null;
+            return Blank(type);
+        }
+
+        internal void Wake(Component c)
+        {
+            MonoBehaviour mb = c as MonoBehaviour;
+            if (mb != null && activeInHierarchy) EngineHost.Wake(mb);
+        }
+
+        Component Blank(Type type)
+        {
+            if (!isBlank || destroyed || type.IsAbstract || !typeof(Component).IsAssignableFrom(type)) return null;
+            return Resources.AddBlankComponent(this, type);
         }
 
         public T[] GetComponents<T>()
@@ -104,7 +119,7 @@ namespace UnityEngine
         public T GetComponentInChildren<T>()
         {
             T[] found = Collect<T>(false, true);
-            return found.Length > 0 ? found[0] : default(T);
+            return found.Length > 0 ? found[0] : (T)(object)Blank(typeof(T));
         }
 
         public T[] GetComponentsInChildren<T>() { return Collect<T>(false, false); }

@@ -100,6 +100,7 @@ namespace UnityEngine
             var go = new GameObject(source.name);
             go.layer = source.layer;
             go.activeSelfValue = source.activeSelf;
+            go.isBlank = source.isBlank;
             map[source] = go;
             map[source.transform] = go.transform;
             Transform t = go.transform;

@@ -95,14 +95,21 @@ namespace UnityEngine
         {
             var go = new GameObject(name);
             go.isAsset = true;
+            go.isBlank = true;
             return go;
         }
 
         static Component AddTemplateComponent(GameObject template, Type type)
         {
             if (type.IsAbstract) return null;
-            Component c = template.AddComponent(type);
+            return AddBlankComponent(template, type);
+        }
+
+        internal static Component AddBlankComponent(GameObject blank, Type type)
+        {
+            Component c = blank.AddComponent(type, false);
             FillFields(c, 0, new List<Component> { c });
+            blank.Wake(c);
             return c;
         }
 
@@ -121,10 +128,11 @@ namespace UnityEngine
                         Component ancestor = chain.Find(a => a.GetType() == ft);
                         if (ancestor != null) { f.SetValue(c, ancestor); continue; }
                         var child = new GameObject(f.Name);
+                        child.isBlank = true;
                         child.transform.Attach(c.transform);
                         if (ft == typeof(GameObject)) { f.SetValue(c, child); continue; }
                         if (ft == typeof(Transform)) { f.SetValue(c, child.transform); continue; }
-                        Component value = child.AddComponent(ft);
+                        Component value = child.AddComponent(ft, false);
                         f.SetValue(c, value);
                         if (depth < PlaceholderDepth)
                         {
@@ -132,6 +140,7 @@ namespace UnityEngine
                             FillFields(value, depth + 1, chain);
                             chain.RemoveAt(chain.Count - 1);
                         }
+                        child.Wake(value);
                     }
                     else if (current == null && ft.IsArray && IsObjectType(ft.GetElementType()))
                         f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
