@@ -10,36 +10,39 @@ using Xunit;
 /// <summary>The program's start, from the boot scene through the frame call, against the server stand-in.</summary>
 public class StartupTests : IDisposable
 {
-    readonly GameServer.Server server;
-    readonly string root;
+    GameServer.Server server;
+    readonly string root = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
 
     public StartupTests()
     {
-        server = new GameServer.Server(GameServer.Server.DefaultDataDir, 0);
-        server.Start();
-        root = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
-        CopyResources(Path.Combine(AppContext.BaseDirectory, "Resources"), Path.Combine(root, "Resources"));
         EngineHost.Reset();
         EngineHost.resourcesPath = Path.Combine(root, "Resources");
         EngineHost.persistentDataPath = Path.Combine(root, "data");
         Directory.CreateDirectory(EngineHost.persistentDataPath);
     }
 
+    /// <summary>Starts the server stand-in on a free port and points a copy of the shipped Resources at it.</summary>
+    void StartServer(string dataDir)
+    {
+        server = new GameServer.Server(dataDir, 0);
+        server.Start();
+        CopyFiles(Path.Combine(AppContext.BaseDirectory, "Resources"), EngineHost.resourcesPath, "127.0.0.1:8787", "127.0.0.1:" + server.Port);
+    }
+
     public void Dispose()
     {
         EngineHost.Reset();
-        server.Stop();
+        if (server != null) server.Stop();
         try { Directory.Delete(root, true); } catch (IOException) { }
     }
 
-    /// <summary>The shipped Resources, with the environment config pointed at this test's server port.</summary>
-    void CopyResources(string from, string to)
+    static void CopyFiles(string from, string to, string oldText, string newText)
     {
         foreach (var file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
         {
             var target = Path.Combine(to, Path.GetRelativePath(from, file));
             Directory.CreateDirectory(Path.GetDirectoryName(target));
-            File.WriteAllText(target, File.ReadAllText(file).Replace("127.0.0.1:8787", "127.0.0.1:" + server.Port));
+            File.WriteAllText(target, File.ReadAllText(file).Replace(oldText, newText));
         }
     }
 
@@ -74,6 +77,7 @@ public class StartupTests : IDisposable
         var exceptions = new System.Collections.Generic.List<string>();
         Application.LogCallback collect = (condition, stackTrace, type) => { if (type == LogType.Exception) exceptions.Add(condition); };
         Application.logMessageReceived += collect;
+        StartServer(GameServer.Server.DefaultDataDir);
         Boot("device-0001");
         Assert.True(RunUntil(() => ApplicationSession.Instance != null && ApplicationSession.Instance.activeUser != null), "initial data arrives");
         Host.Commands.Run("send TitlePanel OnFinishedFadeOut");
@@ -89,11 +93,10 @@ public class StartupTests : IDisposable
     }
 
     /// <summary>
-    /// The game starts once per process (its static set-up runs once), so the second start runs the host program
-    /// itself, driven through its commands the way the README's sample session is.
+    /// The game starts once per process (its static set-up runs once), so the other starts run the host program
+    /// itself, driven through its commands the way the README's sample session is. Returns what it printed.
     /// </summary>
-    [Fact]
-    public void RefusedDeviceGoesToTheFirstTimeFlow()
+    string RunHost(string device, string until)
     {
         var start = new ProcessStartInfo("dotnet")
         {
@@ -101,7 +104,7 @@ public class StartupTests : IDisposable
             RedirectStandardOutput = true,
             UseShellExecute = false,
         };
-        foreach (var arg in new[] { Path.Combine(AppContext.BaseDirectory, "Host.dll"), "--device", "device-unknown",
+        foreach (var arg in new[] { Path.Combine(AppContext.BaseDirectory, "Host.dll"), "--device", device,
             "--data", EngineHost.persistentDataPath, "--resources", EngineHost.resourcesPath })
             start.ArgumentList.Add(arg);
         var output = new System.Text.StringBuilder();
@@ -111,7 +114,7 @@ public class StartupTests : IDisposable
             host.BeginOutputReadLine();
             Func<string, bool> shown = text => { lock (output) return output.ToString().Contains(text); };
             var clock = Stopwatch.StartNew();
-            while (!shown("panel FTEBattingIntroPanel") && clock.Elapsed.TotalSeconds < 60)
+            while (!shown(until) && clock.Elapsed.TotalSeconds < 60)
             {
                 host.StandardInput.WriteLine(shown("panel TitlePanel") ? "send TitlePanel OnFinishedLogoFlow" : "screen");
                 if (shown("sent OnFinishedLogoFlow")) host.StandardInput.WriteLine("send TitlePanel OnFinishedFadeOut");
@@ -121,8 +124,26 @@ public class StartupTests : IDisposable
             host.StandardInput.WriteLine("quit");
             Assert.True(host.WaitForExit(10000));
         }
-        var log = output.ToString();
+        return output.ToString();
+    }
+
+    [Fact]
+    public void RefusedDeviceGoesToTheFirstTimeFlow()
+    {
+        StartServer(GameServer.Server.DefaultDataDir);
+        var log = RunHost("device-unknown", "panel FTEBattingIntroPanel");
         Assert.Contains("panel FTEBattingIntroPanel", log);
+        Assert.DoesNotContain("panel MenuPanel", log);
+    }
+
+    [Fact]
+    public void AMandatoryUpdateHoldsTheStartAtTheUpdatePanel()
+    {
+        var media = Path.Combine(root, "server");
+        CopyFiles(GameServer.Server.DefaultDataDir, media, "updateType=\"None\"", "updateType=\"Mandatory\"");
+        StartServer(media);
+        var log = RunHost("device-0001", "panel UpdateAppPanel");
+        Assert.Contains("panel UpdateAppPanel", log);
         Assert.DoesNotContain("panel MenuPanel", log);
     }
 }
