@@ -13,7 +13,6 @@ public class BetterList<T> : IEnumerable<T>
 	public T this[int i]
 	{
 		get { return buffer[i]; }
-		set { buffer[i] = value; }
 	}
 
 	public void Add(T item)
@@ -53,13 +52,6 @@ public class BetterList<T> : IEnumerable<T>
 	{
 		if (buffer != null) Array.Clear(buffer, 0, buffer.Length);
 		size = 0;
-	}
-
-	public T[] ToArray()
-	{
-		T[] result = new T[size];
-		if (size > 0) Array.Copy(buffer, result, size);
-		return result;
 	}
 
 	public void Sort(CompareFunc comparer)

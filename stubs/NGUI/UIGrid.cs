@@ -6,7 +6,7 @@ using UnityEngine;
 
 public class UIGrid : UIWidgetContainer
 {
-	public enum Arrangement { Horizontal, Vertical }
+	public enum Arrangement { Horizontal }
 	public enum Sorting { None, Alphabetic, Horizontal, Vertical, Custom }
 
 	public Arrangement arrangement = Arrangement.Horizontal;

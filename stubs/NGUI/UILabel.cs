@@ -3,8 +3,8 @@ using UnityEngine;
 
 public class UILabel : UIWidget
 {
-	public enum Effect { None, Shadow, Outline, Outline8 }
-	public enum Overflow { ShrinkContent, ClampContent, ResizeFreely, ResizeHeight }
+	public enum Effect { None, Shadow }
+	public enum Overflow { ShrinkContent, ResizeFreely, ResizeHeight }
 
 	public Effect effectStyle = Effect.None;
 	public Color effectColor = Color.black;

@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class UIRoot : MonoBehaviour
 {
-	public enum Scaling { Flexible, Constrained, ConstrainedOnMobiles }
+	public enum Scaling { Flexible, ConstrainedOnMobiles }
 
 	public Scaling scalingStyle = Scaling.Flexible;
 	public int manualHeight = 720;

@@ -24,17 +24,6 @@ public class UITweener : MonoBehaviour
 	bool mStarted;
 	float mDelayLeft;
 
-	public float tweenFactor
-	{
-		get { return mFactor; }
-		set { mFactor = Mathf.Clamp01(value); }
-	}
-
-	public AnimationOrTween.Direction direction
-	{
-		get { return mSign < 0f ? AnimationOrTween.Direction.Reverse : AnimationOrTween.Direction.Forward; }
-	}
-
 	protected virtual void Update()
 	{
 		Advance(ignoreTimeScale ? RealTime.deltaTime : Time.deltaTime);

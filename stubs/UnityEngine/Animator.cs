@@ -66,13 +66,13 @@ namespace UnityEngine
     {
         public int nameHash { get; internal set; }
         public float normalizedTime { get; internal set; }
-        public float length { get; internal set; }
-        public bool loop { get; internal set; }
+        public float length { get; }
+        public bool loop { get; }
     }
 
-    public enum AvatarTarget { Root = 0, Body = 1, LeftFoot = 2, RightFoot = 3, LeftHand = 4, RightHand = 5 }
+    public enum AvatarTarget { Root = 0, LeftFoot = 2 }
 
-    public enum AvatarIKGoal { LeftFoot = 0, RightFoot = 1, LeftHand = 2, RightHand = 3 }
+    public enum AvatarIKGoal { LeftHand = 2 }
 
     public struct MatchTargetWeightMask
     {

@@ -3,14 +3,13 @@ using System.IO;
 
 namespace UnityEngine
 {
-    public enum SystemLanguage { Chinese = 6, Dutch = 9, English = 10, French = 14, German = 15, Italian = 21, Japanese = 22, Korean = 23, Portuguese = 28, Russian = 30, Spanish = 34, Unknown = 42 }
+    public enum SystemLanguage { English = 10 }
 
     public static class Application
     {
         public delegate void LogCallback(string condition, string stackTrace, LogType type);
 
         internal static string loadedLevelNameValue = "";
-        static LogCallback registeredCallback;
 
         public static event LogCallback logMessageReceived;
 
@@ -42,13 +41,9 @@ namespace UnityEngine
             EngineHost.quitRequested = true;
         }
 
-        public static void RegisterLogCallback(LogCallback handler) { registeredCallback = handler; }
-
         internal static void RaiseLog(string condition, string stackTrace, LogType type)
         {
-            LogCallback registered = registeredCallback;
             LogCallback subscribers = logMessageReceived;
-            if (registered != null) registered(condition, stackTrace, type);
             if (subscribers != null) subscribers(condition, stackTrace, type);
         }
     }

@@ -9,7 +9,6 @@ namespace UnityEngine
         internal AsyncOperation(bool finished) { this.finished = finished; }
 
         public bool isDone { get { return finished; } }
-        public float progress { get { return finished ? 1f : 0f; } }
 
         internal void Complete() { finished = true; }
     }

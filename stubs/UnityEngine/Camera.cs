@@ -5,8 +5,6 @@ namespace UnityEngine
 {
     public class Camera : Behaviour
     {
-        float? aspectOverride;
-
         public float fieldOfView { get; set; }
         public float nearClipPlane { get; set; }
         public float farClipPlane { get; set; }
@@ -42,11 +40,7 @@ namespace UnityEngine
         public int pixelWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
         public int pixelHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
 
-        public float aspect
-        {
-            get { return aspectOverride ?? (pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f); }
-            set { aspectOverride = value; }
-        }
+        public float aspect { get { return pixelHeight > 0 ? (float)pixelWidth / pixelHeight : 1f; } }
 
         public void Render() { }
 
@@ -85,5 +79,5 @@ namespace UnityEngine
         }
     }
 
-    public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
+    public enum CameraClearFlags { Skybox = 1, Color = 2 }
 }

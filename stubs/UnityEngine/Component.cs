@@ -31,15 +31,9 @@ namespace UnityEngine
         }
 
         public T GetComponent<T>() { return Owner.GetComponent<T>(); }
-        public Component GetComponent(Type type) { return Owner.GetComponent(type); }
-        public T[] GetComponents<T>() { return Owner.GetComponents<T>(); }
         public T GetComponentInChildren<T>() { return Owner.GetComponentInChildren<T>(); }
         public T GetComponentInParent<T>() { return Owner.GetComponentInParent<T>(); }
         public T[] GetComponentsInChildren<T>() { return Owner.GetComponentsInChildren<T>(); }
         public T[] GetComponentsInChildren<T>(bool includeInactive) { return Owner.GetComponentsInChildren<T>(includeInactive); }
-        public void SendMessage(string methodName) { Owner.SendMessage(methodName); }
-        public void SendMessage(string methodName, object value) { Owner.SendMessage(methodName, value); }
-        public void SendMessage(string methodName, object value, SendMessageOptions options) { Owner.SendMessage(methodName, value, options); }
-        public void BroadcastMessage(string methodName, object value, SendMessageOptions options) { Owner.BroadcastMessage(methodName, value, options); }
     }
 }

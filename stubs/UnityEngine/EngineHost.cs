@@ -1,4 +1,4 @@
-// Stand-in for the Unity player loop: the host and the tests run frames, pause and quit through this class.
+// Stand-in for the Unity player loop: the host and the tests run frames and quit through this class.
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -11,18 +11,9 @@ namespace UnityEngine
 {
     public static class EngineHost
     {
-        internal sealed class PendingInvoke
-        {
-            internal readonly MonoBehaviour target;
-            internal readonly string methodName;
-            internal readonly float time;
-            internal PendingInvoke(MonoBehaviour target, string methodName, float time) { this.target = target; this.methodName = methodName; this.time = time; }
-        }
-
         internal static readonly List<GameObject> gameObjects = new List<GameObject>();
         internal static readonly List<MonoBehaviour> behaviours = new List<MonoBehaviour>();
         internal static readonly List<Coroutine> coroutines = new List<Coroutine>();
-        internal static readonly List<PendingInvoke> invokes = new List<PendingInvoke>();
         static readonly List<Object> destroyQueue = new List<Object>();
         static readonly Dictionary<Type, Dictionary<string, MethodInfo[]>> messageCache = new Dictionary<Type, Dictionary<string, MethodInfo[]>>();
         static string pendingLevelName;
@@ -71,7 +62,6 @@ namespace UnityEngine
             }
             foreach (Coroutine co in coroutines.ToArray())
                 if (co.Ready(false)) co.Step();
-            RunInvokes();
             foreach (MonoBehaviour mb in behaviours.ToArray())
                 if (Runnable(mb) && mb.started) Send(mb, "LateUpdate");
             foreach (Coroutine co in coroutines.ToArray())
@@ -81,12 +71,6 @@ namespace UnityEngine
             coroutines.RemoveAll(c => c.done || !Object.IsAlive(c.owner));
             behaviours.RemoveAll(b => b.destroyed);
             gameObjects.RemoveAll(g => g.destroyed);
-        }
-
-        public static void Pause(bool paused)
-        {
-            foreach (MonoBehaviour mb in behaviours.ToArray())
-                if (!mb.destroyed && mb.owner.activeInHierarchy) Send(mb, "OnApplicationPause", paused);
         }
 
         public static void Quit()
@@ -111,7 +95,6 @@ namespace UnityEngine
             gameObjects.Clear();
             behaviours.Clear();
             coroutines.Clear();
-            invokes.Clear();
             destroyQueue.Clear();
             pendingLevelName = null;
             pendingLevelOperation = null;
@@ -132,20 +115,6 @@ namespace UnityEngine
             mb.started = true;
             IEnumerator routine = Send(mb, "Start") as IEnumerator;
             if (routine != null) mb.StartCoroutine(routine);
-        }
-
-        static void RunInvokes()
-        {
-            if (invokes.Count == 0) return;
-            var due = invokes.FindAll(i => i.time <= Time.time);
-            due.Sort((a, b) => a.time.CompareTo(b.time));
-            foreach (PendingInvoke i in due)
-            {
-                if (!invokes.Remove(i) || i.target.destroyed) continue;
-                if (FindMessage(i.target.GetType(), i.methodName, null) == null)
-                    Debug.LogError("Trying to Invoke method: " + i.target.GetType().Name + "." + i.methodName + " couldn't be called.");
-                else Send(i.target, i.methodName);
-            }
         }
 
         static void LoadPendingLevel()
@@ -266,7 +235,6 @@ namespace UnityEngine
                 if (mb.enableCalled) { mb.enableCalled = false; Send(mb, "OnDisable"); }
                 if (mb.awoken && !mb.destroyed) Send(mb, "OnDestroy");
                 StopCoroutines(new HashSet<MonoBehaviour>(ReferenceEqualityComparer.Instance) { mb });
-                invokes.RemoveAll(i => ReferenceEquals(i.target, mb));
             }
             if (c.owner != null) c.owner.components.Remove(c);
             c.destroyed = true;
@@ -292,7 +260,6 @@ namespace UnityEngine
                     if (mb != null && mb.awoken && !mb.destroyed) Send(mb, "OnDestroy");
                 }
             StopCoroutines(scripts);
-            if (invokes.Count > 0) invokes.RemoveAll(i => scripts.Contains(i.target));
             Transform parent = root.transform.parentTransform;
             if (parent != null) parent.children.Remove(root.transform);
             foreach (GameObject go in all)

@@ -7,7 +7,7 @@ namespace UnityEngine
 
         static GUISkin currentSkin = new GUISkin();
 
-        public static GUISkin skin { get { return currentSkin; } set { currentSkin = value ?? new GUISkin(); } }
+        public static GUISkin skin { get { return currentSkin; } }
 
         public static Rect Window(int id, Rect clientRect, WindowFunction func, string text) { return clientRect; }
         public static void DragWindow(Rect position) { }
@@ -54,5 +54,5 @@ namespace UnityEngine
         public bool wordWrap { get; set; }
     }
 
-    public enum TextAnchor { UpperLeft = 0, UpperCenter = 1, UpperRight = 2, MiddleLeft = 3, MiddleCenter = 4, MiddleRight = 5, LowerLeft = 6, LowerCenter = 7, LowerRight = 8 }
+    public enum TextAnchor { MiddleLeft = 3 }
 }

@@ -3,7 +3,7 @@ namespace UnityEngine
 {
     public enum KeyCode
     {
-        None = 0, Escape = 27, Space = 32, Slash = 47, BackQuote = 96, Q = 113,
+        Escape = 27, Space = 32, Slash = 47, BackQuote = 96, Q = 113,
         RightArrow = 275, LeftArrow = 276, Home = 278, RightShift = 303, LeftShift = 304
     }
 }

@@ -9,7 +9,6 @@ namespace UnityEngine
     public sealed class LightmapData
     {
         public Texture2D lightmapFar { get; set; }
-        public Texture2D lightmapNear { get; set; }
     }
 
     public static class LightmapSettings
@@ -20,5 +19,5 @@ namespace UnityEngine
         static LightmapSettings() { lightmaps = new LightmapData[0]; }
     }
 
-    public enum LightmapsMode { Single = 0, Dual = 1, Directional = 2 }
+    public enum LightmapsMode { Single = 0 }
 }

@@ -9,8 +9,6 @@ namespace UnityEngine
 
         Material() { renderQueue = 2000; }
 
-        public Material(Shader shader) : this() { this.shader = shader; }
-
         public Material(Material source) : this()
         {
             name = source.name;

@@ -1,13 +1,13 @@
-// Stand-in for the Unity engine's Mesh and MeshFilter: no geometry; the bounds and the mesh reference are kept.
+// Stand-in for the Unity engine's Mesh and MeshFilter: no geometry; nothing sets the bounds or the mesh, so they stay empty.
 namespace UnityEngine
 {
     public sealed class Mesh : Object
     {
-        public Bounds bounds { get; set; }
+        public Bounds bounds { get; }
     }
 
     public sealed class MeshFilter : Component
     {
-        public Mesh sharedMesh { get; set; }
+        public Mesh sharedMesh { get; }
     }
 }

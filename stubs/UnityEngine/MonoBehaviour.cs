@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's MonoBehaviour: scripted component with life-cycle messages, coroutines and invokes.
+// Stand-in for the Unity engine's MonoBehaviour: scripted component with life-cycle messages and coroutines.
 using System.Collections;
 using System.Reflection;
 
@@ -42,12 +42,6 @@ namespace UnityEngine
 
         public void StopCoroutine(Coroutine routine) { if (routine != null && ReferenceEquals(routine.owner, this)) routine.Stop(); }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine co in EngineHost.coroutines.ToArray())
-                if (ReferenceEquals(co.owner, this) && co.routine == routine) co.Stop();
-        }
-
         public void StopCoroutine(string methodName)
         {
             foreach (Coroutine co in EngineHost.coroutines.ToArray())
@@ -59,13 +53,5 @@ namespace UnityEngine
             foreach (Coroutine co in EngineHost.coroutines.ToArray())
                 if (ReferenceEquals(co.owner, this)) co.Stop();
         }
-
-        public void Invoke(string methodName, float time) { EngineHost.invokes.Add(new EngineHost.PendingInvoke(this, methodName, Time.time + time)); }
-
-        public void CancelInvoke() { EngineHost.invokes.RemoveAll(i => ReferenceEquals(i.target, this)); }
-
-        public void CancelInvoke(string methodName) { EngineHost.invokes.RemoveAll(i => ReferenceEquals(i.target, this) && i.methodName == methodName); }
-
-        public bool IsInvoking(string methodName) { return EngineHost.invokes.Exists(i => ReferenceEquals(i.target, this) && i.methodName == methodName); }
     }
 }

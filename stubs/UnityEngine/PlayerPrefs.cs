@@ -83,11 +83,5 @@ namespace UnityEngine
         {
             if (Entries.Remove(key)) Save();
         }
-
-        public static void DeleteAll()
-        {
-            Entries.Clear();
-            Save();
-        }
     }
 }

@@ -13,5 +13,5 @@ namespace UnityEngine
         }
     }
 
-    public enum BlendWeights { OneBone = 1, TwoBones = 2, FourBones = 4 }
+    public enum BlendWeights { TwoBones = 2 }
 }

@@ -80,7 +80,6 @@ namespace UnityEngine
                 }
                 return new Vector3(Wrap(ex), Wrap(ey), Wrap(ez));
             }
-            set { this = Euler(value.x, value.y, value.z); }
         }
 
         static float Wrap(float angle)

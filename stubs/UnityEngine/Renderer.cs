@@ -28,7 +28,6 @@ namespace UnityEngine
                 }
                 return (Material[])shared.Clone();
             }
-            set { shared = value == null ? new Material[0] : (Material[])value.Clone(); instanced = true; }
         }
     }
 

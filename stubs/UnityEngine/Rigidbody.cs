@@ -9,5 +9,5 @@ namespace UnityEngine
         public RigidbodyInterpolation interpolation { get; set; }
     }
 
-    public enum RigidbodyInterpolation { None = 0, Interpolate = 1, Extrapolate = 2 }
+    public enum RigidbodyInterpolation { None = 0, Interpolate = 1 }
 }

@@ -1,7 +1,7 @@
 // Stand-in for the Unity engine's SystemInfo: facts about the (Android) device.
 namespace UnityEngine
 {
-    public enum DeviceType { Unknown = 0, Handheld = 1, Console = 2, Desktop = 3 }
+    public enum DeviceType { Handheld = 1 }
 
     public static class SystemInfo
     {

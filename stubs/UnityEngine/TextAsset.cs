@@ -10,8 +10,6 @@ namespace UnityEngine
         public TextAsset() : this(new byte[0]) { }
         internal TextAsset(byte[] content) { this.content = content; }
 
-        public byte[] bytes { get { return (byte[])content.Clone(); } }
-
         public string text
         {
             get

@@ -6,8 +6,8 @@ namespace UnityEngine
         TouchScreenKeyboard(string text) { this.text = text; }
 
         public string text { get; set; }
-        public bool done { get; private set; }
-        public bool wasCanceled { get; private set; }
+        public bool done { get; }
+        public bool wasCanceled { get; }
 
         public static TouchScreenKeyboard Open(string text, TouchScreenKeyboardType keyboardType, bool autocorrection, bool multiline, bool secure, bool alert, string textPlaceholder)
         {
@@ -15,5 +15,5 @@ namespace UnityEngine
         }
     }
 
-    public enum TouchScreenKeyboardType { Default = 0, ASCIICapable = 1, NumbersAndPunctuation = 2, URL = 3, NumberPad = 4, PhonePad = 5, NamePhonePad = 6, EmailAddress = 7 }
+    public enum TouchScreenKeyboardType { Default = 0 }
 }
