@@ -38,14 +38,23 @@ namespace Host
                 foreach (var label in panel.GetComponentsInChildren<UILabel>())
                     if (!string.IsNullOrEmpty(label.text)) text.AppendLine("  label " + label.name + ": " + label.text);
                 foreach (var button in panel.GetComponentsInChildren<UIButton>())
-                    text.AppendLine("  button " + button.name + (button.isEnabled ? "" : " (disabled)"));
+                    text.AppendLine("  button " + PathBelow(panel.transform, button.transform) + (button.isEnabled ? "" : " (disabled)"));
             }
             return text.Length == 0 ? "no panel" : text.ToString().TrimEnd();
         }
 
+        /// <summary>The object's name, led by its parents' names up to (not including) the panel when it is nested.</summary>
+        static string PathBelow(Transform panel, Transform target)
+        {
+            string path = target.name;
+            for (var t = target.parent; t != null && t != panel; t = t.parent) path = t.name + "/" + path;
+            return path;
+        }
+
+        /// <summary>An active object by name, or by the end of its path ("back/button") where names repeat.</summary>
         static GameObject Find(string name, bool clickable)
         {
-            var found = EngineHost.AllObjects().Where(go => go.activeInHierarchy && go.name == name);
+            var found = EngineHost.AllObjects().Where(go => go.activeInHierarchy && ("/" + PathBelow(null, go.transform)).EndsWith("/" + name));
             if (clickable)
                 return found.OrderBy(go => go.GetComponent<UIButton>() != null || go.GetComponent<UIEventListener>() != null || go.GetComponent<UIInput>() != null ? 0 : 1).FirstOrDefault();
             return found.FirstOrDefault();
