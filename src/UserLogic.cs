@@ -119,8 +119,8 @@ public static class UserLogic
     }
 
     /// <summary>
-    /// This relies on the enum's declared order. Every value from Training through
-    /// BoostCardStrength inclusive is treated as a skill buff, so adding values inside that range
+    /// This relies on the enum's declared order. Every value from SkillGameBuff through
+    /// SkillUpgradeTargetBuff inclusive is treated as a skill buff, so adding values inside that range
     /// changes what a reset removes.
     /// </summary>
     private static bool NeedsToBeRemoved(BuffResult bResult)
