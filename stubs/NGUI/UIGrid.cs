@@ -15,21 +15,14 @@ public class UIGrid : UIWidgetContainer
 	public int maxPerLine;
 	public float cellWidth = 200f;
 	public float cellHeight = 200f;
-	public bool hideInactive = true;
 	public Comparison<Transform> onCustomSort;
 
 	protected virtual void Start() { Reposition(); }
 
-	/// <summary>The children to lay out (active ones only when hideInactive), in layout order.</summary>
+	/// <summary>The children to lay out (the active ones), in layout order.</summary>
 	public List<Transform> GetChildList()
 	{
-		List<Transform> list = new List<Transform>();
-		Transform t = transform;
-		for (int i = 0; i < t.childCount; ++i)
-		{
-			Transform child = t.GetChild(i);
-			if (!hideInactive || (child.gameObject != null && child.gameObject.activeSelf)) list.Add(child);
-		}
+		List<Transform> list = ActiveChildren();
 		Comparison<Transform> compare = null;
 		switch (sorting)
 		{

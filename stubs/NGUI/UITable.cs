@@ -7,20 +7,12 @@ public class UITable : UIWidgetContainer
 	/// <summary>Children per row; 0 puts them all in one row.</summary>
 	public int columns;
 	public Vector2 padding = Vector2.zero;
-	public bool hideInactive = true;
 
 	protected virtual void Start() { Reposition(); }
 
 	public List<Transform> GetChildList()
 	{
-		List<Transform> list = new List<Transform>();
-		Transform t = transform;
-		for (int i = 0; i < t.childCount; ++i)
-		{
-			Transform child = t.GetChild(i);
-			if (!hideInactive || (child.gameObject != null && child.gameObject.activeSelf)) list.Add(child);
-		}
-		return list;
+		return ActiveChildren();
 	}
 
 	/// <summary>Each column is as wide as its widest child and each row as tall as its tallest; children sit at their cell's top left.</summary>
