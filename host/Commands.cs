@@ -21,11 +21,17 @@ namespace Host
                 case "type":
                     if (parts.Length < 2) break;
                     return Type(Find(parts[1], true), parts.Length > 2 ? parts[2] : "");
+                case "slide":
+                    if (parts.Length < 3) break;
+                    return Slide(Find(parts[1], true), parts[2]);
+                case "touch":
+                    if (parts.Length < 2) break;
+                    return Touch(parts[1], parts.Length > 2 ? parts[2] : "");
                 case "send":
                     if (parts.Length < 3) break;
                     return Send(Find(parts[1], false), parts[2]);
             }
-            return "commands: screen | click NAME | type NAME TEXT | send NAME METHOD | quit";
+            return "commands: screen | click NAME | type NAME TEXT | slide NAME VALUE | touch down NAME X Y | touch move X Y [SECONDS] | touch up | send NAME METHOD | quit";
         }
 
         /// <summary>The active panels, each with its labels and buttons.</summary>
@@ -34,11 +40,22 @@ namespace Host
             var text = new StringBuilder();
             foreach (BasePanel panel in UnityEngine.Object.FindObjectsOfType(typeof(BasePanel)))
             {
+                if (panel.gameObject.GetComponents<UIPanel>().Any(p => p.alpha == 0f)) continue;
                 text.AppendLine("panel " + panel.name);
+                var inputs = panel.GetComponentsInChildren<UIInput>();
                 foreach (var label in panel.GetComponentsInChildren<UILabel>())
-                    if (!string.IsNullOrEmpty(label.text)) text.AppendLine("  label " + label.name + ": " + label.text);
+                    if (!string.IsNullOrEmpty(label.text) && !inputs.Any(i => i.label == label)) text.AppendLine("  label " + label.name + ": " + label.text);
+                foreach (var input in inputs)
+                    text.AppendLine("  input " + PathBelow(panel.transform, input.transform) + ": " + input.value);
+                foreach (var toggle in panel.GetComponentsInChildren<UIToggle>())
+                    text.AppendLine("  toggle " + PathBelow(panel.transform, toggle.transform) + ": " + (toggle.value ? "on" : "off"));
+                foreach (var slider in panel.GetComponentsInChildren<UISlider>())
+                    text.AppendLine("  slider " + PathBelow(panel.transform, slider.transform) + ": " + slider.value.ToString("0.00"));
                 foreach (var button in panel.GetComponentsInChildren<UIButton>())
                     text.AppendLine("  button " + PathBelow(panel.transform, button.transform) + (button.isEnabled ? "" : " (disabled)"));
+                foreach (var area in panel.GetComponentsInChildren<UIEventListener>())
+                    if (area.gameObject.GetComponents<UIButton>().Length == 0 && (area.onClick != null || area.onPress != null))
+                        text.AppendLine("  area " + PathBelow(panel.transform, area.transform));
             }
             return text.Length == 0 ? "no panel" : text.ToString().TrimEnd();
         }
@@ -51,12 +68,15 @@ namespace Host
             return path;
         }
 
-        /// <summary>An active object by name, or by the end of its path ("back/button") where names repeat.</summary>
+        /// <summary>
+        /// An active object by name, or by the end of its path ("back/button") where names repeat; of two alike,
+        /// the one made last (on top).
+        /// </summary>
         static GameObject Find(string name, bool clickable)
         {
-            var found = EngineHost.AllObjects().Where(go => go.activeInHierarchy && ("/" + PathBelow(null, go.transform)).EndsWith("/" + name));
+            var found = EngineHost.AllObjects().Reverse().Where(go => go.activeInHierarchy && ("/" + PathBelow(null, go.transform)).EndsWith("/" + name));
             if (clickable)
-                return found.OrderBy(go => go.GetComponent<UIButton>() != null || go.GetComponent<UIEventListener>() != null || go.GetComponent<UIInput>() != null ? 0 : 1).FirstOrDefault();
+                return found.OrderBy(go => go.GetComponents<UIButton>().Length + go.GetComponents<UIEventListener>().Length + go.GetComponents<UIInput>().Length > 0 ? 0 : 1).FirstOrDefault();
             return found.FirstOrDefault();
         }
 
@@ -67,9 +87,72 @@ namespace Host
             return "clicked " + target.name;
         }
 
+        /// <summary>
+        /// A finger on the screen: "down NAME X Y" puts it down on the named object (the host's stand-in for
+        /// NGUI's raycast) at screen point X Y, "move X Y" drags it there, "up" lifts it.
+        /// </summary>
+        static string Touch(string phase, string rest)
+        {
+            var args = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
+            var position = UICamera.GetTouch(0, false) == null ? Vector2.zero : UICamera.GetTouch(0, false).pos;
+            float x, y;
+            int at = phase == "down" ? 1 : 0;
+            if (args.Length >= at + 2 && float.TryParse(args[at], out x) && float.TryParse(args[at + 1], out y)) position = new Vector2(x, y);
+            switch (phase)
+            {
+                case "down":
+                    var target = args.Length > 0 ? Find(args[0], true) : null;
+                    if (target == null) return "not found";
+                    UICamera.hoveredObject = target;
+                    EngineHost.Touch(0, TouchPhase.Began, position);
+                    return "touch down on " + target.name;
+                case "move":
+                    float seconds;
+                    glideFrom = position;
+                    if (args.Length >= 3 && float.TryParse(args[2], out seconds) && seconds > 0f)
+                    {
+                        glideFrom = UICamera.GetTouch(0, false) == null ? position : UICamera.GetTouch(0, false).pos;
+                        glideTo = position;
+                        glideStart = Time.realtimeSinceStartup;
+                        glideSeconds = seconds;
+                        return "touch moving";
+                    }
+                    EngineHost.Touch(0, TouchPhase.Moved, position);
+                    return "touch moved";
+                case "up":
+                    glideSeconds = 0f;
+                    EngineHost.Touch(0, TouchPhase.Ended, position);
+                    return "touch up";
+            }
+            return "touch down NAME X Y | touch move X Y [SECONDS] | touch up";
+        }
+
+        static Vector2 glideFrom, glideTo;
+        static float glideStart, glideSeconds;
+
+        /// <summary>Before each frame: a finger gliding ("touch move X Y SECONDS") moves on a step.</summary>
+        public static void BeforeFrame()
+        {
+            if (glideSeconds <= 0f) return;
+            float t = Mathf.Clamp01((Time.realtimeSinceStartup - glideStart) / glideSeconds);
+            EngineHost.Touch(0, TouchPhase.Moved, Vector2.Lerp(glideFrom, glideTo, t));
+            if (t >= 1f) glideSeconds = 0f;
+        }
+
+        /// <summary>Drags a slider to a value (0 to 1); NGUI reports the end of the drag.</summary>
+        static string Slide(GameObject target, string value)
+        {
+            var slider = target == null ? null : target.GetComponents<UISlider>().FirstOrDefault();
+            float v;
+            if (slider == null || !float.TryParse(value, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out v)) return "no slider";
+            slider.value = v;
+            if (slider.onDragFinished != null) slider.onDragFinished();
+            return "slid " + target.name + " to " + slider.value.ToString("0.00");
+        }
+
         static string Type(GameObject target, string text)
         {
-            var input = target == null ? null : target.GetComponent<UIInput>();
+            var input = target == null ? null : target.GetComponents<UIInput>().FirstOrDefault();
             if (input == null) return "no input";
             input.value = text;
             return "typed into " + target.name;

@@ -40,6 +40,7 @@ namespace Host
                     if (command.Trim() == "quit") { EngineHost.Quit(); return 0; }
                     Console.WriteLine(Commands.Run(command));
                 }
+                Commands.BeforeFrame();
                 double now = clock.Elapsed.TotalSeconds;
                 EngineHost.Frame((float)(now - last));
                 last = now;

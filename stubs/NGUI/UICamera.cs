@@ -1,4 +1,5 @@
-// Stand-in for NGUI's UICamera: the UI event system; delivers UI messages to objects and keeps the current touch.
+// Stand-in for NGUI's UICamera: the UI event system; delivers UI messages to objects and turns Input's touches into
+// press, drag and click messages. With no layout to raycast, the object under a finger is the one the host names.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -10,7 +11,14 @@ public class UICamera : MonoBehaviour
 		public Vector2 totalDelta;
 		public float pressTime;
 		public bool dragStarted;
+		public GameObject pressed;
 	}
+
+	/// <summary>Distance in pixels a touch moves before it counts as a drag.</summary>
+	public float touchDragThreshold = 40f;
+
+	/// <summary>The object under the finger that goes down next (set by the host in place of a raycast).</summary>
+	public static GameObject hoveredObject;
 
 	public static MouseOrTouch currentTouch;
 	public static int currentTouchID = -100;
@@ -51,5 +59,45 @@ public class UICamera : MonoBehaviour
 			currentTouch = null;
 			currentTouchID = previousId;
 		}
+	}
+
+	void Update()
+	{
+		foreach (Touch t in Input.touches)
+		{
+			if (t.phase == TouchPhase.Stationary) continue;
+			currentTouchID = t.fingerId;
+			currentTouch = GetTouch(t.fingerId, true);
+			try { ProcessTouch(t); }
+			finally
+			{
+				currentTouch = null;
+				currentTouchID = -100;
+			}
+		}
+	}
+
+	void ProcessTouch(Touch t)
+	{
+		MouseOrTouch touch = currentTouch;
+		if (t.phase == TouchPhase.Began)
+		{
+			touch.pos = t.position;
+			touch.totalDelta = Vector2.zero;
+			touch.dragStarted = false;
+			touch.pressTime = RealTime.time;
+			touch.pressed = hoveredObject;
+			Notify(touch.pressed, "OnPress", true);
+			return;
+		}
+		Vector2 delta = t.position - touch.pos;
+		touch.pos = t.position;
+		touch.totalDelta += delta;
+		if (!touch.dragStarted && touch.totalDelta.magnitude > touchDragThreshold) touch.dragStarted = true;
+		if (touch.dragStarted && delta.magnitude > 0f) Notify(touch.pressed, "OnDrag", delta);
+		if (t.phase == TouchPhase.Moved) return;
+		Notify(touch.pressed, "OnPress", false);
+		if (t.phase == TouchPhase.Ended && !touch.dragStarted) Notify(touch.pressed, "OnClick", null);
+		mTouches.Remove(t.fingerId);
 	}
 }

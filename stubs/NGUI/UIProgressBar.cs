@@ -22,7 +22,7 @@ public class UIProgressBar : UIWidgetContainer
 		set
 		{
 			float v = Mathf.Clamp01(value);
-			if (numberOfSteps > 1) v = Mathf.RoundToInt(v * (numberOfSteps - 1)) / (numberOfSteps - 1);
+			if (numberOfSteps > 1) v = Mathf.RoundToInt(v * (numberOfSteps - 1)) / (float)(numberOfSteps - 1);
 			if (v == mValue) return;
 			mValue = v;
 			UIProgressBar previous = current;

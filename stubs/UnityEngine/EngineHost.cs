@@ -73,6 +73,12 @@ namespace UnityEngine
             gameObjects.RemoveAll(g => g.destroyed);
         }
 
+        /// <summary>A finger's press, move or release at a screen point, seen by Input from the next frame on.</summary>
+        public static void Touch(int fingerId, TouchPhase phase, Vector2 position)
+        {
+            Input.Deliver(fingerId, phase, position);
+        }
+
         public static void Quit()
         {
             foreach (MonoBehaviour mb in behaviours.ToArray())
@@ -103,6 +109,7 @@ namespace UnityEngine
             Application.loadedLevelNameValue = "";
             Resources.ClearCache();
             PlayerPrefs.Reload();
+            Input.Clear();
         }
 
         static bool Runnable(MonoBehaviour mb)

@@ -14,6 +14,8 @@ namespace UnityEngine
         internal bool isAsset;
         // A blank placeholder stands for prefab content that isn't shipped: asked for a component it lacks, it grows a blank one.
         internal bool isBlank;
+        // The view of the prefab this object is the root of (see View), copied to its clones.
+        internal View view;
         readonly Transform ownTransform;
 
         public GameObject() : this("New Game Object") { }

@@ -101,6 +101,7 @@ namespace UnityEngine
             go.layer = source.layer;
             go.activeSelfValue = source.activeSelf;
             go.isBlank = source.isBlank;
+            go.view = source.view;
             map[source] = go;
             map[source.transform] = go.transform;
             Transform t = go.transform;

@@ -10,6 +10,7 @@ namespace UnityEngine
     public static class Resources
     {
         const int PlaceholderDepth = 3;
+        const int SerializedDepth = 7;
         static readonly Dictionary<string, Object> cache = new Dictionary<string, Object>();
 
         public static Object Load(string path) { return Load(path, typeof(Object)); }
@@ -40,7 +41,7 @@ namespace UnityEngine
                 GameObject template;
                 if (!cache.TryGetValue("prefab|" + key, out asset) || !Object.IsAlive(asset))
                 {
-                    asset = template = Template(name);
+                    asset = template = Template(name, path);
                     cache["prefab|" + key] = template;
                 }
                 else template = (GameObject)asset;
@@ -50,6 +51,8 @@ namespace UnityEngine
             string otherKey = type.FullName + "|" + key;
             if (cache.TryGetValue(otherKey, out asset) && Object.IsAlive(asset)) return asset;
             asset = Placeholder(type, name);
+            View view = asset == null ? null : View.For(path.Replace('\\', '/').Trim('/'));
+            if (view != null) view.ApplyTo(asset);
             if (asset != null) cache[otherKey] = asset;
             return asset;
         }
@@ -82,7 +85,7 @@ namespace UnityEngine
             return blank;
         }
 
-        internal static void ClearCache() { cache.Clear(); }
+        internal static void ClearCache() { cache.Clear(); View.ClearCache(); }
 
         internal static void Forget(GameObject root)
         {
@@ -91,11 +94,13 @@ namespace UnityEngine
                 if (ReferenceEquals(cache[key], root)) cache.Remove(key);
         }
 
-        static GameObject Template(string name)
+        static GameObject Template(string name, string path = null)
         {
             var go = new GameObject(name);
             go.isAsset = true;
             go.isBlank = true;
+            View view = path == null ? null : View.For(path.Replace('\\', '/').Trim('/'));
+            if (view != null) view.Build(go);
             return go;
         }
 
@@ -115,39 +120,64 @@ namespace UnityEngine
 
         static void FillFields(Component c, int depth, List<Component> chain)
         {
-            for (Type t = c.GetType(); t != null && !Object.IsEngineCoreType(t); t = t.BaseType)
+            View.Place place = View.Place.Of(c.gameObject);
+            place.Apply(c, "");
+            FillObject(c, c.GetType(), c.gameObject, place, "", 0, depth, chain);
+        }
+
+        // Like Unity's deserialization of a blank prefab: every serialized field the view doesn't name holds a blank
+        // object (a child named after the field), an empty array or list, "" for text, or an instance of its
+        // [Serializable] class filled in turn.
+        static void FillObject(object target, Type type, GameObject owner, View.Place place, string prefix, int nesting, int depth, List<Component> chain)
+        {
+            for (Type t = type; t != null && t != typeof(object) && !Object.IsEngineCoreType(t); t = t.BaseType)
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || f.IsInitOnly || (!f.IsPublic && !IsMarkedSerialized(f))) continue;
+                    if (f.IsNotSerialized || f.IsInitOnly || (!f.IsPublic && !IsMarkedSerialized(f)) || place.Has(prefix + f.Name)) continue;
                     Type ft = f.FieldType;
-                    object current = f.GetValue(c);
+                    object current = f.GetValue(target);
                     if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
                     {
                         if (Object.IsAlive(current as Object) || ft.IsAbstract) continue;
                         Component ancestor = chain.Find(a => a.GetType() == ft);
-                        if (ancestor != null) { f.SetValue(c, ancestor); continue; }
-                        var child = new GameObject(f.Name);
-                        child.isBlank = true;
-                        child.transform.Attach(c.transform);
-                        if (ft == typeof(GameObject)) { f.SetValue(c, child); continue; }
-                        if (ft == typeof(Transform)) { f.SetValue(c, child.transform); continue; }
-                        Component value = child.AddComponent(ft, false);
-                        f.SetValue(c, value);
+                        if (ancestor != null) { f.SetValue(target, ancestor); continue; }
+                        GameObject child = View.ObjectAt(owner, prefix.Replace('.', '/') + f.Name);
+                        if (ft == typeof(GameObject)) { f.SetValue(target, child); continue; }
+                        if (ft == typeof(Transform)) { f.SetValue(target, child.transform); continue; }
+                        Component value = child.components.Find(x => !x.destroyed && ft.IsInstanceOfType(x));
+                        if (value != null) { f.SetValue(target, value); continue; }
+                        value = child.AddComponent(ft, false);
+                        f.SetValue(target, value);
                         if (depth < PlaceholderDepth)
                         {
                             chain.Add(value);
-                            FillFields(value, depth + 1, chain);
+                            View.Place childPlace = View.Place.Of(child);
+                            childPlace.Apply(value, "");
+                            FillObject(value, value.GetType(), child, childPlace, "", 0, depth + 1, chain);
                             chain.RemoveAt(chain.Count - 1);
                         }
                         child.Wake(value);
                     }
-                    else if (current == null && ft.IsArray && IsObjectType(ft.GetElementType()))
-                        f.SetValue(c, Array.CreateInstance(ft.GetElementType(), 0));
-                    else if (current == null && ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>) && IsObjectType(ft.GetGenericArguments()[0]))
-                        f.SetValue(c, Activator.CreateInstance(ft));
+                    else if (current == null && ft == typeof(string)) f.SetValue(target, "");
+                    else if (current == null && ft.IsArray) f.SetValue(target, Array.CreateInstance(ft.GetElementType(), 0));
+                    else if (current == null && ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) f.SetValue(target, Activator.CreateInstance(ft));
+                    else if (IsSerializableClass(ft) && nesting < SerializedDepth)
+                    {
+                        object value = current ?? Object.CreateBlank(ft);
+                        string inner = prefix + f.Name + ".";
+                        place.Apply(value, inner);
+                        FillObject(value, ft, owner, place, inner, nesting + 1, depth, chain);
+                        f.SetValue(target, value);
+                    }
                 }
             }
+        }
+
+        static bool IsSerializableClass(Type t)
+        {
+            return t.IsClass && !t.IsAbstract && !t.IsGenericType && t.IsDefined(typeof(SerializableAttribute), false)
+                && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t) && !t.Assembly.GetName().Name.StartsWith("System");
         }
 
         static bool IsObjectType(Type t) { return typeof(Object).IsAssignableFrom(t); }
@@ -159,7 +189,7 @@ namespace UnityEngine
             return false;
         }
 
-        static string FindFile(string path)
+        internal static string FindFile(string path, string extension = null)
         {
             string dir = EngineHost.resourcesPath;
             if (string.IsNullOrEmpty(dir) || !Directory.Exists(dir)) return null;
@@ -170,6 +200,7 @@ namespace UnityEngine
                 dir = Match(Directory.GetDirectories(dir), parts[i], false);
                 if (dir == null) return null;
             }
+            if (extension != null) return Match(Directory.GetFiles(dir), parts[parts.Length - 1] + extension, false);
             return Match(Directory.GetFiles(dir), parts[parts.Length - 1], true);
         }
 
@@ -179,7 +210,7 @@ namespace UnityEngine
             Array.Sort(entries, StringComparer.Ordinal);
             foreach (string entry in entries)
             {
-                if (withoutExtension && entry.EndsWith(".meta", StringComparison.OrdinalIgnoreCase)) continue;
+                if (withoutExtension && (entry.EndsWith(".meta", StringComparison.OrdinalIgnoreCase) || entry.EndsWith(".view", StringComparison.OrdinalIgnoreCase))) continue;
                 string entryName = withoutExtension ? Path.GetFileNameWithoutExtension(entry) : Path.GetFileName(entry);
                 if (entryName == name) return entry;
                 if (loose == null && string.Equals(entryName, name, StringComparison.OrdinalIgnoreCase)) loose = entry;

@@ -33,7 +33,9 @@ namespace UnityEngine
         public Color32[] GetPixels32()
         {
             if (!readable) throw new InvalidOperationException("Texture '" + name + "' is not readable.");
-            return (Color32[])pixels.Clone();
+            var copy = new Color32[width * height];
+            Array.Copy(pixels, copy, Math.Min(pixels.Length, copy.Length));
+            return copy;
         }
 
         public void SetPixels32(Color32[] colors)
