@@ -46,6 +46,7 @@ namespace GameServer
 
             open["authenticateDevice"] = AuthenticateDevice;
             open["authenticateEmail"] = AuthenticateEmail;
+            open["authenticatePlayGamesServices"] = AuthenticatePlayGamesServices;
             open["s/getRegistrationData"] = GetRegistrationData;
             open["register"] = Register;
             open["getSession"] = GetSession;
@@ -56,6 +57,9 @@ namespace GameServer
             withSession["updateStoryProgress"] = UpdateStoryProgress;
             withSession["updateStoryProgressValues"] = UpdateStoryProgressValues;
             withSession["addDeviceToken"] = AddDeviceToken;
+            withSession["bindEmail"] = BindEmail;
+            withSession["grantLoyaltyBonus"] = GrantLoyaltyBonus;
+            withSession["bindPlayGamesServices"] = BindPlayGamesServices;
         }
 
         /// <summary>Answers one API call (method as it follows /rpc/) with the JSON envelope.</summary>
@@ -113,6 +117,16 @@ namespace GameServer
             return users.FirstOrDefault(u => u["devices"].Any(d => (string)d == did));
         }
 
+        JObject FindByEmail(string email)
+        {
+            return email.Length == 0 ? null : users.FirstOrDefault(u => string.Equals((string)u["user"]["email"], email, StringComparison.OrdinalIgnoreCase));
+        }
+
+        JObject FindByPlayGames(string identifier)
+        {
+            return identifier.Length == 0 ? null : users.FirstOrDefault(u => (string)u["user"]["playGamesServicesIdentifier"] == identifier);
+        }
+
         void BindDevice(JObject user, string did)
         {
             if (string.IsNullOrEmpty(did)) return;
@@ -130,10 +144,16 @@ namespace GameServer
 
         JToken AuthenticateEmail(JObject none, JObject args)
         {
-            string email = Text(args, "email");
-            JObject user = users.FirstOrDefault(u => string.Equals((string)u["user"]["email"], email, StringComparison.OrdinalIgnoreCase)
-                && email.Length > 0 && (string)u["pass"] == Text(args, "pass"));
-            if (user == null) throw new ApiError(1007, "EmailPassAuthFailed", "email or password is wrong");
+            JObject user = FindByEmail(Text(args, "email"));
+            if (user == null || (string)user["pass"] != Text(args, "pass")) throw new ApiError(1007, "EmailPassAuthFailed", "email or password is wrong");
+            BindDevice(user, Text(args, "did"));
+            return new JObject { { "uid", user["user"]["userGuid"] } };
+        }
+
+        JToken AuthenticatePlayGamesServices(JObject none, JObject args)
+        {
+            JObject user = FindByPlayGames(Text(args, "identifier"));
+            if (user == null) throw new ApiError(1102, "PlayGamesServicesAuthFailed", "unknown play games identifier");
             BindDevice(user, Text(args, "did"));
             return new JObject { { "uid", user["user"]["userGuid"] } };
         }
@@ -287,9 +307,9 @@ namespace GameServer
         {
             JObject r = new JObject();
             foreach (JProperty p in defs.Properties()) r[p.Name] = p.Value.DeepClone();
-            foreach (string key in new[] { "user", "balance", "team", "roster", "pitcherSlots", "teamLogos", "trainingCards", "achievementsProgress", "vipStatus" })
+            r["user"] = UserResult(user);
+            foreach (string key in new[] { "balance", "team", "roster", "pitcherSlots", "teamLogos", "trainingCards", "achievementsProgress", "vipStatus" })
                 r[key] = user[key].DeepClone();
-            if (user["created"] != null) r["user"]["createdOnDelta"] = (long)user["created"] - Now();
             DateTime tomorrow = DateTime.UtcNow.Date.AddDays(1);
             r["progressGoal"] = ProgressGoal(user);
             r["loginBonus"] = new JObject { { "eligible", false }, { "rewardIndex", 0 }, { "nextEligible", tomorrow.ToString("yyyy-MM-ddTHH:mm:ssZ") } };
@@ -310,6 +330,14 @@ namespace GameServer
             r["friendCollectAvailable"] = false;
             r["clubhouseActionRequired"] = false;
             r["pendingFriendlyGames"] = 0;
+            return r;
+        }
+
+        // The user as UserResult: createdOnDelta from the creation time where one is kept.
+        JObject UserResult(JObject user)
+        {
+            JObject r = (JObject)user["user"].DeepClone();
+            if (user["created"] != null) r["createdOnDelta"] = (long)user["created"] - Now();
             return r;
         }
 
@@ -351,6 +379,57 @@ namespace GameServer
         {
             user["deviceToken"] = Text(args, "deviceToken");
             return new JObject { { "allowBatterControlCost", 0 }, { "balance", user["balance"].DeepClone() } };
+        }
+
+        // Credits a defs reward's currency items to the balance; answers the itemContainer showing them (not a pack: subContainers null).
+        JObject GrantReward(JObject user, JToken items)
+        {
+            JToken other = items.FirstOrDefault(i => (int)i["itemType"] != 1 && (int)i["itemType"] != 2);
+            if (other != null) throw new ApiError(100, "UncaughtException", "reward item type " + other["itemType"] + " is not supported");
+            JObject balance = (JObject)user["balance"];
+            foreach (JToken item in items)
+            {
+                string key = (int)item["itemType"] == 1 ? "basic" : "premium";
+                balance[key] = (long)balance[key] + (long)item["quantity"];
+            }
+            return new JObject { { "displayItems", new JArray(items.Select(i => i.DeepClone())) }, { "subContainers", null } };
+        }
+
+        // Binds email and password to a user that has none (authenticateEmail then finds it); the bind earns defs' bindEmailReward.
+        JToken BindEmail(JObject user, JObject args)
+        {
+            string email = Text(args, "email").Trim(), pass = Text(args, "pass");
+            if (!string.IsNullOrEmpty((string)user["user"]["email"])) throw new ApiError(1251, "EmailAlreadyBound", "an email is already bound to this user");
+            if (!email.Contains("@")) throw new ApiError(1081, "InvalidEmail", "invalid email");
+            if (pass.Length < 8) throw new ApiError(1082, "InvalidPassword", "password must have at least 8 characters");
+            if (FindByEmail(email) != null) throw new ApiError(1055, "EmailAlreadyRegistered", "email already registered");
+            user["user"]["email"] = email;
+            user["pass"] = pass;
+            JObject container = GrantReward(user, defs["bindEmailReward"]["items"]);
+            return new JObject { { "itemContainer", container }, { "balance", user["balance"].DeepClone() } };
+        }
+
+        // Once per user: keeps the email given and credits defs' loyaltyReward.
+        JToken GrantLoyaltyBonus(JObject user, JObject args)
+        {
+            string email = Text(args, "email").Trim();
+            if ((bool?)user["user"]["isLoyaltyRewardGranted"] == true) throw new ApiError(1086, "LoyaltyRewardAlreadyGranted", "loyalty reward already granted");
+            if (email.Length == 0) throw new ApiError(1081, "InvalidEmail", "email is required");
+            user["user"]["isLoyaltyRewardGranted"] = true;
+            user["loyaltyEmail"] = email;
+            JObject container = GrantReward(user, defs["loyaltyReward"]["items"]);
+            return new JObject { { "itemContainer", container }, { "balance", user["balance"].DeepClone() } };
+        }
+
+        // Binds a Play Games identifier to the user (authenticatePlayGamesServices then finds it); one user per identifier.
+        JToken BindPlayGamesServices(JObject user, JObject args)
+        {
+            string identifier = Text(args, "identifier");
+            if (identifier.Length == 0) throw new ApiError(102, "InvalidRequestBody", "identifier is required");
+            JObject owner = FindByPlayGames(identifier);
+            if (owner != null && owner != user) throw new ApiError(1101, "PlayGamesServicesIdentifierAlreadyRegistered", "identifier bound to another user");
+            user["user"]["playGamesServicesIdentifier"] = identifier;
+            return UserResult(user);
         }
     }
 }
