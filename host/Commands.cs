@@ -94,40 +94,38 @@ namespace Host
         static string Touch(string phase, string rest)
         {
             var args = rest.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries);
-            var position = UICamera.GetTouch(0, false) == null ? Vector2.zero : UICamera.GetTouch(0, false).pos;
-            float x, y;
+            var position = finger;
+            float x, y, seconds;
             int at = phase == "down" ? 1 : 0;
             if (args.Length >= at + 2 && float.TryParse(args[at], out x) && float.TryParse(args[at + 1], out y)) position = new Vector2(x, y);
+            glideSeconds = 0f;
             switch (phase)
             {
                 case "down":
                     var target = args.Length > 0 ? Find(args[0], true) : null;
                     if (target == null) return "not found";
                     UICamera.hoveredObject = target;
-                    EngineHost.Touch(0, TouchPhase.Began, position);
+                    EngineHost.Touch(0, TouchPhase.Began, finger = position);
                     return "touch down on " + target.name;
                 case "move":
-                    float seconds;
-                    glideFrom = position;
                     if (args.Length >= 3 && float.TryParse(args[2], out seconds) && seconds > 0f)
                     {
-                        glideFrom = UICamera.GetTouch(0, false) == null ? position : UICamera.GetTouch(0, false).pos;
+                        glideFrom = finger;
                         glideTo = position;
                         glideStart = Time.realtimeSinceStartup;
                         glideSeconds = seconds;
                         return "touch moving";
                     }
-                    EngineHost.Touch(0, TouchPhase.Moved, position);
+                    EngineHost.Touch(0, TouchPhase.Moved, finger = position);
                     return "touch moved";
                 case "up":
-                    glideSeconds = 0f;
-                    EngineHost.Touch(0, TouchPhase.Ended, position);
+                    EngineHost.Touch(0, TouchPhase.Ended, finger = position);
                     return "touch up";
             }
             return "touch down NAME X Y | touch move X Y [SECONDS] | touch up";
         }
 
-        static Vector2 glideFrom, glideTo;
+        static Vector2 finger, glideFrom, glideTo;
         static float glideStart, glideSeconds;
 
         /// <summary>Before each frame: a finger gliding ("touch move X Y SECONDS") moves on a step.</summary>
@@ -135,7 +133,7 @@ namespace Host
         {
             if (glideSeconds <= 0f) return;
             float t = Mathf.Clamp01((Time.realtimeSinceStartup - glideStart) / glideSeconds);
-            EngineHost.Touch(0, TouchPhase.Moved, Vector2.Lerp(glideFrom, glideTo, t));
+            EngineHost.Touch(0, TouchPhase.Moved, finger = Vector2.Lerp(glideFrom, glideTo, t));
             if (t >= 1f) glideSeconds = 0f;
         }
 

@@ -1,0 +1,133 @@
+using System;
+using System.Diagnostics;
+using System.IO;
+using System.Text;
+using System.Threading;
+using UnityEngine;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>
+/// A game server stand-in on a free port with a copy of the shipped Resources pointed at it, and a data folder.
+/// The game's static set-up runs once per process, so one test boots it in-process; the others run the host program.
+/// </summary>
+public sealed class TestGame : IDisposable
+{
+    public readonly string root = Path.Combine(Path.GetTempPath(), "game-tests-" + Guid.NewGuid().ToString("N"));
+    public readonly GameServer.Server server;
+
+    public TestGame(string serverData = null)
+    {
+        server = new GameServer.Server(serverData ?? GameServer.Server.DefaultDataDir, 0);
+        server.Start();
+        Copy(Path.Combine(AppContext.BaseDirectory, "Resources"), Resources, "127.0.0.1:8787", "127.0.0.1:" + server.Port);
+        Directory.CreateDirectory(Data);
+    }
+
+    public string Resources { get { return Path.Combine(root, "Resources"); } }
+    public string Data { get { return Path.Combine(root, "data"); } }
+
+    public void Dispose()
+    {
+        server.Stop();
+        try { Directory.Delete(root, true); } catch (IOException) { }
+    }
+
+    public static void Copy(string from, string to, string oldText, string newText)
+    {
+        foreach (var file in Directory.GetFiles(from, "*", SearchOption.AllDirectories))
+        {
+            var target = Path.Combine(to, Path.GetRelativePath(from, file));
+            Directory.CreateDirectory(Path.GetDirectoryName(target));
+            File.WriteAllText(target, File.ReadAllText(file).Replace(oldText, newText));
+        }
+    }
+
+    /// <summary>Runs frames of the in-process game (as the host's loop does) until done, on a fixed frame time.</summary>
+    public static bool RunUntil(Func<bool> done, double seconds = 60, float frame = 0.02f)
+    {
+        var clock = Stopwatch.StartNew();
+        while (clock.Elapsed.TotalSeconds < seconds)
+        {
+            global::Host.Commands.BeforeFrame();
+            EngineHost.Frame(frame);
+            if (done()) return true;
+            Thread.Sleep(1);
+        }
+        return false;
+    }
+
+    public static T Shown<T>() where T : UnityEngine.Object
+    {
+        return (T)UnityEngine.Object.FindObjectOfType(typeof(T));
+    }
+
+    public HostSession Host(string device) { return new HostSession(device, Data, Resources); }
+
+    /// <summary>A team registered on the server for a device, as the first-time flow registers one (without an email).</summary>
+    public void Register(string device, string teamName)
+    {
+        string reply = server.Api.Handle("register", "{\"did\":\"" + device + "\",\"teamName\":\"" + teamName
+            + "\",\"teamLocation\":\"Riverside\",\"logoSku\":\"logo.anchors\",\"startingMLBPlayer\":\"mlb.1\"}");
+        Assert.Contains("\"status\":\"ok\"", reply);
+    }
+}
+
+/// <summary>The host program driven as a player drives it: commands in, what it prints out.</summary>
+public sealed class HostSession : IDisposable
+{
+    readonly Process process;
+    readonly StringBuilder output = new StringBuilder();
+    int seen;
+
+    public HostSession(string device, string data, string resources)
+    {
+        var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
+        foreach (var arg in new[] { Path.Combine(AppContext.BaseDirectory, "Host.dll"), "--device", device, "--data", data, "--resources", resources })
+            start.ArgumentList.Add(arg);
+        process = Process.Start(start);
+        process.OutputDataReceived += (sender, e) => { lock (output) output.AppendLine(e.Data); };
+        process.BeginOutputReadLine();
+    }
+
+    public string Output { get { lock (output) return output.ToString(); } }
+
+    public void Send(string command) { process.StandardInput.WriteLine(command); }
+
+    /// <summary>Sends the commands, then looks at the screen until what follows the last match shows the text; returns that part.</summary>
+    public string Until(string text, params string[] commands)
+    {
+        foreach (var command in commands) Send(command);
+        var clock = Stopwatch.StartNew();
+        while (clock.Elapsed.TotalSeconds < 60)
+        {
+            string all = Output;
+            int at = all.IndexOf(text, seen, StringComparison.Ordinal);
+            if (at >= 0)
+            {
+                string part = all.Substring(seen, at + text.Length - seen);
+                seen = at + text.Length;
+                return part;
+            }
+            Send("screen");
+            Thread.Sleep(250);
+        }
+        throw new Xunit.Sdk.XunitException("never shown: " + text + "\n" + Output.Substring(seen));
+    }
+
+    /// <summary>The title's logo animation and fade-out end by animation events and inspector hooks: sent here.</summary>
+    public void PassTitle()
+    {
+        Until("panel TitlePanel");
+        Send("send TitlePanel OnFinishedLogoFlow");
+        Send("send TitlePanel OnFinishedFadeOut");
+    }
+
+    public void Dispose()
+    {
+        Send("quit");
+        if (!process.WaitForExit(10000)) process.Kill();
+        process.Dispose();
+    }
+}
