@@ -19,7 +19,7 @@ namespace GameServer
         }
     }
 
-    public class Api
+    public partial class Api
     {
         delegate JToken Method(JObject user, JObject args);
 
@@ -60,7 +60,19 @@ namespace GameServer
             withSession["bindEmail"] = BindEmail;
             withSession["grantLoyaltyBonus"] = GrantLoyaltyBonus;
             withSession["bindPlayGamesServices"] = BindPlayGamesServices;
+            GameMethods();
+            TeamMethods();
+            StoreMethods();
+            SocialMethods();
+            PromptMethods();
         }
+
+        // Each area's methods, registered from the file of its own (ApiGame.cs, ApiTeam.cs, ...).
+        partial void GameMethods();
+        partial void TeamMethods();
+        partial void StoreMethods();
+        partial void SocialMethods();
+        partial void PromptMethods();
 
         /// <summary>Answers one API call (method as it follows /rpc/) with the JSON envelope.</summary>
         public string Handle(string method, string body)
