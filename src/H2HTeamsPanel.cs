@@ -190,13 +190,12 @@ public class H2HTeamsPanel : BasePanel {
 		logoSkus.Clear();
 		for (int i = 0; i < numberOfLogosToCycle; i++)
 		{
-			// Random.Range with ints excludes the upper bound, so the last teamLogoDefs entry is
-			// never picked. The loop needs more distinct skus than numberOfLogosToCycle, or the
-			// while below never ends.
-			int rand = UnityEngine.Random.Range(0, ApplicationSession.Instance.teamLogoDefs.Count - 1);
+			// The loop needs at least numberOfLogosToCycle distinct skus, or the while below never
+			// ends.
+			int rand = UnityEngine.Random.Range(0, ApplicationSession.Instance.teamLogoDefs.Count);
 			while (logoSkus.Contains(ApplicationSession.Instance.teamLogoDefs[rand].sku))
 			{
-				rand = UnityEngine.Random.Range(0, ApplicationSession.Instance.teamLogoDefs.Count - 1);
+				rand = UnityEngine.Random.Range(0, ApplicationSession.Instance.teamLogoDefs.Count);
 			}
 			logoSkus.Add(ApplicationSession.Instance.teamLogoDefs[rand].sku);
 

@@ -24,6 +24,7 @@ namespace GameServer
         delegate JToken Method(JObject user, JObject args);
 
         readonly object gate = new object();
+        readonly JObject seed;
         readonly JObject defs;
         readonly JObject registration;
         readonly List<JObject> users = new List<JObject>();
@@ -35,7 +36,7 @@ namespace GameServer
 
         public Api(string seedJson)
         {
-            JObject seed = (JObject)JToken.Parse(seedJson, new JsonLoadSettings { CommentHandling = CommentHandling.Ignore });
+            seed = (JObject)JToken.Parse(seedJson, new JsonLoadSettings { CommentHandling = CommentHandling.Ignore });
             defs = (JObject)seed["defs"];
             registration = (JObject)seed["registration"];
             foreach (JObject u in seed["users"]) users.Add(u);
@@ -204,22 +205,8 @@ namespace GameServer
             if (mlb == null) throw new ApiError(1025, "InvalidPlayer", "unknown player " + Text(args, "startingMLBPlayer"));
 
             long teamId = nextTeamId++, userId = nextUserId++;
-            JObject roster = (JObject)registration["roster"].DeepClone();
-            JArray slots = (JArray)registration["pitcherSlots"].DeepClone();
-            Dictionary<long, long> ids = new Dictionary<long, long>();
-            foreach (JObject p in roster["players"])
-            {
-                ids[(long)p["id"]] = nextPlayerId;
-                p["id"] = nextPlayerId++;
-                p["teamId"] = teamId;
-                p["battingStats"]["playerId"] = p["id"];
-            }
-            foreach (string list in new[] { "battingLineup", "fieldingLineup", "bench" }) Remap((JArray)roster[list], ids);
-            foreach (JObject slot in slots)
-            {
-                if (slot["starterId"].Type != JTokenType.Null) slot["starterId"] = ids[(long)slot["starterId"]];
-                Remap((JArray)slot["relieverIds"], ids);
-            }
+            JArray slots;
+            JObject roster = TemplateRoster(teamId, out slots);
             JObject star = MlbPlayer((JObject)mlb, nextPlayerId++, teamId);
             ((JArray)roster["players"]).Add(star);
             JToken starter = roster["players"].FirstOrDefault(p => (long)p["id"] != (long)star["id"] && (string)p["primaryPosition"] == (string)star["primaryPosition"]
@@ -267,6 +254,38 @@ namespace GameServer
             users.Add(user);
             BindDevice(user, Text(args, "did"));
             return new JObject { { "userId", userId }, { "userGuid", user["user"]["userGuid"] }, { "players", roster["players"].DeepClone() } };
+        }
+
+        // The registration roster and pitcher slots for a new team, with players of ids of their own.
+        JObject TemplateRoster(long teamId, out JArray slots)
+        {
+            JObject roster = (JObject)registration["roster"].DeepClone();
+            slots = (JArray)registration["pitcherSlots"].DeepClone();
+            Dictionary<long, long> ids = new Dictionary<long, long>();
+            foreach (JObject p in roster["players"])
+            {
+                ids[(long)p["id"]] = nextPlayerId;
+                p["id"] = nextPlayerId++;
+                p["teamId"] = teamId;
+                p["battingStats"]["playerId"] = p["id"];
+            }
+            foreach (string list in new[] { "battingLineup", "fieldingLineup", "bench" }) Remap((JArray)roster[list], ids);
+            foreach (JObject slot in slots)
+            {
+                if (slot["starterId"].Type != JTokenType.Null) slot["starterId"] = ids[(long)slot["starterId"]];
+                Remap((JArray)slot["relieverIds"], ids);
+            }
+            return roster;
+        }
+
+        // Takes a price from the balance in its currency (1 coins, 2 credits), refusing what the balance can't pay.
+        static void Charge(JObject user, int price, int currency)
+        {
+            string key = currency == 1 ? "basic" : "premium";
+            JObject balance = (JObject)user["balance"];
+            if ((long)balance[key] < price)
+                throw currency == 1 ? new ApiError(1018, "BasicCurrencyInsufficientFunds", "not enough coins") : new ApiError(1019, "PremiumCurrencyInsufficientFunds", "not enough credits");
+            balance[key] = (long)balance[key] - price;
         }
 
         static void Remap(JArray list, Dictionary<long, long> ids)
@@ -334,7 +353,7 @@ namespace GameServer
             r["leagueGroup"] = null;
             r["leagueMember"] = null;
             r["clubhouseMember"] = null;
-            r["resumableGameId"] = null;
+            r["resumableGameId"] = user["game"] == null || user["game"].Type == JTokenType.Null ? null : user["game"]["interactiveState"]["id"];
             r["vipRewards"] = new JArray();
             r["loginPrompt"] = null;
             r["leagueCollectAvailable"] = false;

@@ -3,6 +3,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
+[AddComponentMenu("NGUI/UI/NGUI Event System (UICamera)")]
 public class UICamera : MonoBehaviour
 {
 	public class MouseOrTouch

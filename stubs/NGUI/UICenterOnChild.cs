@@ -1,6 +1,7 @@
 // Stand-in for NGUI's UICenterOnChild: picks the child a scroll view is centred on and reports it.
 using UnityEngine;
 
+[AddComponentMenu("NGUI/Interaction/Center Scroll View on Child")]
 public class UICenterOnChild : MonoBehaviour
 {
 	public delegate void OnCenterCallback(GameObject centeredObject);

@@ -1,6 +1,7 @@
 // Stand-in for NGUI's UIEventListener: turns the UI messages an object receives into delegate calls.
 using UnityEngine;
 
+[AddComponentMenu("NGUI/Internal/Event Listener")]
 public class UIEventListener : MonoBehaviour
 {
 	public delegate void VoidDelegate(GameObject go);

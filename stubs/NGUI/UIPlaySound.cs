@@ -1,6 +1,7 @@
 // Stand-in for NGUI's UIPlaySound: plays its clip as a UI sound.
 using UnityEngine;
 
+[AddComponentMenu("NGUI/Interaction/Play Sound")]
 public class UIPlaySound : MonoBehaviour
 {
 	public AudioClip audioClip;

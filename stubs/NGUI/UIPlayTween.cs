@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using AnimationOrTween;
 using UnityEngine;
 
+[AddComponentMenu("NGUI/Interaction/Play Tween")]
 public class UIPlayTween : MonoBehaviour
 {
 	public GameObject tweenTarget;

@@ -1,6 +1,7 @@
 // Stand-in for NGUI's UIRect: the base of widgets and panels, with alpha and anchor points.
 using UnityEngine;
 
+[AddComponentMenu("NGUI/UI/Rect")]
 public abstract class UIRect : MonoBehaviour
 {
 	[System.Serializable]

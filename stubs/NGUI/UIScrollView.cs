@@ -1,6 +1,7 @@
 // Stand-in for NGUI's UIScrollView: a panel's scrollable content; keeps its movement settings and measures its widgets.
 using UnityEngine;
 
+[AddComponentMenu("NGUI/Interaction/Scroll View")]
 public class UIScrollView : MonoBehaviour
 {
 	public enum Movement { Horizontal, Vertical, Unrestricted, Custom }

@@ -2,6 +2,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
+[AddComponentMenu("NGUI/Tween/Tweener")]
 public class UITweener : MonoBehaviour
 {
 	public enum Method { Linear, EaseIn, EaseOut, EaseInOut, BounceIn, BounceOut }

@@ -2,6 +2,7 @@
 using System.Collections.Generic;
 using UnityEngine;
 
+[AddComponentMenu("NGUI/Interaction/Widget Container")]
 public abstract class UIWidgetContainer : MonoBehaviour
 {
 	/// <summary>The active children, in order: what the layout containers lay out.</summary>

@@ -12,8 +12,10 @@ namespace UnityEngine
         internal bool activeSelfValue = true;
         internal bool keptOnLoad;
         internal bool isAsset;
-        // A blank placeholder stands for prefab content that isn't shipped: asked for a component it lacks, it grows a blank one.
+        // A blank placeholder stands for prefab content that isn't shipped: asked for an engine or UI library component
+        // it lacks, it grows a blank one; one that stands for a whole prefab grows the game's own scripts too.
         internal bool isBlank;
+        internal bool isPrefab;
         // The view of the prefab this object is the root of (see View), copied to its clones.
         internal View view;
         readonly Transform ownTransform;
@@ -107,7 +109,16 @@ namespace UnityEngine
         Component Blank(Type type)
         {
             if (!isBlank || destroyed || type.IsAbstract || !typeof(Component).IsAssignableFrom(type)) return null;
+            if (!isPrefab && !IsLibraryType(type)) return null;
             return Resources.AddBlankComponent(this, type);
+        }
+
+        // The engine's own components and the UI library's (whose components carry an "NGUI/" menu entry).
+        static bool IsLibraryType(Type type)
+        {
+            if (type.Assembly == typeof(GameObject).Assembly) return true;
+            var menu = (AddComponentMenu)Attribute.GetCustomAttribute(type, typeof(AddComponentMenu), true);
+            return menu != null && menu.componentMenu.StartsWith("NGUI/");
         }
 
         public T[] GetComponents<T>()
@@ -152,11 +163,9 @@ namespace UnityEngine
         {
             if (!ActiveInTree()) return default(T);
             for (Transform t = ownTransform; t != null; t = t.parentTransform)
-            {
-                T found = t.gameObject.GetComponent<T>();
-                if (found != null) return found;
-            }
-            return default(T);
+                foreach (Component c in t.gameObject.components)
+                    if (!c.destroyed && c is T) return (T)(object)c;
+            return (T)(object)Blank(typeof(T));
         }
 
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }

@@ -30,6 +30,14 @@ namespace UnityEngine
     {
     }
 
+    [AttributeUsage(AttributeTargets.Class, Inherited = true, AllowMultiple = false)]
+    public sealed class AddComponentMenu : System.Attribute
+    {
+        public readonly string componentMenu;
+
+        public AddComponentMenu(string menuName) { componentMenu = menuName; }
+    }
+
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
     public sealed class RequireComponent : System.Attribute
     {

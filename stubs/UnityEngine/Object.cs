@@ -101,6 +101,7 @@ namespace UnityEngine
             go.layer = source.layer;
             go.activeSelfValue = source.activeSelf;
             go.isBlank = source.isBlank;
+            go.isPrefab = source.isPrefab;
             go.view = source.view;
             map[source] = go;
             map[source.transform] = go.transform;
@@ -163,8 +164,19 @@ namespace UnityEngine
                 foreach (object item in (IList)value) list.Add(Remap(item, map));
                 return list;
             }
+            if (value != null && Resources.IsSerializableClass(value.GetType()))
+            {
+                // Like Unity's copy of serialized data: the clone gets an instance of its own, pointing into the clone.
+                object copy = CloneMethod.Invoke(value, null);
+                for (Type t = value.GetType(); t != null && t != typeof(object); t = t.BaseType)
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (!typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(copy, Remap(f.GetValue(value), map));
+                return copy;
+            }
             return value;
         }
+
+        static readonly MethodInfo CloneMethod = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
 
         internal static object CreateBlank(Type type)
         {

@@ -99,6 +99,7 @@ namespace UnityEngine
             var go = new GameObject(name);
             go.isAsset = true;
             go.isBlank = true;
+            go.isPrefab = true;
             View view = path == null ? null : View.For(path.Replace('\\', '/').Trim('/'));
             if (view != null) view.Build(go);
             return go;
@@ -143,7 +144,8 @@ namespace UnityEngine
                         Component ancestor = chain.Find(a => a.GetType() == ft);
                         if (ancestor != null) { f.SetValue(target, ancestor); continue; }
                         GameObject child = View.ObjectAt(owner, prefix.Replace('.', '/') + f.Name);
-                        if (ft == typeof(GameObject)) { f.SetValue(target, child); continue; }
+                        // A GameObject field may hold a prefab as well as a part of this one.
+                        if (ft == typeof(GameObject)) { child.isPrefab = true; f.SetValue(target, child); continue; }
                         if (ft == typeof(Transform)) { f.SetValue(target, child.transform); continue; }
                         Component value = child.components.Find(x => !x.destroyed && ft.IsInstanceOfType(x));
                         if (value != null) { f.SetValue(target, value); continue; }
@@ -174,7 +176,7 @@ namespace UnityEngine
             }
         }
 
-        static bool IsSerializableClass(Type t)
+        internal static bool IsSerializableClass(Type t)
         {
             return t.IsClass && !t.IsAbstract && !t.IsGenericType && t.IsDefined(typeof(SerializableAttribute), false)
                 && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t) && !t.Assembly.GetName().Name.StartsWith("System");

@@ -5,7 +5,8 @@
 //   field = value        a serialized field (or settable property) of the object's components; "a.b" reaches
 //                        into a [Serializable] field. Values: an object path below the root ("." is the root),
 //                        "@Some/Prefab" for another prefab, "none" for nothing, "[x, y]" for an array or list,
-//                        or a plain value (number, text, true/false, enum name, "x y z" vector).
+//                        "{a = 1, b = x}" for an instance of a [Serializable] class, or a plain value (number, text,
+//                        true/false, enum name, "x y z" vector).
 //   @add = A, B          components the object carries
 //   @position = x y z    its local position; @rotation = x y z (Euler angles); @scale = x y z; @active = false
 using System;
@@ -194,22 +195,51 @@ namespace UnityEngine
                 if (type.IsArray || (type.IsGenericType && type.GetGenericTypeDefinition() == typeof(List<>)))
                 {
                     Type element = type.IsArray ? type.GetElementType() : type.GetGenericArguments()[0];
-                    string inner = text.Trim('[', ']').Trim();
-                    string[] parts = inner.Length == 0 ? new string[0] : inner.Split(',');
-                    IList list = type.IsArray ? (IList)Array.CreateInstance(element, parts.Length) : (IList)Activator.CreateInstance(type);
-                    for (int i = 0; i < parts.Length; i++)
+                    List<string> parts = Split(text.Substring(1, text.Length - 2));
+                    IList list = type.IsArray ? (IList)Array.CreateInstance(element, parts.Count) : (IList)Activator.CreateInstance(type);
+                    for (int i = 0; i < parts.Count; i++)
                     {
                         object item = Value(parts[i].Trim(), element);
                         if (type.IsArray) list[i] = item; else list.Add(item);
                     }
                     return list;
                 }
+                if (text.StartsWith("{") && text.EndsWith("}"))
+                {
+                    // An instance of a [Serializable] class, its fields given as "{a = 1, b = x}".
+                    object instance = Object.CreateBlank(type);
+                    var fields = new Dictionary<string, string>();
+                    foreach (string pair in Split(text.Substring(1, text.Length - 2)))
+                        fields[pair.Substring(0, pair.IndexOf('=')).Trim()] = pair.Substring(pair.IndexOf('=') + 1).Trim();
+                    new Place { view = view, root = root, section = fields }.Apply(instance, "");
+                    return instance;
+                }
                 if (!typeof(Object).IsAssignableFrom(type)) return Parse(text, type);
                 if (text.StartsWith("@")) return Resources.Load(text.Substring(1), type);
                 GameObject go = ObjectAt(root, text);
                 if (type == typeof(GameObject) || type == typeof(Object)) return go;
-                return go.GetComponent(type);
+                if (type == typeof(Transform)) return go.transform;
+                return go.components.Find(c => !c.destroyed && type.IsInstanceOfType(c)) ?? Resources.AddBlankComponent(go, type);
             }
+        }
+
+        // The comma-separated parts of a list, leaving commas inside braces and brackets alone.
+        static List<string> Split(string text)
+        {
+            var parts = new List<string>();
+            int depth = 0, start = 0;
+            for (int i = 0; i <= text.Length; i++)
+            {
+                if (i < text.Length && (text[i] == '{' || text[i] == '[')) depth++;
+                else if (i < text.Length && (text[i] == '}' || text[i] == ']')) depth--;
+                else if (i == text.Length || (text[i] == ',' && depth == 0))
+                {
+                    string part = text.Substring(start, i - start).Trim();
+                    if (part.Length > 0) parts.Add(part);
+                    start = i + 1;
+                }
+            }
+            return parts;
         }
 
         static object Parse(string text, Type type)
