@@ -13,8 +13,8 @@ public class EndOfGameLogic
     public static int WinStreakCount { get { return ApplicationSession.Instance.activeGameSession.gameSummary.leagueMember.winStreakCount; } }
     /// <summary>
     /// Keys are streak lengths stored as strings and are checked from the highest down. A streak
-    /// must be strictly greater than a key to earn its value, e.g. keys 3 and 5 with a streak of 5
-    /// give the bonus for 3. Non-numeric keys throw.
+    /// earns the value of the highest key it has reached, e.g. keys 3 and 5 with a streak of 5
+    /// give the bonus for 5. Non-numeric keys throw.
     /// </summary>
     public static double WinStreakBonus
     {
@@ -28,7 +28,7 @@ public class EndOfGameLogic
                 var streakString = allBonusesPair.Key;
                 var streak = int.Parse(streakString);
 
-                if (winStreak > streak) { return allBonusesPair.Value; }
+                if (winStreak >= streak) { return allBonusesPair.Value; }
             }
             
             return 0;

@@ -259,10 +259,8 @@ public class EventLogic
 		data["GameOutcome"] = GameLogic.DidUserTeamWin
 			? string.Format("{0} {1}", StringTable.GetExpandedString("generic.you"), StringTable.GetExpandedString("generic.win"))
 			: string.Format("{0} {1}", StringTable.GetExpandedString("generic.you"), StringTable.GetExpandedString("generic.lost"));
-		// PlayerScore is always the home team's runs and OpponentScore the away team's, whichever
-		// side the user plays.
-		data["PlayerScore"] = game.homeTeam.TotalRuns.ToString();
-		data["OpponentScore"] = game.awayTeam.TotalRuns.ToString();
+		data["PlayerScore"] = GameLogic.UserTeam.TotalRuns.ToString();
+		data["OpponentScore"] = GameLogic.OpponentTeam.TotalRuns.ToString();
 
 		LogEvent(EventName.GameEnded, "Gameplay", "Game", string.Empty, data);
 	}

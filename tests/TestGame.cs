@@ -116,6 +116,18 @@ public sealed class HostSession : IDisposable
         throw new Xunit.Sdk.XunitException("never shown: " + text + "\n" + Output.Substring(seen));
     }
 
+    /// <summary>What the screen shows now (the host's answer to an unknown command ends it).</summary>
+    public string Screen()
+    {
+        int from = Output.Length;
+        Send("screen");
+        Send("?");
+        var clock = Stopwatch.StartNew();
+        int end;
+        while ((end = Output.IndexOf("commands: ", from, StringComparison.Ordinal)) < 0 && clock.Elapsed.TotalSeconds < 30) Thread.Sleep(50);
+        return Output.Substring(from, Math.Max(0, end - from));
+    }
+
     /// <summary>The title's logo animation and fade-out end by animation events and inspector hooks: sent here.</summary>
     public void PassTitle()
     {

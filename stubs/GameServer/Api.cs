@@ -353,7 +353,7 @@ namespace GameServer
             r["leagueGroup"] = null;
             r["leagueMember"] = null;
             r["clubhouseMember"] = null;
-            r["resumableGameId"] = user["game"] == null || user["game"].Type == JTokenType.Null ? null : user["game"]["interactiveState"]["id"];
+            r["resumableGameId"] = user["game"] is JObject ? user["game"]["interactiveState"]["id"] : null;
             r["vipRewards"] = new JArray();
             r["loginPrompt"] = null;
             r["leagueCollectAvailable"] = false;

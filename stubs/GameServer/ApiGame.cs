@@ -104,13 +104,13 @@ namespace GameServer
 
         JToken FindAnotherOpponent(JObject user, JObject args)
         {
-            Charge(user, (int)defs["gameRewards"]["newOpponentsPrice"], 2);
+            Charge(user, (int)defs["gameRewards"]["newOpponentsPrice"], 1);
             return new JObject { { "opponent", OpponentResult(PickOpponent(user, null)) }, { "balance", user["balance"].DeepClone() } };
         }
 
         JToken PurchaseNewOpponents(JObject user, JObject args)
         {
-            Charge(user, (int)defs["gameRewards"]["newOpponentsPrice"], 2);
+            Charge(user, (int)defs["gameRewards"]["newOpponentsPrice"], 1);
             return new JObject { { "opponents", Opponents(user) }, { "newOpponentsPrice", defs["gameRewards"]["newOpponentsPrice"] }, { "balance", user["balance"].DeepClone() } };
         }
 
@@ -243,7 +243,7 @@ namespace GameServer
         // The user's team at home against the opponent; the starter's slot spends a start.
         JToken StartGame(JObject user, JObject args)
         {
-            if (user["game"] != null) throw new ApiError(1103, "GameInProgress", "a game is in progress");
+            if (user["game"] is JObject) throw new ApiError(1103, "GameInProgress", "a game is in progress");
             JObject opponent = FindTeam((long)args["opponentId"]);
             if (opponent == null || opponent == user) throw new ApiError(1016, "InvalidOpponent", "unknown opponent");
             JToken slot = StarterSlot(user);

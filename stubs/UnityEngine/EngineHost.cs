@@ -79,6 +79,12 @@ namespace UnityEngine
             Input.Deliver(fingerId, phase, position);
         }
 
+        /// <summary>A key pressed and let go (the device's back button is Escape), seen by Input over the next two frames.</summary>
+        public static void Key(KeyCode key)
+        {
+            Input.Press(key);
+        }
+
         public static void Quit()
         {
             foreach (MonoBehaviour mb in behaviours.ToArray())

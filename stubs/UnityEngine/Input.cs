@@ -1,5 +1,5 @@
-// Stand-in for the Unity engine's Input: a device lying flat face up with no keys or buttons held; touches are the
-// ones the host delivers (EngineHost.Touch), each seen for the frames it lasts.
+// Stand-in for the Unity engine's Input: a device lying flat face up with no mouse buttons held; touches and key
+// presses are the ones the host delivers (EngineHost.Touch, EngineHost.Key), each seen for the frames it lasts.
 using System;
 using System.Collections.Generic;
 
@@ -11,9 +11,12 @@ namespace UnityEngine
         static readonly List<Touch> pending = new List<Touch>();
         static int lastFrame = -1;
 
-        public static bool GetKey(KeyCode key) { return false; }
-        public static bool GetKeyDown(KeyCode key) { return false; }
-        public static bool GetKeyUp(KeyCode key) { return false; }
+        static readonly List<KeyCode> pendingKeys = new List<KeyCode>();
+        static readonly HashSet<KeyCode> keysDown = new HashSet<KeyCode>(), keysHeld = new HashSet<KeyCode>(), keysUp = new HashSet<KeyCode>();
+
+        public static bool GetKey(KeyCode key) { Current(); return keysHeld.Contains(key); }
+        public static bool GetKeyDown(KeyCode key) { Current(); return keysDown.Contains(key); }
+        public static bool GetKeyUp(KeyCode key) { Current(); return keysUp.Contains(key); }
         public static bool GetMouseButton(int button) { return false; }
         public static bool GetMouseButtonUp(int button) { return false; }
         public static Vector3 mousePosition { get { return Vector3.zero; } }
@@ -36,6 +39,14 @@ namespace UnityEngine
         {
             if (lastFrame == Time.frameCount) return current;
             lastFrame = Time.frameCount;
+            // A pressed key goes down in one frame and comes up in the next.
+            keysUp.Clear();
+            keysUp.UnionWith(keysHeld);
+            keysHeld.Clear();
+            keysDown.Clear();
+            keysDown.UnionWith(pendingKeys);
+            keysHeld.UnionWith(pendingKeys);
+            pendingKeys.Clear();
             current.RemoveAll(t => t.phase == TouchPhase.Ended || t.phase == TouchPhase.Canceled);
             for (int i = 0; i < current.Count; i++)
                 current[i] = new Touch(current[i].fingerId, current[i].position, Vector2.zero, TouchPhase.Stationary);
@@ -52,7 +63,9 @@ namespace UnityEngine
             return current;
         }
 
-        internal static void Clear() { current.Clear(); pending.Clear(); lastFrame = -1; }
+        internal static void Clear() { current.Clear(); pending.Clear(); pendingKeys.Clear(); keysHeld.Clear(); lastFrame = -1; }
+
+        internal static void Press(KeyCode key) { pendingKeys.Add(key); }
 
         internal static void Deliver(int fingerId, TouchPhase phase, Vector2 position)
         {

@@ -1,0 +1,121 @@
+using System.Text.RegularExpressions;
+using System.Threading;
+using Xunit;
+
+/// <summary>Games played through the host program: pre-game, a simulated game, a quick game, abandon and resume.</summary>
+public class GameTests
+{
+    /// <summary>The seeded team from its first menu to the starting lineup, through opponent and pitcher.</summary>
+    static void ToTheLineup(HostSession player)
+    {
+        player.PassTitle();
+        player.Until("button storeFTE/fteStoreCloseButton");
+        player.Send("click fteStoreCloseButton");
+        // Play comes back when the menu is entered again.
+        player.Until("button rosterButton\n");
+        player.Until("panel TeamManagementPanel", "click rosterButton");
+        player.Until("button playGameButton\n", "click back/button");
+        player.Until("button opponentTeamButton", "click playGameButton");
+        player.Until("label wins:");
+        player.Until("panel StartingPitcherPanel", "click next/button");
+        player.Until("panel StartingLineupPanel", "click next/button");
+    }
+
+    /// <summary>Toggles the active batters off, watching their count, so that the whole game is simulated.</summary>
+    static void NoActiveBatters(HostSession player)
+    {
+        int Count()
+        {
+            Thread.Sleep(300);
+            return int.Parse(Regex.Match(player.Screen(), @"selectedBattersLabel: (\d+)").Groups[1].Value);
+        }
+        int count = Count();
+        for (int i = 10; i < 19 && count > 0; i++)
+        {
+            player.Send("click entryGrid/00" + i + "/ActiveBatterBGButton");
+            int after = Count();
+            if (after >= count)
+            {
+                player.Send("click entryGrid/00" + i + "/ActiveBatterBGButton");
+                after = Count();
+            }
+            count = after;
+        }
+        Assert.Equal(0, count);
+    }
+
+    [Fact]
+    public void ASimulatedGameRunsToItsEndAndPaysOut()
+    {
+        using (var game = new TestGame())
+        using (var player = game.Host("device-0001"))
+        {
+            ToTheLineup(player);
+            NoActiveBatters(player);
+            player.Until("button ButtonNormalGame", "click ButtonPlay");
+            player.Until("panel InGameSimulationPanel", "click ButtonNormalGame");
+            player.Until("timeLabel: FAST", "click ButtonSpeed");
+            // The bench coach comes up when the pitcher tires; pausing again plays on.
+            string screen = "";
+            for (int i = 0; i < 400 && !screen.Contains("panel EndOfGameScorePanel"); i++)
+            {
+                if (screen.Contains("panel PausePitchingPanel")) player.Send("click ButtonPause");
+                Thread.Sleep(500);
+                screen = player.Screen();
+            }
+            string score = player.Until("button ButtonNext");
+            Assert.Contains("label inningsLabel: ", score);
+            player.Until("panel EndOfGameEarningsPanel", "click nextButton");
+            string earned = player.Until("label totalCoins: ");
+            player.Until("panel MenuPanel", "click nextButton");
+            string menu = player.Until("label xpProgressLabel: ");
+            Assert.DoesNotContain("label softCurrency: 25,000", menu);
+            Assert.DoesNotContain("Exception", player.Output);
+        }
+    }
+
+    [Fact]
+    public void AQuickGameIsUnlockedWithCreditsAndEndsAtOnce()
+    {
+        using (var game = new TestGame())
+        using (var player = game.Host("device-0001"))
+        {
+            ToTheLineup(player);
+            player.Until("button ButtonQuickGame", "click ButtonPlay");
+            player.Until("label priceLabel: 20", "click ButtonQuickGame");
+            player.Until("panel EndOfGameScorePanel", "click ButtonOK");
+            player.Until("panel EndOfGameEarningsPanel", "click nextButton");
+            player.Until("panel MenuPanel", "click nextButton");
+            player.Until("label premiumCurrency: 130");
+        }
+    }
+
+    [Fact]
+    public void AGameLeftRunningIsResumedAtTheNextStartAndLostWhenAbandoned()
+    {
+        using (var game = new TestGame())
+        {
+            using (var player = game.Host("device-0001"))
+            {
+                ToTheLineup(player);
+                player.Until("button ButtonNormalGame", "click ButtonPlay");
+                player.Until("panel InGameSimulationPanel", "click ButtonNormalGame");
+            }
+            using (var player = game.Host("device-0001"))
+            {
+                player.PassTitle();
+                player.Until("label title: RESUME GAME");
+                player.Until("panel InGameSimulationPanel", "click ButtonYes");
+                player.Until("label title: QUIT GAME", "back");
+                player.Until("panel MenuPanel", "click ButtonYes");
+                Assert.DoesNotContain("Exception", player.Output);
+            }
+            using (var player = game.Host("device-0001"))
+            {
+                player.PassTitle();
+                player.Until("panel MenuPanel");
+                Assert.DoesNotContain("RESUME GAME", player.Output);
+            }
+        }
+    }
+}
