@@ -100,6 +100,7 @@ public class PitcherSlotEntry : MonoBehaviour
         listener.Attach(selectPitcherButton);
         listener.Attach(unlockButton);
         listener.Attach(selectPitcherSlotButton);
+        listener.Attach(buyStartsButton);
         if (playerCard != null)
         {
             listener.Attach(playerCard.gameObject);
