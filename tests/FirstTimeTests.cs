@@ -3,8 +3,9 @@ using Xunit;
 using static TestGame;
 
 /// <summary>
-/// A device the server doesn't know: the swing tutorial, registration and the new team's menu, in-process on a fixed
-/// frame time so that swings are timed to the frame; then a second start through the host program.
+/// A device the server doesn't know: the swing tutorial, registration, the new team's menu and the at-bat of its first
+/// game, in-process on a fixed frame time so that swings are timed to the frame; then a second start through the host
+/// program. (The game's static set-up runs once per process, so this is the one test that runs the game in-process.)
 /// </summary>
 public class FirstTimeTests
 {
@@ -44,8 +45,32 @@ public class FirstTimeTests
         return text;
     }
 
+    /// <summary>
+    /// The next pitch of the user's at-bat, let go when it has travelled that far (or held past the catch: a take);
+    /// answers the command that judged the swing once the server has resolved the pitch.
+    /// </summary>
+    static ResolvePitchCommand AtBatPitch(ResolvePitchCommand previous, float releaseAt)
+    {
+        Assert.True(RunUntil(() =>
+        {
+            if (Shown<InGameBattingFeedbackPanel>() != null) Run("click messageButton");
+            var next = Shown<ResolvePitchCommand>();
+            return next != null && next != previous;
+        }));
+        RunUntil(() => false, 0.1);
+        var pitch = Shown<ResolvePitchCommand>();
+        var r = RenderObjectController.instance;
+        Run("touch down tapWidget 100 100");
+        RunUntil(() => false, 0.05);
+        float handZ = r.field.virtualTransform.InverseTransformPoint(r.ballController.transform.position).z;
+        Assert.True(RunUntil(() => PitchTravel(handZ) >= releaseAt || pitch.batterAction != ResolvePitchCommand.BatterAction.None));
+        Run("touch up");
+        Assert.True(RunUntil(() => pitch == null || Shown<InGameBattingFeedbackPanel>() != null || Shown<ResolvePitchCommand>() != pitch));
+        return pitch;
+    }
+
     [Fact]
-    public void ANewDeviceTrainsItsSwingRegistersATeamAndSignsInAgain()
+    public void ANewDeviceTrainsItsSwingRegistersATeamAndBatsInItsFirstGame()
     {
         using (var game = new TestGame())
         {
@@ -105,6 +130,44 @@ public class FirstTimeTests
             Run("click next/button");
             Assert.True(RunUntil(() => Shown<MenuPanel>() != null));
             Assert.Equal("Owls", ApplicationSession.Instance.activeUser.team.name);
+
+            // The first game: the lineup tutorial picks a batter, who comes up to bat under the player's control.
+            Assert.True(RunUntil(() => Shown<MenuPanel>().playGameButton.isEnabled && Shown<MenuPanel>().playGameButton.gameObject.activeInHierarchy));
+            Run("click playGameButton");
+            Assert.True(RunUntil(() => Shown<H2HTeamsPanel>() != null));
+            Assert.True(RunUntil(() => Shown<H2HTeamsPanel>().opponentTeamInfo.name.text != ""));
+            Run("click next/button");
+            Assert.True(RunUntil(() => Shown<StartingPitcherPanel>() != null));
+            RunUntil(() => false, 0.5);
+            Run("click next/button");
+            Assert.True(RunUntil(() => Shown<StartingLineupPanel>() != null));
+            RunUntil(() => false, 1);
+            Run("click entryGrid/0012/ActiveBatterBGButton");
+            RunUntil(() => false, 1);
+            Run("click ButtonPlay");
+            Assert.True(RunUntil(() =>
+            {
+                if (Shown<InGameSimulationFTEPanel>() != null || Shown<PlayerUpToBatPanel>() != null) Run("click clickObject");
+                if (Shown<PausePitchingPanel>() != null) Run("click ButtonPause");
+                return Shown<ResolvePitchCommand>() != null;
+            }, 120));
+
+            // Held past the catch the pitch is taken; let go too soon or too late the swing misses.
+            var take = AtBatPitch(null, 5f);
+            Assert.Equal(ResolvePitchCommand.BatterAction.Take, take.batterAction);
+            var early = AtBatPitch(take, 0.25f);
+            Assert.Equal("Early", early.missReason);
+            var late = AtBatPitch(early, 1.01f);
+            Assert.Equal("Late", late.missReason);
+            Assert.NotEqual(early.playOutcome.id, late.playOutcome.id);
+
+            // Leaving the game asks first, then loses it.
+            Run("back");
+            Assert.True(RunUntil(() => Shown<ConfirmationPanel>() != null));
+            RunUntil(() => false, 0.3);
+            Run("click ButtonYes");
+            Assert.True(RunUntil(() => Shown<MenuPanel>() != null));
+            Assert.Equal(1, ApplicationSession.Instance.activeUser.team.stats.losses);
             Assert.Empty(exceptions);
 
             // A second start on the same device data signs in to the new team.

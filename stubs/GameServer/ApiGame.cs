@@ -35,6 +35,17 @@ namespace GameServer
             withSession["prepareGameSim"] = PrepareGameSim;
             withSession["resolveGameSim"] = ResolveGameSim;
             withSession["quickGameSim"] = QuickGameSim;
+            withSession["prepareArcadePitch"] = (u, a) => PrepareArcadePitch(u, ActiveGame(u, a));
+            withSession["resolveArcadePitch"] = ResolveArcadePitch;
+            withSession["purchasePlayerBattingBoost"] = PurchasePlayerBattingBoost;
+            withSession["pinchHit"] = (u, a) => Substitute(u, a, (long)a["outgoingPlayerId"], (long)a["incomingPlayerId"], false);
+            withSession["pinchHitAndControl"] = (u, a) => Substitute(u, a, (long)a["outgoingPlayerId"], (long)a["incomingPlayerId"], true);
+            withSession["relievePitcher"] = (u, a) => Substitute(u, a, (long)UserTeam(u, ActiveGame(u, a))["pitcher"]["playerId"], (long)a["relieverId"], false);
+            withSession["relieveFriendPitcher"] = (u, a) => Substitute(u, a, (long)UserTeam(u, ActiveGame(u, a))["pitcher"]["playerId"], (long)a["relieverId"], false);
+            withSession["purchaseEnergizePitcherUsingCurrency"] = (u, a) => EnergizePitcher(u, a, null);
+            withSession["purchaseEnergizePitcherUsingToken"] = (u, a) => EnergizePitcher(u, a, "energizePitcherBalance");
+            withSession["purchaseBatterInterventionUsingCurrency"] = (u, a) => BatterIntervention(u, a, null);
+            withSession["purchaseBatterInterventionUsingToken"] = (u, a) => BatterIntervention(u, a, "batterInterventionBalance");
         }
 
         // A computer team: the seed's name and level over the registration roster, attributes grown with the level.
@@ -417,68 +428,278 @@ namespace GameServer
             };
         }
 
-        // One plate appearance: an outcome drawn from the batter against the pitcher, the runners moved, the count kept.
-        JObject Play(JObject game)
+        static JObject UserTeam(JObject user, JObject game)
+        {
+            return (JObject)((long)game["homeTeam"]["teamId"] == (long)user["team"]["teamId"] ? game["homeTeam"] : game["awayTeam"]);
+        }
+
+        // The pitch the user's batter faces and its outcome for each way the client may judge the swing, with and
+        // without the steals offered: each played out on a copy of the game, kept until the client says which it was.
+        JObject PrepareArcadePitch(JObject user, JObject game)
         {
             JObject inning = (JObject)game["inning"], batting = Batting(game), fielding = Fielding(game);
+            JObject batter = Player(batting, CurrentBatter(batting)), pitcher = Player(fielding, (long)fielding["pitcher"]["playerId"]);
+            bool boosted = (bool?)batter["isBattingBoosted"] == true;
+            double? steal2b = inning["onFirst"].Type != JTokenType.Null && inning["onSecond"].Type == JTokenType.Null ? 0.4 + 0.4 * random.NextDouble() : (double?)null;
+            double? steal3b = inning["onSecond"].Type != JTokenType.Null && inning["onThird"].Type == JTokenType.Null ? 0.3 + 0.4 * random.NextDouble() : (double?)null;
+            int speed = 70 + (int)pitcher["pitchingSpeed"] / 4 + random.Next(0, 10);
+            JObject result = new JObject
+            {
+                { "pitch", new JObject { { "pitchType", random.Next(1, 7) }, { "speed", speed }, { "trajectorySpeed", speed } } },
+                { "battingParameters", new JObject() }, { "chanceToStealSecond", steal2b }, { "chanceToStealThird", steal3b }
+            };
+            // Bad contact fouls off or grounds out, normal contact is drawn like a simulated ball in play, good contact
+            // goes far; the home-run meter's big hit leaves the park. A ball not swung at is a ball or a strike.
+            var classes = new Dictionary<string, int>
+            {
+                { "normalContact", InPlay(batter, pitcher, boosted ? 1.5 : 1.0) }, { "badContact", random.NextDouble() < 0.5 ? 3 : 4 },
+                { "goodContact", InPlay(batter, pitcher, boosted ? 3.0 : 2.0) }, { "bigHit", 9 }, { "badBigHit", random.NextDouble() < 0.6 ? 4 : 7 },
+                { "miss", 2 }, { "take", random.NextDouble() < 0.5 ? 1 : 2 }
+            };
+            JObject futures = new JObject();
+            foreach (KeyValuePair<string, int> c in classes)
+                foreach (string variant in new[] { "", "Steal2b", "Steal3b", "StealBoth" })
+                {
+                    bool go2b = variant == "Steal2b" || variant == "StealBoth", go3b = variant == "Steal3b" || variant == "StealBoth";
+                    if ((go2b && steal2b == null) || (go3b && steal3b == null)) { result[c.Key + variant] = null; continue; }
+                    JObject steals = new JObject();
+                    if (go2b) steals["2b"] = random.NextDouble() < steal2b;
+                    if (go3b) steals["3b"] = random.NextDouble() < steal3b;
+                    JObject future = (JObject)game.DeepClone();
+                    JObject play = Pitch(future, c.Value, steals);
+                    string id = Guid.NewGuid().ToString("N");
+                    result[c.Key + variant] = OutcomeResult(id, c.Value, play, inning, steals);
+                    futures[id] = new JObject { { "game", future }, { "play", play } };
+                }
+            user["arcadePitch"] = futures;
+            return result;
+        }
+
+        // A ball in play drawn from the batter against the pitcher, the batter's edge multiplied by the contact's quality.
+        int InPlay(JObject batter, JObject pitcher, double quality)
+        {
+            double bat = ((int)batter["battingVision"] + (int)batter["battingPower"] + (int)batter["battingLuck"]) / 3.0;
+            double pitch = ((int)pitcher["pitchingFocus"] + (int)pitcher["pitchingSpeed"] + (int)pitcher["pitchingMojo"]) / 3.0;
+            double edge = Math.Max(0.5, Math.Min(2.0, (bat + 10) / (pitch + 10))) * quality;
+            int[] outcomes = { 4, 6, 7, 8, 9 };
+            double[] weights = { 60 / edge, 25 * edge, 8 * edge, 1.5 * edge, 4 * edge * edge };
+            double roll = random.NextDouble() * weights.Sum();
+            for (int i = 0; i < outcomes.Length; i++)
+            {
+                roll -= weights[i];
+                if (roll < 0) return outcomes[i];
+            }
+            return 4;
+        }
+
+        // The outcome as the client reads it: the pitch, its result and where the batter and each runner ended up.
+        static JObject OutcomeResult(string id, int pitchOutcome, JObject play, JObject inning, JObject steals)
+        {
+            HashSet<long> scored = new HashSet<long>(play["runnersScoring"].Select(i => (long)i));
+            Func<long, int> where = id2 =>
+            {
+                if (scored.Contains(id2)) return 5;
+                string[] bases = { "playerOnFirst", "playerOnSecond", "playerOnThird" };
+                for (int b = 0; b < 3; b++) if (play[bases[b]].Type != JTokenType.Null && (long)play[bases[b]]["playerId"] == id2) return b + 2;
+                return 6;
+            };
+            Func<string, int> runner = key => inning[key].Type == JTokenType.Null ? 0 : where((long)inning[key]["playerId"]);
+            long batter = (long)play["batter"];
+            return new JObject
+            {
+                { "id", id }, { "pitchOutcome", pitchOutcome }, { "displayPitchOutcome", play["displayPitchOutcome"] },
+                { "successStealing2b", (bool?)steals["2b"] == true }, { "successStealing3b", (bool?)steals["3b"] == true },
+                { "batter", (bool)play["endsPlateAppearance"] ? where(batter) : 1 }, { "runner1", runner("onFirst") }, { "runner2", runner("onSecond") },
+                { "runner3", runner("onThird") }, { "skillBattingProcs", null }, { "skillFieldingProcs", null }, { "numRuns", scored.Count }
+            };
+        }
+
+        // The outcome the client chose becomes the game; the home-run meter empties when it was used.
+        JToken ResolveArcadePitch(JObject user, JObject args)
+        {
+            ActiveGame(user, args);
+            JObject future = (JObject)(user["arcadePitch"] as JObject)?[Text(args, "pitchOutcomeId")];
+            if (future == null) throw new ApiError(1028, "InvalidPitch", "no such pitch outcome");
+            user["game"] = future["game"];
+            if ((bool?)args["useHomerunMeter"] == true) user["game"]["interactiveState"]["homerunMeterPoints"] = 0;
+            user["arcadePitch"] = null;
+            JObject play = (JObject)future["play"];
+            JObject result = Resolved(user);
+            result["endsAtBat"] = play["endsPlateAppearance"];
+            result["strikes"] = play["strikeCount"];
+            result["balls"] = play["ballCount"];
+            result["playSummary"] = play;
+            return result;
+        }
+
+        // A boost for the batter at the plate, paid with a token or credits; the pitch is prepared again for him.
+        JToken PurchasePlayerBattingBoost(JObject user, JObject args)
+        {
+            JObject game = ActiveGame(user, args);
+            JObject balance = (JObject)user["balance"];
+            if ((int?)args["currencyType"] == 6 && (int?)balance["playerBattingBoostBalance"] > 0) balance["playerBattingBoostBalance"] = (int)balance["playerBattingBoostBalance"] - 1;
+            else Charge(user, (int)defs["playerBattingBoost"]["price"], (int)defs["playerBattingBoost"]["currency"]);
+            JObject batting = Batting(game);
+            Player(batting, CurrentBatter(batting))["isBattingBoosted"] = true;
+            return new JObject { { "balance", balance.DeepClone() }, { "arcadePitch", PrepareArcadePitch(user, game) } };
+        }
+
+        // A substitution on the user's team: the incoming player takes the outgoing one's place in the lineups (a
+        // pitcher comes in fresh); with control bought, the pinch hitter bats under the user's control.
+        JToken Substitute(JObject user, JObject args, long outgoing, long incoming, bool control)
+        {
+            JObject game = ActiveGame(user, args), team = UserTeam(user, game);
+            if (!team["players"].Any(p => (long)p["id"] == incoming) || team["battingLineup"].Concat(team["fieldingLineup"]).Any(i => (long)i == incoming))
+                throw new ApiError(1035, "InvalidIncomingSub", "the incoming player can't come in");
+            if (!team["battingLineup"].Concat(team["fieldingLineup"]).Any(i => (long)i == outgoing)) throw new ApiError(1034, "InvalidOutgoingSub", "the outgoing player isn't playing");
+            if (control) Charge(user, (int)defs["settings"]["playerSubstitutionCost"], (int?)args["currencyType"] ?? 2);
+            foreach (string list in new[] { "battingLineup", "fieldingLineup" })
+            {
+                JArray ids = (JArray)team[list];
+                for (int i = 0; i < ids.Count; i++) if ((long)ids[i] == outgoing) ids[i] = incoming;
+            }
+            foreach (string list in new[] { "bench", "relievers" })
+            {
+                JArray ids = (JArray)team[list];
+                foreach (JToken i in ids.Where(i => (long)i == incoming).ToList()) i.Remove();
+            }
+            if ((long)team["pitcher"]["playerId"] == outgoing) team["pitcher"] = Pitcher(Player(team, incoming));
+            if (control) game["interactiveState"]["allowArcadeControlNextBatter"] = true;
+            return new JObject { { "game", game.DeepClone() }, { "outgoingPlayerId", outgoing }, { "incomingPlayerId", incoming }, { "balance", user["balance"].DeepClone() } };
+        }
+
+        // Energizing restores the user's pitcher part of the way back to fresh.
+        JToken EnergizePitcher(JObject user, JObject args, string token)
+        {
+            JObject pitcher = (JObject)UserTeam(user, ActiveGame(user, args))["pitcher"];
+            if ((double)pitcher["fatigue"] >= 1.0) throw new ApiError(1079, "EnergizePitcherNotAllowed", "the pitcher is fresh");
+            PayOrToken(user, token, (int)defs["settings"]["energizePitcherCost"], 1078, "EnergizePitcherInsufficientFunds");
+            pitcher["fatigue"] = Math.Min(1.0, (double)pitcher["fatigue"] + 0.5);
+            pitcher["energizeValue"] = (double)pitcher["energizeValue"] + 0.5;
+            pitcher["pitchesThrown"] = (int)Math.Round((1.0 - (double)pitcher["fatigue"]) * 80);
+            return new JObject { { "balance", user["balance"].DeepClone() }, { "pitcherFatigue", pitcher["fatigue"] } };
+        }
+
+        // Taking over the next batter: he bats under the user's control.
+        JToken BatterIntervention(JObject user, JObject args, string token)
+        {
+            JObject game = ActiveGame(user, args);
+            if ((bool)game["interactiveState"]["allowArcadeControlNextBatter"]) throw new ApiError(1037, "BatterControlAlreadyAllowed", "already in control");
+            PayOrToken(user, token, (int)defs["settings"]["batterInterventionCost"], 1066, "BatterInterventionInsufficientFunds");
+            game["interactiveState"]["allowArcadeControlNextBatter"] = true;
+            return new JObject { { "balance", user["balance"].DeepClone() } };
+        }
+
+        // One of the balance's tokens where one is named, else the price in credits.
+        static void PayOrToken(JObject user, string token, int price, int code, string type)
+        {
+            JObject balance = (JObject)user["balance"];
+            if (token == null) Charge(user, price, 2);
+            else if ((int?)balance[token] > 0) balance[token] = (int)balance[token] - 1;
+            else throw new ApiError(code, type, "no token left");
+        }
+
+        // One simulated plate appearance: an outcome drawn from the batter against the pitcher, over a few pitches.
+        JObject Play(JObject game)
+        {
+            JObject batting = Batting(game), fielding = Fielding(game);
+            JObject batter = Player(batting, CurrentBatter(batting)), pitcher = Player(fielding, (long)fielding["pitcher"]["playerId"]);
+            int outcome = Outcome(batter, pitcher, (double)fielding["pitcher"]["fatigue"]);
+            int pitches = random.Next(1, 8);
+            JObject count = (JObject)game["inning"]["batter"];
+            count["strikeCount"] = outcome == 13 ? 2 : Math.Min(2, random.Next(0, pitches));
+            count["ballCount"] = outcome == 12 ? 3 : Math.Min(3, pitches - 1 - Math.Min((int)count["strikeCount"], pitches - 1));
+            count["pitchCount"] = pitches - 1;
+            JObject mound = (JObject)fielding["pitcher"];
+            mound["pitchesThrown"] = (int)mound["pitchesThrown"] + pitches - 1;
+            return Pitch(game, outcome, null);
+        }
+
+        static JObject Player(JObject team, long id) { return (JObject)team["players"].First(p => (long)p["id"] == id); }
+
+        // One pitch: the runners who try steal first, then the pitch's outcome for the batter (a ball or strike that
+        // may end the count, or the ball in play); the count, bases, runs, outs and the game's state kept as the client
+        // keeps them. The steals are {"2b": made, "3b": made} for the runners who go. Answers the play's summary.
+        JObject Pitch(JObject game, int outcome, JObject steals)
+        {
+            JObject inning = (JObject)game["inning"], batting = Batting(game), fielding = Fielding(game), count = (JObject)inning["batter"];
             JObject pitcher = (JObject)fielding["pitcher"];
             long batterId = CurrentBatter(batting);
-            JObject batter = (JObject)batting["players"].First(p => (long)p["id"] == batterId);
-            JObject pitcherPlayer = (JObject)fielding["players"].First(p => (long)p["id"] == (long)pitcher["playerId"]);
-
-            int pitches = random.Next(1, 8);
-            pitcher["pitchesThrown"] = (int)pitcher["pitchesThrown"] + pitches;
+            JObject batter = Player(batting, batterId), pitcherPlayer = Player(fielding, (long)pitcher["playerId"]);
+            pitcher["pitchesThrown"] = (int)pitcher["pitchesThrown"] + 1;
             pitcher["fatigue"] = Math.Max(0.0, 1.0 - (int)pitcher["pitchesThrown"] / (60.0 + (int)pitcherPlayer["pitchingFocus"]));
-            int outcome = Outcome(batter, pitcherPlayer, (double)pitcher["fatigue"]);
+            count["pitchCount"] = (int)count["pitchCount"] + 1;
 
-            List<long> runners = new List<long>(), scoring = new List<long>();
             JToken[] bases = { inning["onFirst"], inning["onSecond"], inning["onThird"] };
-            int outs = (int)inning["outCount"];
-            int reach = outcome == 6 || outcome == 12 ? 1 : outcome == 7 ? 2 : outcome == 8 ? 3 : outcome == 9 ? 4 : 0;
-            if (outcome == 4 && bases[0].Type != JTokenType.Null && outs < 2 && random.NextDouble() < 0.3)
+            for (int b = 0; b < 3; b++) if (bases[b].Type == JTokenType.Null) bases[b] = null;
+            int outs = (int)inning["outCount"], before = outs;
+            List<long> scoring = new List<long>(), stolen = new List<long>(), caught = new List<long>();
+            foreach (int b in new[] { 1, 0 })
             {
-                outcome = 5;
-                bases[0] = null;
-                outs += 2;
+                JToken made = steals?[b == 1 ? "3b" : "2b"];
+                if (made == null || bases[b] == null) continue;
+                long runner = (long)bases[b]["playerId"];
+                if ((bool)made) { bases[b + 1] = bases[b]; stolen.Add(runner); }
+                else { caught.Add(runner); outs++; }
+                bases[b] = null;
             }
-            else if (outcome == 4 || outcome == 13)
+
+            bool ends = false;
+            if (outs >= 3) outcome = 0;
+            else if (outcome == 1) outcome = (int)count["ballCount"] == 3 ? 12 : 1;
+            else if (outcome == 2) outcome = (int)count["strikeCount"] == 2 ? 13 : 2;
+            if (outcome == 1) count["ballCount"] = (int)count["ballCount"] + 1;
+            else if (outcome == 2 || (outcome == 3 && (int)count["strikeCount"] < 2)) count["strikeCount"] = (int)count["strikeCount"] + 1;
+            else if (outcome == 12)
+            {
+                // A walk forces runners only as far as the bases behind them are taken.
+                count["ballCount"] = 4;
+                JToken moving = Runner(batterId, pitcher);
+                for (int b = 0; b < 3 && moving != null; b++)
+                {
+                    JToken held = bases[b];
+                    bases[b] = moving;
+                    moving = held;
+                }
+                if (moving != null) scoring.Add((long)moving["playerId"]);
+                ends = true;
+            }
+            else if (outcome == 13) { count["strikeCount"] = 3; outs++; ends = true; }
+            else if (outcome == 4)
             {
                 outs++;
-                if (outcome == 4 && outs < 3 && bases[2].Type != JTokenType.Null && random.NextDouble() < 0.4)
+                ends = true;
+                if (bases[0] != null && outs < 3 && random.NextDouble() < 0.3)
+                {
+                    outcome = 5;
+                    caught.Add((long)bases[0]["playerId"]);
+                    bases[0] = null;
+                    outs++;
+                }
+                else if (outs < 3 && bases[2] != null && random.NextDouble() < 0.4)
                 {
                     outcome = 10;
                     scoring.Add((long)bases[2]["playerId"]);
                     bases[2] = null;
                 }
             }
-            else if (outcome == 12)
+            else if (outcome >= 6 && outcome <= 9)
             {
-                // A walk forces runners only as far as the bases behind them are taken.
-                JToken moving = Runner(batterId, pitcher);
-                for (int b = 0; b < 3 && moving != null; b++)
-                {
-                    JToken held = bases[b].Type == JTokenType.Null ? null : bases[b];
-                    bases[b] = moving;
-                    moving = held;
-                }
-                if (moving != null) scoring.Add((long)moving["playerId"]);
-            }
-            else
-            {
+                int reach = outcome - 5;
                 for (int b = 2; b >= 0; b--)
                 {
-                    if (bases[b].Type == JTokenType.Null) continue;
+                    if (bases[b] == null) continue;
                     if (b + reach >= 3) scoring.Add((long)bases[b]["playerId"]);
                     else bases[b + reach] = bases[b];
                     bases[b] = null;
                 }
                 if (reach == 4) scoring.Add(batterId);
                 else bases[reach - 1] = Runner(batterId, pitcher);
+                ends = true;
             }
-            for (int b = 0; b < 3; b++) if (bases[b] == null) bases[b] = JValue.CreateNull();
             outs = Math.Min(3, outs);
 
-            bool hit = outcome >= 6 && outcome <= 9, atBat = outcome != 12 && outcome != 10;
+            bool hit = outcome >= 6 && outcome <= 9, atBat = ends && outcome != 12 && outcome != 10;
             JArray runs = (JArray)batting["inningRuns"];
             runs[runs.Count - 1] = (int)runs[runs.Count - 1] + scoring.Count;
             if (hit) batting["hitCount"] = (int)batting["hitCount"] + 1;
@@ -486,7 +707,7 @@ namespace GameServer
             if (hit) batter["gameHits"] = (int)batter["gameHits"] + 1;
             if (atBat) batter["gameAtBats"] = (int)batter["gameAtBats"] + 1;
             JObject pitching = (JObject)pitcherPlayer["pitchingStats"];
-            pitching["outs"] = (int)pitching["outs"] + outs - (int)inning["outCount"];
+            pitching["outs"] = (int)pitching["outs"] + outs - before;
             pitching["hits"] = (int)pitching["hits"] + (hit ? 1 : 0);
             pitching["homeRuns"] = (int)pitching["homeRuns"] + (outcome == 9 ? 1 : 0);
             pitching["walks"] = (int)pitching["walks"] + (outcome == 12 ? 1 : 0);
@@ -494,30 +715,34 @@ namespace GameServer
             pitching["runs"] = (int)pitching["runs"] + scoring.Count;
             pitching["earnedRuns"] = (int)pitching["earnedRuns"] + scoring.Count;
             if (hit && (long)batting["teamId"] == (long)game["homeTeam"]["teamId"])
-                game["interactiveState"]["homerunMeterPoints"] = Math.Min((int)defs["settings"]["homerunMeterMax"], (int)game["interactiveState"]["homerunMeterPoints"] + 10 * reach);
+                game["interactiveState"]["homerunMeterPoints"] = Math.Min((int)defs["settings"]["homerunMeterMax"], (int)game["interactiveState"]["homerunMeterPoints"] + 10 * (outcome - 5));
 
-            int strikes = outcome == 13 ? 3 : Math.Min(2, random.Next(0, pitches)), balls = outcome == 12 ? 4 : Math.Min(3, pitches - 1 - Math.Min(strikes, pitches - 1));
+            JToken[] after = bases.Select(b => b ?? JValue.CreateNull()).ToArray();
             JObject play = new JObject
             {
                 { "inningNumber", inning["number"] }, { "inningFrame", inning["frame"] }, { "batter", batterId }, { "pitcher", pitcher["playerId"] },
                 { "displayPitchOutcome", outcome }, { "winningRunner", null },
-                { "playerOnFirst", bases[0] }, { "playerOnSecond", bases[1] }, { "playerOnThird", bases[2] },
-                { "strikeCount", strikes }, { "ballCount", balls }, { "outCount", outs }, { "hitCount", batting["hitCount"] },
+                { "playerOnFirst", after[0] }, { "playerOnSecond", after[1] }, { "playerOnThird", after[2] },
+                { "strikeCount", count["strikeCount"] }, { "ballCount", count["ballCount"] }, { "outCount", outs }, { "hitCount", batting["hitCount"] },
                 { "errorCount", fielding["errorCount"] }, { "battingLineup", batting["battingLineup"].DeepClone() }, { "runnersScoring", new JArray(scoring) },
-                { "runnersStealingBase", new JArray() }, { "runnersCaughtStealing", new JArray() }, { "homerunCount", batting["homerunCount"] },
+                { "runnersStealingBase", new JArray(stolen) }, { "runnersCaughtStealing", new JArray(caught) }, { "homerunCount", batting["homerunCount"] },
                 { "homerunMeterValue", game["interactiveState"]["homerunMeterPoints"] }, { "pitchesThrown", pitcher["pitchesThrown"] },
-                { "pitcherFatigue", pitcher["fatigue"] }, { "batterPitchCount", pitches }, { "endsPlateAppearance", true },
+                { "pitcherFatigue", pitcher["fatigue"] }, { "batterPitchCount", count["pitchCount"] }, { "endsPlateAppearance", ends },
                 { "batterStats", new JObject { { "playerId", batterId }, { "hits", batter["gameHits"] }, { "atBats", batter["gameAtBats"] } } },
                 { "pitcherStats", pitching.DeepClone() }, { "skillBattingProcs", null }, { "skillFieldingProcs", null }, { "runs", runs.DeepClone() }
             };
 
             // The game state after the play, as the client's PlayLogic keeps it.
-            inning["onFirst"] = bases[0];
-            inning["onSecond"] = bases[1];
-            inning["onThird"] = bases[2];
+            inning["onFirst"] = after[0];
+            inning["onSecond"] = after[1];
+            inning["onThird"] = after[2];
             inning["outCount"] = outs;
-            inning["atBatCount"] = (int)inning["atBatCount"] + 1;
-            batting["atBatCount"] = (int)batting["atBatCount"] + 1;
+            if (ends)
+            {
+                inning["atBatCount"] = (int)inning["atBatCount"] + 1;
+                batting["atBatCount"] = (int)batting["atBatCount"] + 1;
+                game["interactiveState"]["allowArcadeControlNextBatter"] = false;
+            }
             if (IsOver(game, outs >= 3))
             {
                 game["state"] = 2;
@@ -530,7 +755,7 @@ namespace GameServer
                 ((JArray)next["inningRuns"]).Add(0);
                 game["inning"] = NewInning(frame == 1 ? number : number + 1, frame == 1 ? 2 : 1, next);
             }
-            else inning["batter"] = Batter(CurrentBatter(batting));
+            else if (ends) inning["batter"] = Batter(CurrentBatter(batting));
             return play;
         }
 
@@ -567,6 +792,8 @@ namespace GameServer
             return halfOver ? home != away : home > away;
         }
 
+        static void Count(JObject record, string key, int more) { record[key] = ((int?)record[key] ?? 0) + more; }
+
         // Ends the game for the user: rewards by outcome and difficulty, XP towards the next level, records and history.
         JObject Conclude(JObject user, JObject game, bool played)
         {
@@ -581,23 +808,23 @@ namespace GameServer
             JObject balance = (JObject)user["balance"];
             balance["basic"] = (long)balance["basic"] + coins + bonus;
 
-            stats[won ? "wins" : "losses"] = (int)stats[won ? "wins" : "losses"] + 1;
-            stats["gamesPlayed"] = (int)stats["gamesPlayed"] + 1;
-            stats["runs"] = (int)stats["runs"] + runs;
-            stats["hits"] = (int)stats["hits"] + (int)mine["hitCount"];
-            stats["homeruns"] = (int)stats["homeruns"] + (int)mine["homerunCount"];
-            stats["earnings"] = (int)stats["earnings"] + coins + bonus;
-            bool streak = (bool)stats["isWinStreak"] == won;
-            stats["streakValue"] = streak ? (int)stats["streakValue"] + 1 : 1;
+            Count(stats, won ? "wins" : "losses", 1);
+            Count(stats, "gamesPlayed", 1);
+            Count(stats, "runs", runs);
+            Count(stats, "hits", (int)mine["hitCount"]);
+            Count(stats, "homeruns", (int)mine["homerunCount"]);
+            Count(stats, "earnings", coins + bonus);
+            bool streak = ((bool?)stats["isWinStreak"] ?? false) == won;
+            stats["streakValue"] = streak ? ((int?)stats["streakValue"] ?? 0) + 1 : 1;
             stats["isWinStreak"] = won;
             if (won && (int)defs["progressGoal"]["stat"] == 1) user["progressGoalValue"] = (int)user["progressGoalValue"] + 1;
             foreach (JObject p in mine["players"])
             {
                 JObject career = (JObject)user["roster"]["players"].FirstOrDefault(r => (long)r["id"] == (long)p["id"])?["battingStats"];
                 if (career == null || (int)p["gameAtBats"] == 0) continue;
-                career["atBats"] = ((int?)career["atBats"] ?? 0) + (int)p["gameAtBats"];
-                career["hits"] = ((int?)career["hits"] ?? 0) + (int)p["gameHits"];
-                career["games"] = ((int?)career["games"] ?? 0) + 1;
+                Count(career, "atBats", (int)p["gameAtBats"]);
+                Count(career, "hits", (int)p["gameHits"]);
+                Count(career, "games", 1);
             }
 
             team["xpTotal"] = (int)team["xpTotal"] + xp + bonusXp;

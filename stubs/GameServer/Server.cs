@@ -89,6 +89,7 @@ namespace GameServer
             }
             catch (Exception e)
             {
+                Console.Error.WriteLine(e);
                 try { Reply(ctx, 500, "text/plain", Encoding.UTF8.GetBytes(e.Message)); } catch (Exception) { }
             }
         }
