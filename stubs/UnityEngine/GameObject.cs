@@ -151,12 +151,11 @@ namespace UnityEngine
         public T GetComponentInParent<T>()
         {
             if (!ActiveInTree()) return default(T);
+            // The parents' own components first, as Unity finds them; only then does a blank grow the one asked of it.
             for (Transform t = ownTransform; t != null; t = t.parentTransform)
-            {
-                T found = t.gameObject.GetComponent<T>();
-                if (found != null) return found;
-            }
-            return default(T);
+                foreach (Component c in t.gameObject.components)
+                    if (!c.destroyed && c is T) return (T)(object)c;
+            return (T)(object)Blank(typeof(T));
         }
 
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
