@@ -128,8 +128,8 @@ public class PlayerPackOpeningPanel : BasePanel {
     }
 
     /// <summary>
-    /// The right entry is initialised here only when there is an extra player. In the single-player
-    /// case it is not initialised in this method.
+    /// With an extra player the left entry shows the first player and the right one the extra;
+    /// with one player the right entry shows it.
     /// </summary>
     IEnumerator RevealPlayers(bool hasReceivedExtraPlayer) {
         var playerRevealEntries = new List<PackOpeningRevealEntry>();
@@ -138,9 +138,12 @@ public class PlayerPackOpeningPanel : BasePanel {
         // revealed first.
         if (hasReceivedExtraPlayer) {
             InitPlayerPackRevealEntry(rightPlayerRevealEntryLocator.GetComponentInChildren<PackOpeningRevealEntry>(), playerPackData.players[1]);
+            InitPlayerPackRevealEntry(leftPlayerRevealEntryLocator.GetComponentInChildren<PackOpeningRevealEntry>(), playerPackData.players[0]);
 
             playerRevealEntries.Add(leftPlayerRevealEntryLocator.GetComponentInChildren<PackOpeningRevealEntry>());
             playerRevealLabels.Add(leftPlayerLabel);
+        } else {
+            InitPlayerPackRevealEntry(rightPlayerRevealEntryLocator.GetComponentInChildren<PackOpeningRevealEntry>(), playerPackData.players[0]);
         }
         playerRevealEntries.Add(rightPlayerRevealEntryLocator.GetComponentInChildren<PackOpeningRevealEntry>());
         playerRevealLabels.Add(rightPlayerLabel);
