@@ -82,9 +82,8 @@ public class VIPLogic {
 	public static float VipProgressForVipPoints(int points) {
 		// Current VIP Level Status (is capped to max)
 		float progress = CapPoints(points);
-		// Divides by the current tier's threshold, not the next one; if the current level has no
-		// entry this is a division by zero and returns infinity or NaN.
-		return progress / CurrentLevelPoints;
+		// As a share of the next tier's threshold, like VIPProgress.
+		return progress / NextLevelPoints;
 	}
 	
 	public static float VIPProgress {

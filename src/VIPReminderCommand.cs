@@ -92,8 +92,9 @@ public class VIPReminderCommand : TypedBaseCommand<VIPReminderCommand>
         while (true)
         {
             yield return StartCoroutine(click);
-            // Exit is called on the first click. The loop only resumes if the command keeps
-            // running.
+            // The click is taken off the listener, so the loop waits for a new one if the command
+            // keeps running.
+            click.Pop();
             Exit();
         }
     }

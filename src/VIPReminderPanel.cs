@@ -68,9 +68,8 @@ public class VIPReminderPanel : BasePanel
 			yield break;
 		}
 
-		// The progress helper returns a percentage, which is scaled to 0 to 1; e.g. 40 becomes
-		// 0.4.
-		float newProgress = VIPLogic.VipProgressForVipPoints(newProgressPoints) / 100.0f;
+		// The progress helper returns the bar's fill from 0 to 1.
+		float newProgress = VIPLogic.VipProgressForVipPoints(newProgressPoints);
 
 		yield return StartCoroutine(progressEntry.AnimateToCurrentProgress(newProgress));
 

@@ -151,11 +151,11 @@ namespace UnityEngine
         public T GetComponentInParent<T>()
         {
             if (!ActiveInTree()) return default(T);
-            // The parents' own components first, as Unity finds them; only then does a blank grow the one asked of it.
+            // Only components the object and its parents carry, as in Unity: a blank grows none here.
             for (Transform t = ownTransform; t != null; t = t.parentTransform)
                 foreach (Component c in t.gameObject.components)
                     if (!c.destroyed && c is T) return (T)(object)c;
-            return (T)(object)Blank(typeof(T));
+            return default(T);
         }
 
         public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }

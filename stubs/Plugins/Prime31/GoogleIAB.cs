@@ -1,5 +1,6 @@
 // Stand-in for Prime31's Google Play in-app billing plugin (GoogleIAB, GoogleIABManager, GooglePurchase, GoogleSkuInfo):
-// billing reports itself supported, but the inventory is empty and nothing is ever sold; results arrive on the next frame.
+// billing reports itself supported, but the inventory is empty and nothing is ever sold (only a test raises a completed
+// purchase); results arrive on the next frame.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -83,6 +84,16 @@ namespace Prime31
 		{
 			if (queryInventorySucceededEvent != null)
 				queryInventorySucceededEvent(purchases, skus);
+		}
+
+		/// <summary>
+		/// A completed purchase awaiting verification, as the store reports one. Nothing here ever sells, so only a
+		/// test's own call raises it.
+		/// </summary>
+		public static void RaisePurchaseCompleteAwaitingVerification(string purchaseJson, string signature)
+		{
+			if (purchaseCompleteAwaitingVerificationEvent != null)
+				purchaseCompleteAwaitingVerificationEvent(purchaseJson, signature);
 		}
 
 		internal static void RaisePurchaseFailed(string error, int response)
