@@ -278,13 +278,17 @@ namespace GameServer
             return roster;
         }
 
-        // Takes a price from the balance in its currency (1 coins, 2 credits), refusing what the balance can't pay.
+        // Takes a price in basic (1) or premium (2) currency from the balance, or refuses it.
         static void Charge(JObject user, int price, int currency)
         {
-            string key = currency == 1 ? "basic" : "premium";
             JObject balance = (JObject)user["balance"];
+            string key = currency == 1 ? "basic" : currency == 2 ? "premium" : null;
+            if (key == null) throw new ApiError(1009, "StoreItemNotFound", "not sold for game currency");
             if ((long)balance[key] < price)
-                throw currency == 1 ? new ApiError(1018, "BasicCurrencyInsufficientFunds", "not enough coins") : new ApiError(1019, "PremiumCurrencyInsufficientFunds", "not enough credits");
+            {
+                if (currency == 1) throw new ApiError(1018, "BasicCurrencyInsufficientFunds", "not enough coins");
+                throw new ApiError(1019, "PremiumCurrencyInsufficientFunds", "not enough credits");
+            }
             balance[key] = (long)balance[key] - price;
         }
 

@@ -31,20 +31,6 @@ namespace GameServer
             };
         }
 
-        // Takes a price in basic (1) or premium (2) currency from the balance, or refuses it.
-        static void Charge(JObject user, int price, int currency)
-        {
-            JObject balance = (JObject)user["balance"];
-            string key = currency == 1 ? "basic" : currency == 2 ? "premium" : null;
-            if (key == null) throw new ApiError(1009, "StoreItemNotFound", "not sold for game currency");
-            if ((long)balance[key] < price)
-            {
-                if (currency == 1) throw new ApiError(1018, "BasicCurrencyInsufficientFunds", "not enough coins");
-                throw new ApiError(1019, "PremiumCurrencyInsufficientFunds", "not enough credits");
-            }
-            balance[key] = (long)balance[key] - price;
-        }
-
         JObject Def(string list, JObject args, int code, string type)
         {
             string sku = Text(args, "sku");
