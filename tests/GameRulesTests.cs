@@ -14,7 +14,7 @@ public class GameRulesTests
     static GameTeam Team(long teamId, long firstPlayer)
     {
         var team = new GameTeam { teamId = teamId, players = new List<GamePlayer>(), battingLineup = new List<long>(), fieldingLineup = new List<long>(),
-            arcadeBatters = new List<long>(), inningRuns = new List<int>(), pitcher = new Pitcher { playerId = firstPlayer } };
+            arcadeBatters = new List<long>(), bench = new List<long>(), inningRuns = new List<int>(), pitcher = new Pitcher { playerId = firstPlayer } };
         for (long id = firstPlayer; id < firstPlayer + 9; id++)
         {
             team.players.Add(new GamePlayer { id = id, teamId = teamId });
@@ -139,5 +139,31 @@ public class GameRulesTests
             bonus[streak] = EndOfGameLogic.WinStreakBonus;
         }
         Assert.Equal(new[] { 0, 0.1, 0.1, 0.25, 0.25 }, bonus.Values.ToArray());
+    }
+
+    [Fact]
+    public void TheManagerSpeaksUpOnceAnInningWhenTheUsersTeamBatsInTheRightSpot()
+    {
+        var config = System.IO.File.ReadAllText(System.IO.Path.Combine(AppContext.BaseDirectory, "Resources", "Config", "interventionConfig.xml"));
+        InterventionConfig.Instance = XmlHelper.ParseXml<InterventionConfig>(config, null);
+        Game game = NewGame(3, InningFrame.Bottom, 0, 0);
+        ApplicationSession.Instance.settings = new SystemSettingsResult { homerunMeterMax = 100 };
+        Assert.Null(InterventionLogic.ManagerHasSomethingToSay());
+        game.inning.onFirst = new Runner { playerId = 3 };
+        game.inning.onSecond = new Runner { playerId = 4 };
+        game.inning.onThird = new Runner { playerId = 5 };
+        Assert.StartsWith("Bases loaded", InterventionLogic.ManagerHasSomethingToSay().message);
+        InterventionLogic.MarkInterventionShown();
+        Assert.Null(InterventionLogic.ManagerHasSomethingToSay());
+
+        game = NewGame(8, InningFrame.Bottom, 1, 2);
+        ApplicationSession.Instance.settings = new SystemSettingsResult { homerunMeterMax = 100 };
+        game.inning.onSecond = new Runner { playerId = 4 };
+        Assert.StartsWith("Tying run", InterventionLogic.ManagerHasSomethingToSay().message);
+        game.homeTeam.inningRuns[0] = 5;
+        Assert.Null(InterventionLogic.ManagerHasSomethingToSay());
+        game.inning.frame = InningFrame.Top;
+        game.homeTeam.inningRuns[0] = 1;
+        Assert.Null(InterventionLogic.ManagerHasSomethingToSay());
     }
 }

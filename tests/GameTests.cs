@@ -6,7 +6,7 @@ using Xunit;
 public class GameTests
 {
     /// <summary>The seeded team from its first menu to the starting lineup, through opponent and pitcher.</summary>
-    static void ToTheLineup(HostSession player)
+    internal static void ToTheLineup(HostSession player)
     {
         player.PassTitle();
         player.Until("button storeFTE/fteStoreCloseButton");
@@ -22,7 +22,7 @@ public class GameTests
     }
 
     /// <summary>Toggles the active batters off, watching their count, so that the whole game is simulated.</summary>
-    static void NoActiveBatters(HostSession player)
+    internal static void NoActiveBatters(HostSession player)
     {
         int Count()
         {
