@@ -17,7 +17,12 @@ namespace Host
                 case "screen": return Screen();
                 case "click":
                     if (parts.Length < 2) break;
-                    return Click(Find(parts[1], true));
+                    return Click(Find(line.Trim().Substring(6).Trim(), true));
+                case "drag":
+                    if (parts.Length < 3) break;
+                    string rest = line.Trim().Substring(5).Trim();
+                    int last = rest.LastIndexOf(' ');
+                    return Drag(Find(rest.Substring(0, last).Trim(), false), Find(rest.Substring(last + 1), false));
                 case "type":
                     if (parts.Length < 2) break;
                     return Type(Find(parts[1], true), parts.Length > 2 ? parts[2] : "");
@@ -31,7 +36,7 @@ namespace Host
                     if (parts.Length < 3) break;
                     return Send(Find(parts[1], false), parts[2]);
             }
-            return "commands: screen | click NAME | type NAME TEXT | slide NAME VALUE | touch down NAME X Y | touch move X Y [SECONDS] | touch up | send NAME METHOD | quit";
+            return "commands: screen | click NAME | type NAME TEXT | slide NAME VALUE | touch down NAME X Y | touch move X Y [SECONDS] | touch up | drag FROM TO | send NAME METHOD | quit";
         }
 
         /// <summary>The active panels, each with its labels and buttons.</summary>
@@ -75,9 +80,28 @@ namespace Host
         static GameObject Find(string name, bool clickable)
         {
             var found = EngineHost.AllObjects().Reverse().Where(go => go.activeInHierarchy && ("/" + PathBelow(null, go.transform)).EndsWith("/" + name));
+            if (!found.Any()) found = ByLabel(name);
             if (clickable)
                 return found.OrderBy(go => go.GetComponents<UIButton>().Length + go.GetComponents<UIEventListener>().Length + go.GetComponents<UIInput>().Length > 0 ? 0 : 1).FirstOrDefault();
             return found.FirstOrDefault();
+        }
+
+        /// <summary>
+        /// Where no object has the name: the objects a visible label showing that text belongs to (a list entry named
+        /// like its siblings, known by the player's name it shows), the nearest clickable or draggable one first.
+        /// </summary>
+        static System.Collections.Generic.IEnumerable<GameObject> ByLabel(string text)
+        {
+            foreach (var label in UnityEngine.Object.FindObjectsOfType(typeof(UILabel)).Cast<UILabel>().Reverse())
+            {
+                if (label.text != text || !label.gameObject.activeInHierarchy) continue;
+                for (var t = label.transform; t != null; t = t.parent)
+                    if (t.gameObject.GetComponents<UIButton>().Length + t.gameObject.GetComponents<UIEventListener>().Length + t.gameObject.GetComponents<UIDragDropItem>().Length > 0)
+                    {
+                        yield return t.gameObject;
+                        break;
+                    }
+            }
         }
 
         static string Click(GameObject target)
@@ -128,9 +152,11 @@ namespace Host
         static Vector2 finger, glideFrom, glideTo;
         static float glideStart, glideSeconds;
 
-        /// <summary>Before each frame: a finger gliding ("touch move X Y SECONDS") moves on a step.</summary>
+        /// <summary>Before each frame: a drag goes on a step, a finger gliding ("touch move X Y SECONDS") moves on a step.</summary>
         public static void BeforeFrame()
         {
+            // Input takes a finger's changes a frame each: the press, the move, then the release over the target.
+            if (dragFrames > 0 && --dragFrames == 0) UICamera.hoveredObject = dropTarget;
             if (glideSeconds <= 0f) return;
             float t = Mathf.Clamp01((Time.realtimeSinceStartup - glideStart) / glideSeconds);
             EngineHost.Touch(0, TouchPhase.Moved, finger = Vector2.Lerp(glideFrom, glideTo, t));
@@ -155,6 +181,27 @@ namespace Host
             input.value = text;
             return "typed into " + target.name;
         }
+
+        /// <summary>
+        /// Drags an object onto another with a finger, a frame at a time as NGUI sees it: down on the object, moved
+        /// sideways past the drag threshold, then lifted over the target (the host's stand-in for the raycast under the
+        /// finger), which gets the drop.
+        /// </summary>
+        static string Drag(GameObject from, GameObject to)
+        {
+            if (from == null || to == null) return "not found";
+            glideSeconds = 0f;
+            UICamera.hoveredObject = from;
+            EngineHost.Touch(0, TouchPhase.Began, finger = new Vector2(100f, 100f));
+            EngineHost.Touch(0, TouchPhase.Moved, finger += new Vector2(100f, 0f));
+            EngineHost.Touch(0, TouchPhase.Ended, finger);
+            dropTarget = to;
+            dragFrames = 3;
+            return "dragging " + from.name + " to " + to.name;
+        }
+
+        static GameObject dropTarget;
+        static int dragFrames;
 
         static string Send(GameObject target, string method)
         {

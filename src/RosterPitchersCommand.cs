@@ -132,7 +132,8 @@ public class RosterPitchersCommand : TypedBaseCommand<RosterPitchersCommand>
     /// </summary>
     private IEnumerator SavePitchersAndExit()
     {
-        foreach (PitcherSlotResult slotResult in ApplicationSession.Instance.pitcherSlots)
+        // Walks a copy, since UpdatePitcherSlot replaces each saved slot in the session's list.
+        foreach (PitcherSlotResult slotResult in ApplicationSession.Instance.pitcherSlots.ToArray())
         {
             if (slotResult == null)
             {
@@ -175,7 +176,7 @@ public class RosterPitchersCommand : TypedBaseCommand<RosterPitchersCommand>
         this.navHandle = MenuNavCommand.TemplateAllHidden(this.navHandle);
         MenuNavCommand.Instance.UpdateHandle(this.navHandle);
         StartingPitcherWarningPanel warningPanel = StartingPitcherWarningPanel.Create();
-        warningPanel.Init(container.currentEntry.Player, entry.Player, this.rosterPitchersPanel.CurrentlySelectedSlot.slot);
+        warningPanel.Init(entry.Player, container.currentEntry.Player, this.rosterPitchersPanel.CurrentlySelectedSlot.slot);
         ClickListener click = warningPanel.CreateClicklistener();
         yield return base.StartCoroutine(click);
         GameObject clickTarget = click.Pop();

@@ -289,11 +289,12 @@ namespace GameServer
                 { "battingStats", new JObject { { "playerId", id } } }, { "pitchingStats", new JObject() }
             };
             foreach (string a in new[] { "battingVision", "battingPower", "battingLuck", "pitchingFocus", "pitchingSpeed", "pitchingMojo" }) p[a] = t[a];
-            foreach (string a in new[] { "bVision", "bPower", "bLuck", "pFocus", "pSpeed", "pLuck" })
+            // An ability's training level is its value; the points to the next level come from the defs' curve.
+            foreach (string a in new[] { "BattingVision", "BattingPower", "BattingLuck", "PitchingFocus", "PitchingSpeed", "PitchingMojo" })
             {
-                p[a + "Level"] = 1;
-                p[a + "Points"] = 0;
-                p[a + "PointsToLevel"] = 100;
+                p[LevelKey(a) + "Level"] = t[RawKey(a)];
+                p[LevelKey(a) + "Points"] = 0;
+                p[LevelKey(a) + "PointsToLevel"] = (int)Curve(defs["settings"]["trainingPointsPerLevel"], (int)t[RawKey(a)]);
             }
             return p;
         }

@@ -1,5 +1,5 @@
 // Stand-in for NGUI's UICamera: the UI event system; delivers UI messages to objects and turns Input's touches into
-// press, drag and click messages. With no layout to raycast, the object under a finger is the one the host names.
+// press, drag (start, move, end, drop) and click messages. With no layout to raycast, the object under a finger is the one the host names.
 using System.Collections.Generic;
 using UnityEngine;
 
@@ -93,11 +93,17 @@ public class UICamera : MonoBehaviour
 		Vector2 delta = t.position - touch.pos;
 		touch.pos = t.position;
 		touch.totalDelta += delta;
-		if (!touch.dragStarted && touch.totalDelta.magnitude > touchDragThreshold) touch.dragStarted = true;
+		if (!touch.dragStarted && touch.totalDelta.magnitude > touchDragThreshold)
+		{
+			touch.dragStarted = true;
+			Notify(touch.pressed, "OnDragStart", null);
+		}
 		if (touch.dragStarted && delta.magnitude > 0f) Notify(touch.pressed, "OnDrag", delta);
 		if (t.phase == TouchPhase.Moved) return;
+		if (touch.dragStarted) Notify(touch.pressed, "OnDragEnd", null);
 		Notify(touch.pressed, "OnPress", false);
 		if (t.phase == TouchPhase.Ended && !touch.dragStarted) Notify(touch.pressed, "OnClick", null);
+		else if (t.phase == TouchPhase.Ended && hoveredObject != touch.pressed) Notify(hoveredObject, "OnDrop", touch.pressed);
 		mTouches.Remove(t.fingerId);
 	}
 }

@@ -56,10 +56,10 @@ public class UIDragDropItem : MonoBehaviour
 		if (mDragging) OnDragDropMove(delta);
 	}
 
-	/// <summary>The release has no hovered surface here, so the item goes back where it came from.</summary>
+	/// <summary>The release drops the item on the object under the finger (UICamera.hoveredObject).</summary>
 	protected void OnDragEnd()
 	{
-		if (mDragging) StopDragging(null);
+		if (mDragging) StopDragging(UICamera.hoveredObject);
 	}
 
 	protected virtual void StartDragging()

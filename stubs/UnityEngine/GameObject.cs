@@ -151,11 +151,10 @@ namespace UnityEngine
         public T GetComponentInParent<T>()
         {
             if (!ActiveInTree()) return default(T);
+            // A lookup only, as in Unity: no blank object on the way up grows the component.
             for (Transform t = ownTransform; t != null; t = t.parentTransform)
-            {
-                T found = t.gameObject.GetComponent<T>();
-                if (found != null) return found;
-            }
+                foreach (Component c in t.gameObject.components)
+                    if (!c.destroyed && c is T) return (T)(object)c;
             return default(T);
         }
 

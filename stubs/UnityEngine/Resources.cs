@@ -174,7 +174,15 @@ namespace UnityEngine
             }
         }
 
-        static bool IsSerializableClass(Type t)
+        /// <summary>An instance of a [Serializable] class whose object fields hold the (blank) objects below a path of the view.</summary>
+        internal static object SerializedAt(Type type, GameObject root, string path)
+        {
+            object value = Object.CreateBlank(type);
+            FillObject(value, type, root, View.Place.Of(root), path.Replace('/', '.') + ".", 1, 0, new List<Component>());
+            return value;
+        }
+
+        internal static bool IsSerializableClass(Type t)
         {
             return t.IsClass && !t.IsAbstract && !t.IsGenericType && t.IsDefined(typeof(SerializableAttribute), false)
                 && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t) && !t.Assembly.GetName().Name.StartsWith("System");

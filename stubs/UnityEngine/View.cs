@@ -5,8 +5,10 @@
 //   field = value        a serialized field (or settable property) of the object's components; "a.b" reaches
 //                        into a [Serializable] field. Values: an object path below the root ("." is the root),
 //                        "@Some/Prefab" for another prefab, "none" for nothing, "[x, y]" for an array or list,
-//                        or a plain value (number, text, true/false, enum name, "x y z" vector).
-//   @add = A, B          components the object carries
+//                        or a plain value (number, text, true/false, enum name, "x y z" vector); an element of a
+//                        list of a [Serializable] class names the path its objects' blanks go under.
+//   @add = A, B          the components the object carries, and no other (asked for another it has none, where a
+//                        blank object grows it); "@add =" for none
 //   @position = x y z    its local position; @rotation = x y z (Euler angles); @scale = x y z; @active = false
 using System;
 using System.Collections;
@@ -95,8 +97,11 @@ namespace UnityEngine
                 string list;
                 if (!sections[path].TryGetValue("@add", out list)) continue;
                 GameObject go = ObjectAt(root, path);
+                // The object carries these (and what its fields hold) and no other: asked for another, it has none.
+                go.isBlank = false;
                 foreach (string typeName in list.Split(','))
                 {
+                    if (typeName.Trim().Length == 0) continue;
                     Type type = FindType(typeName.Trim());
                     if (go.components.Find(c => !c.destroyed && type.IsInstanceOfType(c)) == null) Resources.AddBlankComponent(go, type);
                 }
@@ -204,6 +209,7 @@ namespace UnityEngine
                     }
                     return list;
                 }
+                if (Resources.IsSerializableClass(type)) return Resources.SerializedAt(type, root, text);
                 if (!typeof(Object).IsAssignableFrom(type)) return Parse(text, type);
                 if (text.StartsWith("@")) return Resources.Load(text.Substring(1), type);
                 GameObject go = ObjectAt(root, text);
