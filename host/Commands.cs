@@ -47,22 +47,43 @@ namespace Host
             {
                 if (panel.gameObject.GetComponents<UIPanel>().Any(p => p.alpha == 0f)) continue;
                 text.AppendLine("panel " + panel.name);
-                var inputs = panel.GetComponentsInChildren<UIInput>();
-                foreach (var label in panel.GetComponentsInChildren<UILabel>())
+                var inputs = InLayoutOrder<UIInput>(panel.transform);
+                foreach (var label in InLayoutOrder<UILabel>(panel.transform))
                     if (!string.IsNullOrEmpty(label.text) && !inputs.Any(i => i.label == label)) text.AppendLine("  label " + label.name + ": " + label.text);
                 foreach (var input in inputs)
                     text.AppendLine("  input " + PathBelow(panel.transform, input.transform) + ": " + input.value);
-                foreach (var toggle in panel.GetComponentsInChildren<UIToggle>())
+                foreach (var toggle in InLayoutOrder<UIToggle>(panel.transform))
                     text.AppendLine("  toggle " + PathBelow(panel.transform, toggle.transform) + ": " + (toggle.value ? "on" : "off"));
-                foreach (var slider in panel.GetComponentsInChildren<UISlider>())
+                foreach (var slider in InLayoutOrder<UISlider>(panel.transform))
                     text.AppendLine("  slider " + PathBelow(panel.transform, slider.transform) + ": " + slider.value.ToString("0.00"));
-                foreach (var button in panel.GetComponentsInChildren<UIButton>())
+                foreach (var button in InLayoutOrder<UIButton>(panel.transform))
                     text.AppendLine("  button " + PathBelow(panel.transform, button.transform) + (button.isEnabled ? "" : " (disabled)"));
-                foreach (var area in panel.GetComponentsInChildren<UIEventListener>())
+                foreach (var area in InLayoutOrder<UIEventListener>(panel.transform))
                     if (area.gameObject.GetComponents<UIButton>().Length == 0 && (area.onClick != null || area.onPress != null))
                         text.AppendLine("  area " + PathBelow(panel.transform, area.transform));
             }
             return text.Length == 0 ? "no panel" : text.ToString().TrimEnd();
+        }
+
+        /// <summary>
+        /// The components on the active objects below a panel, in the order the screen shows them: a grid's children
+        /// in its layout order (its sort), the others as they stand in the hierarchy.
+        /// </summary>
+        static System.Collections.Generic.List<T> InLayoutOrder<T>(Transform root)
+        {
+            var found = new System.Collections.Generic.List<T>();
+            Collect(root, found);
+            return found;
+        }
+
+        static void Collect<T>(Transform t, System.Collections.Generic.List<T> found)
+        {
+            if (t == null || !t.gameObject.activeSelf) return;
+            found.AddRange(t.gameObject.GetComponents<T>());
+            var grid = t.gameObject.GetComponents<UIGrid>().FirstOrDefault();
+            var children = Enumerable.Range(0, t.childCount).Select(i => t.GetChild(i)).ToList();
+            if (grid != null) children = grid.GetChildList().Concat(children.Where(c => !c.gameObject.activeSelf)).ToList();
+            foreach (var child in children) Collect(child, found);
         }
 
         /// <summary>The object's name, led by its parents' names up to (not including) the panel when it is nested.</summary>
