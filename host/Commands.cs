@@ -53,7 +53,7 @@ namespace Host
                 foreach (var input in inputs)
                     text.AppendLine("  input " + PathBelow(panel.transform, input.transform) + ": " + input.value);
                 foreach (var toggle in InLayoutOrder<UIToggle>(panel.transform))
-                    text.AppendLine("  toggle " + PathBelow(panel.transform, toggle.transform) + ": " + (toggle.value ? "on" : "off"));
+                    text.AppendLine("  toggle " + PathBelow(panel.transform, toggle.transform) + ": " + (toggle.value ? "on" : "off") + (Hittable(toggle.gameObject) ? "" : " (disabled)"));
                 foreach (var slider in InLayoutOrder<UISlider>(panel.transform))
                     text.AppendLine("  slider " + PathBelow(panel.transform, slider.transform) + ": " + slider.value.ToString("0.00"));
                 foreach (var button in InLayoutOrder<UIButton>(panel.transform))
@@ -125,9 +125,16 @@ namespace Host
             }
         }
 
+        /// <summary>What a touch can hit: an object whose collider is switched off is passed over, as by NGUI's raycast.</summary>
+        static bool Hittable(GameObject target)
+        {
+            return target.GetComponents<Collider2D>().All(c => c.enabled) && target.GetComponents<Collider>().All(c => c.enabled);
+        }
+
         static string Click(GameObject target)
         {
             if (target == null) return "not found";
+            if (!Hittable(target)) return "not clickable: " + target.name;
             UICamera.Notify(target, "OnClick", null);
             return "clicked " + target.name;
         }

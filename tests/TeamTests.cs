@@ -77,6 +77,8 @@ public class TeamTests
                 player.Until("panel RosterPitchersPanel", "click ButtonContinue");
                 player.Send("drag Rico Vance reliefPitcher1Slot");
                 UntilListing(player, "ZZZZStore/ButtonStore", "playerName: Dale Voss\n(.*\n)*  label playerName: Rico Vance\n(.*\n)*  label playerName: Walt Crane");
+                // The second slot has its own starter; the team owns no third.
+                Assert.Contains("toggle Toggle_Lineup3: off (disabled)", player.Until("label playerName: Gus Lindqvist", "click Toggle_Lineup2"));
                 player.Until("button LeftButton", "click back/button");
                 Assert.DoesNotContain("Exception", player.Output);
             }
@@ -105,6 +107,9 @@ public class TeamTests
                 player.Until("button RightButton", "click trainingButton");
                 player.Until("label playerName: Avery", "click RightButton");
                 player.Until("area cardGrid/TrainingCard(Clone)_1_001", "click Avery");
+                // The vision filter leaves the two vision cards.
+                player.Send("click BattingButtons/ButtonVision");
+                UntilListing(player, "button ButtonStore", listing => listing.Contains("label selectedCount") && Regex.Matches(listing, "label cardName: ").Count == 2);
                 player.Send("click cardGrid/TrainingCard(Clone)_1_000");
                 player.Send("click cardGrid/TrainingCard(Clone)_1_001");
                 player.Until("label selectedCount: 2 / 5");

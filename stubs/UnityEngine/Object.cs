@@ -136,12 +136,14 @@ namespace UnityEngine
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
                     if (typeof(Delegate).IsAssignableFrom(f.FieldType)) continue;
-                    f.SetValue(target, Remap(f.GetValue(source), map));
+                    f.SetValue(target, Remap(f.GetValue(source), map, IsSerialized(f), 0));
                 }
             }
         }
 
-        static object Remap(object value, Dictionary<Object, Object> map)
+        // A serialized field's [Serializable] class instances are copied by value, their references remapped, as Unity's
+        // serialization copies them; other values are shared.
+        static object Remap(object value, Dictionary<Object, Object> map, bool serialized, int depth)
         {
             Object o = value as Object;
             if (!ReferenceEquals(o, null))
@@ -154,16 +156,33 @@ namespace UnityEngine
             {
                 if (array.GetType().GetElementType().IsValueType) return array.Clone();
                 Array copy = Array.CreateInstance(array.GetType().GetElementType(), array.Length);
-                for (int i = 0; i < array.Length; i++) copy.SetValue(Remap(array.GetValue(i), map), i);
+                for (int i = 0; i < array.Length; i++) copy.SetValue(Remap(array.GetValue(i), map, serialized, depth), i);
                 return copy;
             }
             if (value != null && value.GetType().IsGenericType && value.GetType().GetGenericTypeDefinition() == typeof(List<>))
             {
                 IList list = (IList)Activator.CreateInstance(value.GetType());
-                foreach (object item in (IList)value) list.Add(Remap(item, map));
+                foreach (object item in (IList)value) list.Add(Remap(item, map, serialized, depth));
                 return list;
             }
+            if (serialized && value != null && depth < 7 && Resources.IsSerializableClass(value.GetType()))
+            {
+                object copy = CreateBlank(value.GetType());
+                for (Type t = value.GetType(); t != null && t != typeof(object); t = t.BaseType)
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (!typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(copy, Remap(f.GetValue(value), map, IsSerialized(f), depth + 1));
+                return copy;
+            }
             return value;
+        }
+
+        static bool IsSerialized(FieldInfo f)
+        {
+            if (f.IsNotSerialized || f.IsInitOnly) return false;
+            if (f.IsPublic) return true;
+            foreach (object a in f.GetCustomAttributes(false))
+                if (a.GetType().Name == "SerializeField") return true;
+            return false;
         }
 
         internal static object CreateBlank(Type type)
