@@ -1,5 +1,6 @@
 // Stand-in for NGUI's UICamera: the UI event system; delivers UI messages to objects and turns Input's touches into
-// press, drag (start, move, end, drop) and click messages. With no layout to raycast, the object under a finger is the one the host names.
+// press, drag (start, move, end, drop) and click messages. With no layout to raycast, the object under a finger is the
+// one the host names.
 using System.Collections.Generic;
 using UnityEngine;
 
