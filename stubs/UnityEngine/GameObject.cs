@@ -162,7 +162,7 @@ namespace UnityEngine
         public T GetComponentInParent<T>()
         {
             if (!ActiveInTree()) return default(T);
-            // Only components the object and its parents carry, as in Unity: a blank grows none here.
+            // A lookup only, as in Unity: no blank object on the way up grows the component.
             for (Transform t = ownTransform; t != null; t = t.parentTransform)
                 foreach (Component c in t.gameObject.components)
                     if (!c.destroyed && c is T) return (T)(object)c;

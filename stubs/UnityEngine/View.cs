@@ -6,8 +6,10 @@
 //                        into a [Serializable] field. Values: an object path below the root ("." is the root),
 //                        "@Some/Prefab" for another prefab, "none" for nothing, "[x, y]" for an array or list,
 //                        "{a = 1, b = x}" for an instance of a [Serializable] class, or a plain value (number, text,
-//                        true/false, enum name, "x y z" vector).
-//   @add = A, B          components the object carries
+//                        true/false, enum name, "x y z" vector); an element of a list of a [Serializable] class
+//                        given as a path is an instance whose objects' blanks go under that path.
+//   @add = A, B          the components the object carries, and no other (asked for another it has none, where a
+//                        blank object grows it); "@add =" for none
 //   @position = x y z    its local position; @rotation = x y z (Euler angles); @scale = x y z; @active = false
 using System;
 using System.Collections;
@@ -96,8 +98,11 @@ namespace UnityEngine
                 string list;
                 if (!sections[path].TryGetValue("@add", out list)) continue;
                 GameObject go = ObjectAt(root, path);
+                // The object carries these (and what its fields hold) and no other: asked for another, it has none.
+                go.isBlank = false;
                 foreach (string typeName in list.Split(','))
                 {
+                    if (typeName.Trim().Length == 0) continue;
                     Type type = FindType(typeName.Trim());
                     if (go.components.Find(c => !c.destroyed && type.IsInstanceOfType(c)) == null) Resources.AddBlankComponent(go, type);
                 }
@@ -214,6 +219,7 @@ namespace UnityEngine
                     new Place { view = view, root = root, section = fields }.Apply(instance, "");
                     return instance;
                 }
+                if (Resources.IsSerializableClass(type)) return Resources.SerializedAt(type, root, text);
                 if (!typeof(Object).IsAssignableFrom(type)) return Parse(text, type);
                 if (text.StartsWith("@")) return Resources.Load(text.Substring(1), type);
                 GameObject go = ObjectAt(root, text);
