@@ -8,9 +8,9 @@
 //                        "{a = 1, b = x}" for an instance of a [Serializable] class, or a plain value (number, text,
 //                        true/false, enum name, "x y z" vector); an element of a list of a [Serializable] class
 //                        given as a path is an instance whose objects' blanks go under that path.
-//   @add = A, B          the components the object carries, and no other (asked for another it has none, where a
-//                        blank object grows it); "@add =" for none
+//   @add = A, B          components the object carries
 //   @position = x y z    its local position; @rotation = x y z (Euler angles); @scale = x y z; @active = false
+//   @blank = false       the object carries only what is given it (a blank one takes on any component asked of it)
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -92,14 +92,13 @@ namespace UnityEngine
                 if (s.TryGetValue("@scale", out value)) go.transform.localScale = (Vector3)Parse(value, typeof(Vector3));
                 if (s.TryGetValue("@rotation", out value)) go.transform.localEulerAngles = (Vector3)Parse(value, typeof(Vector3));
                 if (s.TryGetValue("@active", out value)) go.activeSelfValue = (bool)Parse(value, typeof(bool));
+                if (s.TryGetValue("@blank", out value)) go.isBlank = (bool)Parse(value, typeof(bool));
             }
             foreach (string path in sectionOrder)
             {
                 string list;
                 if (!sections[path].TryGetValue("@add", out list)) continue;
                 GameObject go = ObjectAt(root, path);
-                // The object carries these (and what its fields hold) and no other: asked for another, it has none.
-                go.isBlank = false;
                 foreach (string typeName in list.Split(','))
                 {
                     if (typeName.Trim().Length == 0) continue;
