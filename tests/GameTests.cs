@@ -1,3 +1,4 @@
+using System.IO;
 using System.Text.RegularExpressions;
 using System.Threading;
 using Xunit;
@@ -75,9 +76,12 @@ public class GameTests
     }
 
     [Fact]
-    public void AQuickGameIsUnlockedWithCreditsAndEndsAtOnce()
+    public void AQuickGameIsUnlockedWithCreditsEndsAtOnceAndRaisesTheLevel()
     {
-        using (var game = new TestGame())
+        // The seeded team is 10 XP short of its next level.
+        var data = Path.Combine(Path.GetTempPath(), "game-tests-data-" + System.Guid.NewGuid().ToString("N"));
+        TestGame.Copy(GameServer.Server.DefaultDataDir, data, "\"xpEarnedThisLevel\": 400", "\"xpEarnedThisLevel\": 990");
+        using (var game = new TestGame(data))
         using (var player = game.Host("device-0001"))
         {
             ToTheLineup(player);
@@ -85,9 +89,13 @@ public class GameTests
             player.Until("label priceLabel: 20", "click ButtonQuickGame");
             player.Until("panel EndOfGameScorePanel", "click ButtonOK");
             player.Until("panel EndOfGameEarningsPanel", "click nextButton");
-            player.Until("panel MenuPanel", "click nextButton");
+            player.Until("panel EndOfGameLevelUpPanel", "click nextButton");
+            player.Until("panel MenuPanel", "click collectButton");
             player.Until("label premiumCurrency: 130");
+            player.Until("label level: 4");
+            Assert.DoesNotContain("Exception", player.Output);
         }
+        Directory.Delete(data, true);
     }
 
     [Fact]
