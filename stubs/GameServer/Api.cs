@@ -38,6 +38,7 @@ namespace GameServer
             JObject seed = (JObject)JToken.Parse(seedJson, new JsonLoadSettings { CommentHandling = CommentHandling.Ignore });
             defs = (JObject)seed["defs"];
             registration = (JObject)seed["registration"];
+            social = (JObject)seed["social"];
             foreach (JObject u in seed["users"]) users.Add(u);
             nextUserId = users.Max(u => (long)u["user"]["userId"]) + 1;
             nextTeamId = users.Max(u => (long)u["team"]["teamId"]) + 1;
