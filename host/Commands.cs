@@ -21,6 +21,9 @@ namespace Host
                 case "type":
                     if (parts.Length < 2) break;
                     return Type(Find(parts[1], true), parts.Length > 2 ? parts[2] : "");
+                case "submit":
+                    if (parts.Length < 2) break;
+                    return Submit(Find(parts[1], true));
                 case "slide":
                     if (parts.Length < 3) break;
                     return Slide(Find(parts[1], true), parts[2]);
@@ -31,7 +34,7 @@ namespace Host
                     if (parts.Length < 3) break;
                     return Send(Find(parts[1], false), parts[2]);
             }
-            return "commands: screen | click NAME | type NAME TEXT | slide NAME VALUE | touch down NAME X Y | touch move X Y [SECONDS] | touch up | send NAME METHOD | quit";
+            return "commands: screen | click NAME | type NAME TEXT | submit NAME | slide NAME VALUE | touch down NAME X Y | touch move X Y [SECONDS] | touch up | send NAME METHOD | quit";
         }
 
         /// <summary>The active panels, each with its labels and buttons.</summary>
@@ -154,6 +157,15 @@ namespace Host
             if (input == null) return "no input";
             input.value = text;
             return "typed into " + target.name;
+        }
+
+        /// <summary>Ends an input's entry as the keyboard's return key does (NGUI's UIInput.Submit).</summary>
+        static string Submit(GameObject target)
+        {
+            var input = target == null ? null : target.GetComponents<UIInput>().FirstOrDefault();
+            if (input == null) return "no input";
+            input.Submit();
+            return "submitted " + target.name;
         }
 
         static string Send(GameObject target, string method)

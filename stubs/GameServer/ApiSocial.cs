@@ -234,7 +234,7 @@ namespace GameServer
         JToken AcceptFriendReferral(JObject user, JObject args)
         {
             string code = Text(args, "code").Trim();
-            JObject owner = code.Length == 0 ? null : users.FirstOrDefault(u => string.Equals((string)u["user"]["referralCode"], code, StringComparison.OrdinalIgnoreCase));
+            JObject owner = Letters(code).Length == 0 ? null : users.FirstOrDefault(u => Letters((string)u["user"]["referralCode"]) == Letters(code));
             if (owner == null) throw new ApiError(1095, "InvalidReferralCode", "There is no team with the code " + code + ".");
             long me = TeamId(user), other = TeamId(owner);
             if (owner == user) throw new ApiError(1100, "CannotFriendSelf", "That is your own code.");
@@ -247,6 +247,12 @@ namespace GameServer
             owner["user"]["referralsCompleted"] = (int)owner["user"]["referralsCompleted"] + 1;
             JObject container = GrantReward(user, new JArray(Settings["friendSettings"]["firstAcceptReward"].DeepClone()));
             return new JObject { { "friend", Friend(me, other, f) }, { "itemContainer", container }, { "balance", user["balance"].DeepClone() } };
+        }
+
+        // A code as the client's entry shows it: its letters, in capitals, the dashes between groups left out.
+        static string Letters(string code)
+        {
+            return new string((code ?? "").ToUpperInvariant().Where(c => c >= 'A' && c <= 'Z').ToArray());
         }
 
         // Each shared invite up to the cap earns the invite coins.

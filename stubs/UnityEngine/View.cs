@@ -8,11 +8,13 @@
 //                        or a plain value (number, text, true/false, enum name, "x y z" vector).
 //   @add = A, B          components the object carries
 //   @position = x y z    its local position; @rotation = x y z (Euler angles); @scale = x y z; @active = false
+//   @blank = false       the object carries only what is given it (a blank one takes on any component asked of it)
 using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -89,8 +91,10 @@ namespace UnityEngine
                 if (s.TryGetValue("@scale", out value)) go.transform.localScale = (Vector3)Parse(value, typeof(Vector3));
                 if (s.TryGetValue("@rotation", out value)) go.transform.localEulerAngles = (Vector3)Parse(value, typeof(Vector3));
                 if (s.TryGetValue("@active", out value)) go.activeSelfValue = (bool)Parse(value, typeof(bool));
+                if (s.TryGetValue("@blank", out value)) go.isBlank = (bool)Parse(value, typeof(bool));
             }
-            foreach (string path in sectionOrder)
+            // The objects below get their components before the root, so the root's fields find them (as in a prefab).
+            foreach (string path in sectionOrder.Where(p => p.Length > 0).Concat(sectionOrder.Where(p => p.Length == 0)))
             {
                 string list;
                 if (!sections[path].TryGetValue("@add", out list)) continue;
