@@ -10,10 +10,9 @@ public class ClubhouseGoalTimer : SimpleTimer
     {
         get
         {
-            // TimeSpan.Hours is only the hours within the current day. With 1 day 0 h 30 m left it
-            // is 0, so this branch shows minutes and seconds.
-            var showDaysAndHours = RemainingTime.Hours > 0;
-            return showDaysAndHours ? TimeHelper.TimeString(RemainingTime.Hours) : TimeHelper.TimeString(RemainingTime.Minutes);
+            // Whole hours in total, so 1 day 0 h 30 m shows 24 hours and 30 minutes.
+            var showDaysAndHours = RemainingTime.TotalHours >= 1;
+            return showDaysAndHours ? TimeHelper.TimeString((int)RemainingTime.TotalHours) : TimeHelper.TimeString(RemainingTime.Minutes);
         }
     }
 
@@ -21,7 +20,7 @@ public class ClubhouseGoalTimer : SimpleTimer
     {
         get
         {
-            var showDaysAndHours = RemainingTime.Hours > 0;
+            var showDaysAndHours = RemainingTime.TotalHours >= 1;
             return showDaysAndHours ? TimeHelper.TimeString(RemainingTime.Minutes) : TimeHelper.TimeString(RemainingTime.Seconds);
         }
     }

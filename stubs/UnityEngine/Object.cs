@@ -141,6 +141,8 @@ namespace UnityEngine
             }
         }
 
+        static readonly MethodInfo MemberwiseCopy = typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
+
         static object Remap(object value, Dictionary<Object, Object> map)
         {
             Object o = value as Object;
@@ -162,6 +164,15 @@ namespace UnityEngine
                 IList list = (IList)Activator.CreateInstance(value.GetType());
                 foreach (object item in (IList)value) list.Add(Remap(item, map));
                 return list;
+            }
+            // A [Serializable] class held by a field is part of the object, copied with it as Unity does.
+            if (value != null && Resources.IsSerializableClass(value.GetType()))
+            {
+                object copy = MemberwiseCopy.Invoke(value, null);
+                for (Type t = value.GetType(); t != null && t != typeof(object); t = t.BaseType)
+                    foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                        if (!typeof(Delegate).IsAssignableFrom(f.FieldType)) f.SetValue(copy, Remap(f.GetValue(value), map));
+                return copy;
             }
             return value;
         }

@@ -174,7 +174,7 @@ namespace UnityEngine
             }
         }
 
-        static bool IsSerializableClass(Type t)
+        internal static bool IsSerializableClass(Type t)
         {
             return t.IsClass && !t.IsAbstract && !t.IsGenericType && t.IsDefined(typeof(SerializableAttribute), false)
                 && !typeof(Object).IsAssignableFrom(t) && !typeof(Delegate).IsAssignableFrom(t) && !t.Assembly.GetName().Name.StartsWith("System");
