@@ -528,8 +528,7 @@ public class LeaguesProgressEntry : MonoBehaviour
 		if (ApplicationSession.Instance.settings.leagueBasePayoutModifierTable.ContainsKey( LeagueDivision.ToString() )) 
 		{
 			var    bonusValue   = ApplicationSession.Instance.settings.leagueBasePayoutModifierTable[ LeagueDivision.ToString() ];
-			// The cast truncates rather than rounds.
-			int bonusPercentage = (int)(bonusValue * 100) - 100;
+			int bonusPercentage = Mathf.RoundToInt((float)(bonusValue * 100)) - 100;
 			
 			if (bonusPercentage > 0)
 			{

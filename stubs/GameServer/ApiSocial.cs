@@ -405,9 +405,11 @@ namespace GameServer
             return r;
         }
 
-        JObject GameHistoryEntry(JToken game, int index)
+        // A league game as the user's history shows it; one lost at another team's ground can be avenged.
+        JObject GameHistoryEntry(JToken game, int index, long me)
         {
-            JObject r = new JObject { { "id", 9000 + index }, { "isRematchAvailable", true }, { "isRematchSuccess", false } };
+            bool lostAway = (long)game["awayTeamId"] == me && game["homeRuns"].Sum(x => (int)x) > game["awayRuns"].Sum(x => (int)x);
+            JObject r = new JObject { { "id", 9000 + index }, { "isRematchAvailable", lostAway }, { "isRematchSuccess", false } };
             foreach (string side in new[] { "away", "home" })
             {
                 long teamId = (long)game[side + "TeamId"];
@@ -452,7 +454,7 @@ namespace GameServer
             }
             JArray games = (JArray)Social["leagueGames"];
             for (int i = 0; i < games.Count; i++)
-                if ((long)games[i]["awayTeamId"] == me || (long)games[i]["homeTeamId"] == me) ((JArray)r["recentGames"]).Add(GameHistoryEntry(games[i], i));
+                if ((long)games[i]["awayTeamId"] == me || (long)games[i]["homeTeamId"] == me) ((JArray)r["recentGames"]).Add(GameHistoryEntry(games[i], i, me));
             return r;
         }
 
