@@ -613,7 +613,10 @@ namespace GameServer
             JObject r = new JObject();
             foreach (JProperty p in club.Properties().Where(p => p.Name != "members" && p.Name != "messages")) r[p.Name] = p.Value.DeepClone();
             r["memberCount"] = club["members"].Count(m => (int)m["state"] == 1);
-            r["goal"] = Goal(club["goal"]);
+            // The club's goal is done once completed; each member collects its reward through its own (team) goal.
+            JObject goal = Goal(club["goal"]);
+            goal["state"] = (int)goal["currentLevel"] >= (int)goal["maxLevel"] && (int)goal["currentValue"] >= (int)goal["maxValue"] ? 3 : 1;
+            r["goal"] = goal;
             return r;
         }
 
@@ -866,7 +869,19 @@ namespace GameServer
             JObject goal = (JObject)club["goal"];
             bool completed = (int)goal["currentLevel"] >= (int)goal["maxLevel"] && (int)goal["currentValue"] >= (int)goal["maxValue"];
             if (!completed || (int?)me["goalState"] == 3) throw new ApiError(1110, "ClubhouseTeamGoalInvalidState", "no team goal reward to collect");
-            GrantReward(user, goal["rewards"]);
+            // Tickets go to the member, fame to the clubhouse bank as the member's contribution.
+            foreach (JToken item in goal["rewards"])
+            {
+                int quantity = (int)item["quantity"];
+                if ((int)item["itemType"] == 23) user["balance"]["clubhouseBasicTicketBalance"] = ((int?)user["balance"]["clubhouseBasicTicketBalance"] ?? 0) + quantity;
+                else if ((int)item["itemType"] == 24) user["balance"]["clubhousePremiumTicketBalance"] = ((int?)user["balance"]["clubhousePremiumTicketBalance"] ?? 0) + quantity;
+                else if ((int)item["itemType"] == 25)
+                {
+                    club["bankBalance"] = (int)club["bankBalance"] + quantity;
+                    me["bankContributions"] = (int)me["bankContributions"] + quantity;
+                }
+                else GrantReward(user, new JArray(item.DeepClone()));
+            }
             me["goalState"] = 3;
             return new JObject { { "balance", user["balance"].DeepClone() }, { "member", ClubhouseMember(club, me) }, { "clubhouse", ClubhouseResult(club) } };
         }
