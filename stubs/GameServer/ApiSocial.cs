@@ -229,8 +229,7 @@ namespace GameServer
             return Friendships.Count(f => f["teamIds"].Any(t => (long)t == me) && (int)f["state"] != 3);
         }
 
-        // A friend's referral code makes the two friends at once; the one who entered it earns the first-accept reward,
-        // the code's owner a referral to collect.
+        // A friend's referral code makes the two friends at once; the code's owner earns a referral to collect.
         JToken AcceptFriendReferral(JObject user, JObject args)
         {
             string code = Text(args, "code").Trim();
@@ -245,8 +244,7 @@ namespace GameServer
             f["state"] = 1;
             f["acknowledged"] = new JArray(me);
             owner["user"]["referralsCompleted"] = (int)owner["user"]["referralsCompleted"] + 1;
-            JObject container = GrantReward(user, new JArray(Settings["friendSettings"]["firstAcceptReward"].DeepClone()));
-            return new JObject { { "friend", Friend(me, other, f) }, { "itemContainer", container }, { "balance", user["balance"].DeepClone() } };
+            return new JObject { { "friend", Friend(me, other, f) }, { "itemContainer", null }, { "balance", user["balance"].DeepClone() } };
         }
 
         // A code as the client's entry shows it: its letters, in capitals, the dashes between groups left out.

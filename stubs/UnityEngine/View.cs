@@ -91,7 +91,6 @@ namespace UnityEngine
                 if (s.TryGetValue("@scale", out value)) go.transform.localScale = (Vector3)Parse(value, typeof(Vector3));
                 if (s.TryGetValue("@rotation", out value)) go.transform.localEulerAngles = (Vector3)Parse(value, typeof(Vector3));
                 if (s.TryGetValue("@active", out value)) go.activeSelfValue = (bool)Parse(value, typeof(bool));
-                if (s.TryGetValue("@blank", out value)) go.isBlank = (bool)Parse(value, typeof(bool));
             }
             // The objects below get their components before the root, so the root's fields find them (as in a prefab).
             foreach (string path in sectionOrder.Where(p => p.Length > 0).Concat(sectionOrder.Where(p => p.Length == 0)))
@@ -104,6 +103,12 @@ namespace UnityEngine
                     Type type = FindType(typeName.Trim());
                     if (go.components.Find(c => !c.destroyed && type.IsInstanceOfType(c)) == null) Resources.AddBlankComponent(go, type);
                 }
+            }
+            // Once every object has its components (references between them resolved), those marked carry only these.
+            foreach (string path in sectionOrder)
+            {
+                string value;
+                if (sections[path].TryGetValue("@blank", out value)) ObjectAt(root, path).isBlank = (bool)Parse(value, typeof(bool));
             }
         }
 
