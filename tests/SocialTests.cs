@@ -120,8 +120,11 @@ public class SocialTests
             }
             using (var hawks = Menu(game, "device-0001"))
             {
-                // The new friend is announced, then the request from the Pelicans is accepted.
-                hawks.Until("label updateLabel: IS NOW YOUR FRIEND", "click friendsButton");
+                // The referral is collected first (500 coins, and 5 gold at the first milestone), then the new friend
+                // is announced and the request from the Pelicans accepted.
+                hawks.Until("panel FriendReferBonusPanel", "click friendsButton");
+                ClickUntil(hawks, "collectButton", "label updateLabel: IS NOW YOUR FRIEND");
+                hawks.Until("label label: 155");
                 hawks.Until("button inPendingFriendListEntryGrid/friend0/incomingButtons/acceptButton");
                 hawks.Until("PORT PELICANS is now your friend.", "click acceptButton");
                 hawks.Until("label teamNamePlayer: Port Pelicans", "click ButtonOK");
@@ -191,7 +194,8 @@ public class SocialTests
                 miners.Send("type nameInput lakeside");
                 miners.Until("clicked searchButton", "click searchButton");
                 Thread.Sleep(3000);
-                miners.Until("label messageText: Welcome aboard", "click ButtonJoin");
+                miners.Until("You joined the clubhouse.", "click ButtonJoin");
+                miners.Until("label messageText: Welcome aboard", "click ButtonOK");
                 miners.Send("click chatButton");
                 miners.Send("type chatInput Glad to be here");
                 miners.Until("label messageText: Glad to be here", "submit chatInput");

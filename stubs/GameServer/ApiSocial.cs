@@ -240,7 +240,9 @@ namespace GameServer
             JToken f = FriendshipWith(me, other);
             if (f != null && (int)f["state"] != 2) throw new ApiError(1096, "AlreadyFriends", "You are already friends with that team.");
             if (FriendCount(me) >= (int)Settings["friendSettings"]["friendCap"]) throw new ApiError(1098, "MaxFriends", "Your friend list is full.");
-            if (f == null) Friendships.Add(f = new JObject { { "teamIds", new JArray(me, other) }, { "senderTeamId", me } });
+            // The code stands for its owner's invitation: the owner is told once the friendship is made.
+            if (f == null) Friendships.Add(f = new JObject { { "teamIds", new JArray(other, me) } });
+            f["senderTeamId"] = other;
             f["state"] = 1;
             f["acknowledged"] = new JArray(me);
             owner["user"]["referralsCompleted"] = (int)owner["user"]["referralsCompleted"] + 1;
@@ -284,8 +286,9 @@ namespace GameServer
             foreach (JProperty milestone in ((JObject)friendSettings["referralRewardMilestones"]).Properties())
                 if (int.Parse(milestone.Name) > from && int.Parse(milestone.Name) <= to) items.Add(milestone.Value.DeepClone());
             user["user"]["referralsCollected"] = to;
-            JObject container = GrantReward(user, items);
-            return new JObject { { "user", UserResult(user) }, { "itemContainer", container }, { "balance", user["balance"].DeepClone() } };
+            // Credited straight to the balance: no container, so no pack to open.
+            GrantReward(user, items);
+            return new JObject { { "user", UserResult(user) }, { "itemContainer", null }, { "balance", user["balance"].DeepClone() } };
         }
 
         JObject FeedBetween(long me, long other)
