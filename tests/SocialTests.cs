@@ -104,31 +104,39 @@ public class SocialTests
     }
 
     [Fact]
-    public void FriendsAreMadeByCodeAndRequestAndChatOnTwoDevices()
+    public void FriendsAreMadeByRequestAndByCodeAndChatOnTwoDevices()
     {
         using (var game = new TestGame())
         {
             using (var loons = Menu(game, "device-0002"))
             {
-                loons.Until("input codeInput", "click friendsButton");
-                loons.Send("type codeInput NOSUCHCODE");
-                loons.Until("There is no team with the code NOSU-CHCO-DE.", "click enterButton");
-                loons.Send("click ButtonRight");
-                loons.Send("type codeInput hawksbayport");
-                loons.Until("HARBOR HAWKS is now your friend!", "click enterButton");
+                // A request from the team's info, opened from the leaderboard.
+                loons.Until("area leaderboardGrid/10/TeamInfo", "click leaderboardsButton");
+                loons.Until("label teamName: HARBOR HAWKS", "click leaderboardGrid/10/TeamInfo");
+                loons.Until("Your friend request to BAYPORT HARBOR HAWKS has been sent.", "click ButtonFriend");
                 Assert.DoesNotContain("Exception", loons.Output);
+            }
+            using (var miners = Menu(game, "device-0003"))
+            {
+                miners.Until("input codeInput", "click friendsButton");
+                miners.Send("type codeInput NOSUCHCODE");
+                miners.Until("There is no team with the code NOSU-CHCO-DE.", "click enterButton");
+                miners.Send("click ButtonRight");
+                miners.Send("type codeInput hawksbayport");
+                miners.Until("HARBOR HAWKS is now your friend!", "click enterButton");
+                Assert.DoesNotContain("Exception", miners.Output);
             }
             using (var hawks = Menu(game, "device-0001"))
             {
-                // The referral is collected first (500 coins, and 5 gold at the first milestone), then the new friend
-                // is announced and the request from the Pelicans accepted.
+                // The referral is collected first (500 coins, and 5 gold at the first milestone), then the friend made
+                // by the code is announced and the Loons' request accepted.
                 hawks.Until("panel FriendReferBonusPanel", "click friendsButton");
                 ClickUntil(hawks, "collectButton", "label updateLabel: IS NOW YOUR FRIEND");
                 hawks.Until("label label: 155");
-                hawks.Until("button inPendingFriendListEntryGrid/friend0/incomingButtons/acceptButton");
-                hawks.Until("PORT PELICANS is now your friend.", "click acceptButton");
-                hawks.Until("label teamNamePlayer: Port Pelicans", "click ButtonOK");
-                hawks.Until("label headerFriendName: Lakeside Loons", "click friend3/actionsSection/actionsButton");
+                hawks.Until("button inPendingFriendListEntryGrid/friend1/incomingButtons/acceptButton");
+                hawks.Until("LAKESIDE LOONS is now your friend.", "click inPendingFriendListEntryGrid/friend1/incomingButtons/acceptButton");
+                hawks.Until("label teamNamePlayer: Lakeside Loons", "click ButtonOK");
+                hawks.Until("label headerFriendName: Lakeside Loons", "click friend2/actionsSection/actionsButton");
                 hawks.Send("click ButtonChat");
                 hawks.Send("type chatInput Good luck this week");
                 hawks.Until("label messageText: Good luck this week", "submit chatInput");
@@ -140,7 +148,8 @@ public class SocialTests
                 loons.Until("label messageText: Good luck this week", "click friend1/actionsSection/actionsButton");
                 Assert.DoesNotContain("Exception", loons.Output);
             }
-            Assert.Equal(1, (int)Call(game, "device-0001", "getFriendsData")["result"]["friends"][2]["friendshipState"]);
+            var friends = Call(game, "device-0001", "getFriendsData")["result"]["friends"];
+            Assert.Equal(new[] { 1, 1, 2, 1, 1 }, System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(friends, f => (int)f["friendshipState"])));
         }
     }
 

@@ -48,6 +48,8 @@ namespace GameServer
             withSession["updateClubhouseMemberRole"] = UpdateClubhouseMemberRole;
             withSession["purchaseClubhousePerk"] = PurchaseClubhousePerk;
             withSession["collectTeamGoalRewards"] = CollectTeamGoalRewards;
+            // A team's info as the social screens open it, unless the game methods answer it already.
+            if (!withSession.ContainsKey("getTeamInfo")) withSession["getTeamInfo"] = SocialTeamInfo;
         }
 
         JObject Social { get { return social; } }
@@ -110,6 +112,36 @@ namespace GameServer
             r["clubhouseMember"] = club == null ? null : ClubhouseMember(club, Member(club, TeamId(user)));
             r["clubhouseActionRequired"] = club != null && Role(club, TeamId(user)) != 3 && club["members"].Any(m => (int)m["state"] == 2);
             return r;
+        }
+
+        // Any team's record, league place and clubhouse; a user's team with its lineup (the other teams show none).
+        JToken SocialTeamInfo(JObject user, JObject args)
+        {
+            long teamId = (long?)args["teamId"] ?? 0;
+            JObject team = (JObject)TeamById(teamId).DeepClone(), owner = UserOfTeam(teamId);
+            foreach (JProperty p in BaseTeam(teamId).Properties()) team[p.Name] = p.Value;
+            JObject group = CurrentGroupOf(teamId), club = ClubhouseOfTeam(teamId);
+            if (group != null)
+            {
+                team["leagueDivision"] = DivisionNumber(group["division"]);
+                team["leagueGroupPosition"] = Position(group, teamId);
+            }
+            if (club != null)
+            {
+                team["clubhouseMemberId"] = Member(club, teamId)["id"];
+                team["clubhouseRole"] = Role(club, teamId);
+            }
+            JObject lineup = new JObject { { "battingLineup", new JArray() }, { "fieldingLineup", new JArray() }, { "bench", new JArray() }, { "players", new JArray() }, { "relievers", new JArray() } };
+            if (owner != null)
+            {
+                foreach (string key in new[] { "battingLineup", "fieldingLineup", "bench", "players" }) lineup[key] = owner["roster"][key].DeepClone();
+                lineup["relievers"] = new JArray(owner["pitcherSlots"].SelectMany(slot => slot["relieverIds"]).Select(i => i.DeepClone()));
+            }
+            return new JObject
+            {
+                { "team", team }, { "lineup", lineup }, { "isNpcTeam", false }, { "stats", team["stats"].DeepClone() },
+                { "leagueMember", group == null ? null : LeagueMember(group, teamId) }
+            };
         }
 
         // ---- friends ----
