@@ -190,11 +190,14 @@ public class SocialTests
             }
             using (var miners = Menu(game, "device-0003"))
             {
-                // The owner of the Sandlot collects the team goal once, buys a perk, then leaves for the new clubhouse.
+                // The owner of the Sandlot collects the team goal once, buys a perk, takes in an applicant, then leaves
+                // for the new clubhouse.
                 miners.Until("label clubhouseName: Sandlot Society", "click clubhouseButton");
                 miners.Until("label clubhouseBankBalance: 1300", "click collectSection/collectButton");
                 miners.Until("label clubhouseBalance: 1300", "click operationsToggle");
                 miners.Until("label clubhouseBalance: 1200", "click battingPower/perksButton");
+                miners.Until("button pendingGrid/11Pending/acceptButton", "click membersToggle");
+                miners.Until("label memberCount: 4/25", "click acceptButton");
                 miners.Until("button leaveButton", "click settingsToggle");
                 miners.Until("button Choice/ButtonYes", "click leaveButton");
                 miners.Until("button clubhouseButton\n", "click ButtonYes");
@@ -215,6 +218,7 @@ public class SocialTests
             var sandlot = Call(game, "device-0001", "getClubhouseData", ",\"id\":1")["result"];
             Assert.Equal(1213, (long)sandlot["members"][0]["teamId"]);
             Assert.Equal(1, (int)sandlot["members"][0]["role"]);
+            Assert.Equal(1, (int)sandlot["members"][2]["state"]);
         }
     }
 
