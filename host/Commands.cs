@@ -29,6 +29,9 @@ namespace Host
                 case "back":
                     EngineHost.Key(KeyCode.Escape);
                     return "pressed back";
+                case "submit":
+                    if (parts.Length < 2) break;
+                    return Submit(Find(parts[1], true));
                 case "slide":
                     if (parts.Length < 3) break;
                     return Slide(Find(parts[1], true), parts[2]);
@@ -39,7 +42,7 @@ namespace Host
                     if (parts.Length < 3) break;
                     return Send(Find(parts[1], false), parts[2]);
             }
-            return "commands: screen | click NAME | type NAME TEXT | slide NAME VALUE | touch down NAME X Y | touch move X Y [SECONDS] | touch up | drag FROM TO | back | send NAME METHOD | quit";
+            return "commands: screen | click NAME | type NAME TEXT | submit NAME | slide NAME VALUE | touch down NAME X Y | touch move X Y [SECONDS] | touch up | drag FROM TO | back | send NAME METHOD | quit";
         }
 
         /// <summary>The active panels, each with its labels and buttons.</summary>
@@ -233,6 +236,15 @@ namespace Host
 
         static GameObject dropTarget;
         static int dragFrames;
+
+        /// <summary>Ends an input's entry as the keyboard's return key does (NGUI's UIInput.Submit).</summary>
+        static string Submit(GameObject target)
+        {
+            var input = target == null ? null : target.GetComponents<UIInput>().FirstOrDefault();
+            if (input == null) return "no input";
+            input.Submit();
+            return "submitted " + target.name;
+        }
 
         static string Send(GameObject target, string method)
         {

@@ -81,7 +81,7 @@ public class StoreTests
     public void TooFewCreditsLeadToTheCreditStoreWhichNeedsGooglePlay()
     {
         using (var game = new TestGame())
-        using (var player = game.Host("device-0002"))
+        using (var player = game.Host("device-0004"))
         {
             ToMenuCollecting(player);
             player.Until("button grid/Item_00001/Packs/ButtonBuy", "click storeButton");
@@ -132,7 +132,7 @@ public class StoreTests
     {
         using (var game = new TestGame())
         {
-            using (var player = game.Host("device-0002"))
+            using (var player = game.Host("device-0004"))
             {
                 player.PassTitle();
                 var bonus = player.Until("button collectRewardButton");
@@ -144,7 +144,7 @@ public class StoreTests
                 ClickUntil(player, "collectButton", "label softCurrency: 26,000");
                 player.Until("label premiumCurrency: 20");
             }
-            using (var player = game.Host("device-0002"))
+            using (var player = game.Host("device-0004"))
             {
                 player.PassTitle();
                 var menu = player.Until("button settingsButton\n");
@@ -174,7 +174,7 @@ public class StoreTests
     public void EarningCreditsGoesOnWhenNoVideoOfferOrSurveyIsThere()
     {
         using (var game = new TestGame())
-        using (var player = game.Host("device-0002"))
+        using (var player = game.Host("device-0004"))
         {
             ToMenuCollecting(player);
             player.Until("button videosButton", "click earnCreditsButton");

@@ -39,6 +39,7 @@ namespace GameServer
             seed = (JObject)JToken.Parse(seedJson, new JsonLoadSettings { CommentHandling = CommentHandling.Ignore });
             defs = (JObject)seed["defs"];
             registration = (JObject)seed["registration"];
+            social = (JObject)seed["social"];
             foreach (JObject u in seed["users"]) users.Add(u);
             nextUserId = users.Max(u => (long)u["user"]["userId"]) + 1;
             nextTeamId = users.Max(u => (long)u["team"]["teamId"]) + 1;
@@ -53,7 +54,6 @@ namespace GameServer
             open["getSession"] = GetSession;
             withSession["getInitialData"] = GetInitialData;
             withSession["getProgressGoal"] = (u, a) => ProgressGoal(u);
-            withSession["checkHasUnreadFriendFeeds"] = (u, a) => new JObject { { "hasUnreadFriendFeeds", false } };
             withSession["hasUncollectedAchievements"] = HasUncollectedAchievements;
             withSession["updateStoryProgress"] = UpdateStoryProgress;
             withSession["updateStoryProgressValues"] = UpdateStoryProgressValues;

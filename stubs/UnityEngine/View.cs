@@ -16,6 +16,7 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Globalization;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 
 namespace UnityEngine
@@ -94,7 +95,8 @@ namespace UnityEngine
                 if (s.TryGetValue("@active", out value)) go.activeSelfValue = (bool)Parse(value, typeof(bool));
                 if (s.TryGetValue("@blank", out value)) go.isBlank = (bool)Parse(value, typeof(bool));
             }
-            foreach (string path in sectionOrder)
+            // The objects below get their components before the root, so the root's fields find them (as in a prefab).
+            foreach (string path in sectionOrder.Where(p => p.Length > 0).Concat(sectionOrder.Where(p => p.Length == 0)))
             {
                 string list;
                 if (!sections[path].TryGetValue("@add", out list)) continue;
@@ -105,6 +107,12 @@ namespace UnityEngine
                     Type type = FindType(typeName.Trim());
                     if (go.components.Find(c => !c.destroyed && type.IsInstanceOfType(c)) == null) Resources.AddBlankComponent(go, type);
                 }
+            }
+            // Once every object has its components (references between them resolved), those marked carry only these.
+            foreach (string path in sectionOrder)
+            {
+                string value;
+                if (sections[path].TryGetValue("@blank", out value)) ObjectAt(root, path).isBlank = (bool)Parse(value, typeof(bool));
             }
         }
 
