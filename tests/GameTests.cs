@@ -56,11 +56,12 @@ public class GameTests
             player.Until("button ButtonNormalGame", "click ButtonPlay");
             player.Until("panel InGameSimulationPanel", "click ButtonNormalGame");
             player.Until("timeLabel: FAST", "click ButtonSpeed");
-            // The bench coach comes up when the pitcher tires; pausing again plays on.
+            // The bench coach comes up when the pitcher tires, the manager in some spots (then the bench coach); a click plays on.
             string screen = "";
             for (int i = 0; i < 400 && !screen.Contains("panel EndOfGameScorePanel"); i++)
             {
-                if (screen.Contains("panel PausePitchingPanel")) player.Send("click ButtonPause");
+                if (screen.Contains("panel PausePitchingPanel") || screen.Contains("panel PauseBattingPanel")) player.Send("click ButtonPause");
+                if (screen.Contains("panel ManagerDecisionPanel")) player.Send("click noClick");
                 Thread.Sleep(500);
                 screen = player.Screen();
             }

@@ -45,6 +45,7 @@ public class InGameTests
                     }
                     else player.Send("click takeOverButton");
                 }
+                else if (screen.Contains("panel ManagerDecisionPanel")) player.Send("click noClick");
                 // A time-out called during the simulation brings the bench coach at the next play.
                 else if (screen.Contains("panel InGameTimeControlsPanel") && !screen.Contains("label pauseLabel: Resume")) player.Send("click ButtonPause");
                 Thread.Sleep(500);

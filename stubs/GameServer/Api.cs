@@ -230,7 +230,7 @@ namespace GameServer
                 { "devices", new JArray() },
                 { "user", new JObject {
                     { "userId", userId }, { "userGuid", Guid.NewGuid().ToString() }, { "email", null }, { "tutorialState", 2 },
-                    { "storyProgress", new JObject() }, { "isLoyaltyRewardGranted", false }, { "referralCode", "REF" + userId },
+                    { "storyProgress", new JObject() }, { "isLoyaltyRewardGranted", false }, { "referralCode", new string(Enumerable.Range(0, 12).Select(i => (char)('A' + random.Next(26))).ToArray()) },
                     { "invitesSent", 0 }, { "referralsCompleted", 0 }, { "referralsCollected", 0 }, { "userType", 1 },
                     { "clubhouseMemberId", 0 }, { "isQuickGameUnlocked", false }, { "vipLevel", 1 }, { "vipLevelProgress", 0 } } },
                 { "created", Now() },

@@ -77,21 +77,20 @@ namespace GameServer
             return users.Concat(opponents).FirstOrDefault(t => (long)t["team"]["teamId"] == teamId);
         }
 
-        // An opponent near the user's level, other than the one to leave out.
-        JObject PickOpponent(JObject user, JObject except)
+        // An opponent near the user's level, other than the ones to leave out.
+        JObject PickOpponent(JObject user, ICollection<JObject> except)
         {
             int level = (int)user["team"]["level"];
-            List<JObject> near = opponents.Where(o => o != except && Math.Abs((int)o["team"]["level"] - level) <= 2).ToList();
-            if (near.Count == 0) near = opponents.Where(o => o != except).ToList();
+            List<JObject> near = opponents.Where(o => except == null || !except.Contains(o)).ToList();
+            if (near.Any(o => Math.Abs((int)o["team"]["level"] - level) <= 2)) near = near.Where(o => Math.Abs((int)o["team"]["level"] - level) <= 2).ToList();
             return near[random.Next(near.Count)];
         }
 
         JArray Opponents(JObject user)
         {
-            JArray list = new JArray();
-            JObject last = null;
-            for (int i = 0; i < 3; i++) list.Add(OpponentResult(last = PickOpponent(user, last)));
-            return list;
+            var picked = new List<JObject>();
+            for (int i = 0; i < 3; i++) picked.Add(PickOpponent(user, picked));
+            return new JArray(picked.Select(OpponentResult));
         }
 
         static JObject OpponentResult(JObject team)
