@@ -32,9 +32,19 @@ namespace Host
                     return Touch(parts[1], parts.Length > 2 ? parts[2] : "");
                 case "send":
                     if (parts.Length < 3) break;
-                    return Send(Find(parts[1], false), parts[2]);
+                    var message = parts[2].Split(new[] { ' ' }, 2);
+                    return Send(Find(parts[1], false), message[0], message.Length > 1 ? message[1] : null);
+                case "key":
+                    if (parts.Length < 2) break;
+                    return Key(line.Trim().Substring(4));
+                case "gui":
+                    if (parts.Length < 2) break;
+                    EngineHost.GuiPress(line.Trim().Substring(4));
+                    return "pressed " + line.Trim().Substring(4);
+                case "keyboard":
+                    return EngineHost.KeyboardEnter(parts.Length < 2 ? "" : line.Trim().Substring(9)) ? "entered on the keyboard" : "no keyboard open";
             }
-            return "commands: screen | click NAME | type NAME TEXT | slide NAME VALUE | touch down NAME X Y | touch move X Y [SECONDS] | touch up | back | send NAME METHOD | quit";
+            return "commands: screen | click NAME | type NAME TEXT | slide NAME VALUE | touch down NAME X Y | touch move X Y [SECONDS] | touch up | back | key KEY... | gui TEXT | keyboard TEXT | send NAME METHOD [TEXT] | quit";
         }
 
         /// <summary>The active panels, each with its labels and buttons.</summary>
@@ -60,6 +70,7 @@ namespace Host
                     if (area.gameObject.GetComponents<UIButton>().Length == 0 && (area.onClick != null || area.onPress != null))
                         text.AppendLine("  area " + PathBelow(panel.transform, area.transform));
             }
+            foreach (var control in EngineHost.GuiControls()) text.AppendLine(control);
             return text.Length == 0 ? "no panel" : text.ToString().TrimEnd();
         }
 
@@ -159,11 +170,26 @@ namespace Host
             return "typed into " + target.name;
         }
 
-        static string Send(GameObject target, string method)
+        static string Send(GameObject target, string method, string text)
         {
             if (target == null) return "not found";
-            target.SendMessage(method, SendMessageOptions.DontRequireReceiver);
+            if (text == null) target.SendMessage(method, SendMessageOptions.DontRequireReceiver);
+            else target.SendMessage(method, text, SendMessageOptions.DontRequireReceiver);
             return "sent " + method + " to " + target.name;
+        }
+
+        /// <summary>Presses keys together (their KeyCode names, e.g. "LeftShift Slash"), held for one frame.</summary>
+        static string Key(string names)
+        {
+            var keys = new System.Collections.Generic.List<KeyCode>();
+            foreach (var name in names.Split(new[] { ' ' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                KeyCode key;
+                if (!Enum.TryParse(name, out key)) return "no key " + name;
+                keys.Add(key);
+            }
+            foreach (var key in keys) EngineHost.Key(key);
+            return "pressed " + names;
         }
     }
 }

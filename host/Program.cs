@@ -10,6 +10,8 @@ namespace Host
 {
     public static class Program
     {
+        static string scene = "Boot";
+
         public static int Main(string[] args)
         {
             for (int i = 0; i + 1 < args.Length; i += 2)
@@ -17,9 +19,12 @@ namespace Host
                 if (args[i] == "--data") EngineHost.persistentDataPath = args[i + 1];
                 else if (args[i] == "--device") EngineHost.deviceUniqueIdentifier = args[i + 1];
                 else if (args[i] == "--resources") EngineHost.resourcesPath = args[i + 1];
+                else if (args[i] == "--deeplink") TORRIFENDeepLink.startDeepLink = args[i + 1];
+                else if (args[i] == "--scene") scene = args[i + 1];
             }
             System.IO.Directory.CreateDirectory(EngineHost.persistentDataPath);
-            BootScene();
+            if (scene == "OutcomeTest") OutcomeTestScene();
+            else BootScene();
 
             var commands = new BlockingCollection<string>();
             var reader = new Thread(() =>
@@ -51,9 +56,22 @@ namespace Host
 
         /// <summary>
         /// The boot scene: a root "Globals" kept across loads with the scene-placed image loader and palette,
-        /// the UI camera, and an object carrying Bootstrap.
+        /// the UI camera, the log console, and an object carrying Bootstrap.
         /// </summary>
         public static void BootScene()
+        {
+            SceneObjects();
+            new GameObject("Bootstrap").AddComponent<Bootstrap>();
+        }
+
+        /// <summary>The outcome test's scene: the same scene objects, and an object carrying OutcomeTest on the build's environment.</summary>
+        public static void OutcomeTestScene()
+        {
+            SceneObjects();
+            new GameObject("OutcomeTest").AddComponent<OutcomeTest>().environment = EnvironmentConfig.Environment.Live;
+        }
+
+        static void SceneObjects()
         {
             var globals = new GameObject("Globals");
             UnityEngine.Object.DontDestroyOnLoad(globals);
@@ -64,7 +82,10 @@ namespace Host
             uiCamera.AddComponent<Camera>();
             uiCamera.AddComponent<UICamera>();
             uiCamera.AddComponent<CameraHelper>();
-            new GameObject("Bootstrap").AddComponent<Bootstrap>();
+            var logPanel = new GameObject("LogPanel");
+            UnityEngine.Object.DontDestroyOnLoad(logPanel);
+            logPanel.AddComponent<LogPanel>();
+            logPanel.AddComponent<LogPanelGui>().enabled = false;
         }
     }
 }

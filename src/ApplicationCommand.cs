@@ -32,6 +32,7 @@ public class ApplicationCommand : TypedBaseCommand<ApplicationCommand> {
 	}
 	
 	protected override void OnRun() {
+		CreateDebugCommamd();
 		StartCoroutine(RunApplication());
 	}
 	

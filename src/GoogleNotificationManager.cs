@@ -13,11 +13,14 @@ public class GoogleNotificationManager : NotificationManager
 	public GoogleNotificationManager()
 	{
 		LogWarning ("INIT");
+		GoogleCloudMessagingManager.registrationSucceededEvent += HandleRegistrationSucceeded;
+		GoogleCloudMessagingManager.registrationFailedEvent += HandleRegistrationFailed;
 	}
 
 	public override void RegisterForRemoteNotifications()
 	{
 		Log("Attempting to register for remote notifications.");
+		this._remoteRegistrationResult.status = RemoteRegistrationResult.Status.Pending;
 		GoogleCloudMessaging.register(GetSenderId());
 	}
 

@@ -28,6 +28,7 @@ public class NotificationLogic
 	public static void Register() {
 		LogWarning("Register");
 		ClearReceivedNotifications();
+		manager.RegisterForRemoteNotifications();
 		// A PlayerPrefs flag makes the install notifications schedule only once per install.
 		// Clearing PlayerPrefs schedules them again.
 		if (PlayerPrefs.GetInt("notifications.scheduled", 0) == 0) {

@@ -1,4 +1,4 @@
-// Stand-in for the Unity engine's Application: platform facts, level loading, quit and the log callback.
+// Stand-in for the Unity engine's Application: platform facts, network reachability, level loading, quit and the log callback.
 using System.IO;
 
 namespace UnityEngine
@@ -16,7 +16,12 @@ namespace UnityEngine
         public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
         public static bool isEditor { get { return false; } }
         public static SystemLanguage systemLanguage { get { return SystemLanguage.English; } }
-        public static NetworkReachability internetReachability { get { return NetworkReachability.ReachableViaLocalAreaNetwork; } }
+        /// <summary>
+        /// The device's only network here is the loopback link to the game server: it is down while a request finds
+        /// nothing answering there (WWW), up again once one is answered.
+        /// </summary>
+        public static NetworkReachability internetReachability { get { return networkReachable ? NetworkReachability.ReachableViaLocalAreaNetwork : NetworkReachability.NotReachable; } }
+        internal static volatile bool networkReachable = true;
         public static bool runInBackground { get; set; }
         public static int targetFrameRate { get; set; }
 

@@ -66,6 +66,10 @@ namespace UnityEngine
                 if (Runnable(mb) && mb.started) Send(mb, "LateUpdate");
             foreach (Coroutine co in coroutines.ToArray())
                 if (co.Ready(true)) co.Step();
+            GUI.BeginPass();
+            foreach (MonoBehaviour mb in behaviours.ToArray())
+                if (Runnable(mb) && mb.started) Send(mb, "OnGUI");
+            GUI.EndPass();
             if (pendingLevelOperation != null) LoadPendingLevel();
             ProcessDestroyQueue();
             coroutines.RemoveAll(c => c.done || !Object.IsAlive(c.owner));
@@ -83,6 +87,29 @@ namespace UnityEngine
         public static void Key(KeyCode key)
         {
             Input.Press(key);
+        }
+
+        /// <summary>Presses the immediate-mode GUI control with this text (a button, toggle or toolbar entry) on the next pass.</summary>
+        public static void GuiPress(string text)
+        {
+            GUI.Press(text);
+        }
+
+        /// <summary>The windows and controls the last pass of OnGUI laid out, one a line.</summary>
+        public static IList<string> GuiControls()
+        {
+            return GUI.Drawn;
+        }
+
+        /// <summary>Types the text into the open on-screen keyboard and closes it; false when none is open.</summary>
+        public static bool KeyboardEnter(string text)
+        {
+            TouchScreenKeyboard keyboard = TouchScreenKeyboard.open;
+            if (keyboard == null) return false;
+            keyboard.text = text;
+            keyboard.done = true;
+            TouchScreenKeyboard.open = null;
+            return true;
         }
 
         public static void Quit()

@@ -69,6 +69,7 @@ namespace UnityEngine
                 using (request)
                 using (HttpResponseMessage response = await client.SendAsync(request, HttpCompletionOption.ResponseHeadersRead, cancel.Token))
                 {
+                    Application.networkReachable = true;
                     var found = new Dictionary<string, string>();
                     found["STATUS"] = "HTTP/" + response.Version.ToString(2) + " " + (int)response.StatusCode + " " + response.ReasonPhrase;
                     foreach (var h in response.Headers) found[h.Key.ToUpperInvariant()] = string.Join(", ", h.Value);
@@ -100,14 +101,20 @@ namespace UnityEngine
             catch (Exception e)
             {
                 lock (gate) failure = cancel.IsCancellationRequested ? "Aborted" : Message(e);
+                if (Inner(e) is System.Net.Sockets.SocketException) Application.networkReachable = false;
             }
             finished = true;
         }
 
         static string Message(Exception e)
         {
+            return Inner(e).Message;
+        }
+
+        static Exception Inner(Exception e)
+        {
             while (e.InnerException != null && (e is HttpRequestException || e is AggregateException)) e = e.InnerException;
-            return e.Message;
+            return e;
         }
 
         public string url { get { return requestUrl; } }

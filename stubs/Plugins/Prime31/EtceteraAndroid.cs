@@ -1,6 +1,6 @@
 // Stand-in for Prime31's Etcetera Android plugin (EtceteraAndroid, EtceteraAndroidManager,
 // AndroidNotificationConfiguration): dialogs, share sheets and review prompts are only logged (no button is ever
-// pressed); local notifications get an id and never fire.
+// pressed); local notifications get an id and are logged with the time they would fire (they never fire).
 using System;
 using UnityEngine;
 
@@ -26,7 +26,7 @@ namespace Prime31
 		public static int scheduleNotification(AndroidNotificationConfiguration config)
 		{
 			int id = config.requestCode >= 0 ? config.requestCode : nextId++;
-			Debug.Log("[EtceteraAndroid] scheduleNotification " + id + " in " + config.secondsFromNow + "s: " + config.title);
+			Debug.Log("[EtceteraAndroid] scheduleNotification " + id + " in " + config.secondsFromNow + "s (at " + DateTime.Now.AddSeconds(config.secondsFromNow).ToString("yyyy-MM-dd HH:mm:ss") + "): " + config.title);
 			return id;
 		}
 
