@@ -82,6 +82,14 @@ public class DebugCommand : BaseCommand
 				// shortcuts.
 				debugPanel.gameObject.SetActive(! debugPanel.gameObject.activeSelf);
 				break;
+
+			case "Button_BattingTest":
+				MainMenuCommand mainMenu = FindCommand<MainMenuCommand>(ApplicationCommand.Instance.gameObject);
+				if (mainMenu != null)
+				{
+					mainMenu.RunBattingTest();
+				}
+				break;
 			}
 		}
 	}

@@ -43,6 +43,7 @@ public class DebugPanel : BasePanel
     public UIButton minimizeMaximizeButton;
     public UIButton backgroundButton;
     public UIButton closeButton;
+    public UIButton battingTestButton;
 
     public UISprite background;
     public UISprite backgroundFill;
@@ -218,6 +219,7 @@ public class DebugPanel : BasePanel
         listener.Attach(valueSubmitButton);
         listener.Attach(backgroundButton);
         listener.Attach(closeButton);
+        listener.Attach(battingTestButton);
 
         return listener;
     }

@@ -739,6 +739,15 @@ public class MainMenuCommand : TypedBaseCommand<MainMenuCommand>
 
     #region Debug
 
+    /// <summary>
+    /// Leaves the menu for the batting test (the debug panel's batting test button).
+    /// </summary>
+    public void RunBattingTest()
+    {
+        FlowResult = MainMenuFlowResult.BattingTest;
+        Exit();
+    }
+
     void Log(string message)
     {
         Debug.LogWarning("MAIMMENUCOMMAND : " + message);

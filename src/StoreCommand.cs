@@ -64,6 +64,7 @@ public class StoreCommand : TypedBaseCommand<StoreCommand>
 		CreateHandle();
 		SwitchViewTo(currentCategory);
 		this.deepLink = deepLink;
+		storeNavPanel.SwitchToggleTo(deepLink.category);
 		StartCoroutine(ActivateDeepLink());
 	}
 	

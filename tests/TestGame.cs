@@ -63,7 +63,7 @@ public sealed class TestGame : IDisposable
         return (T)UnityEngine.Object.FindObjectOfType(typeof(T));
     }
 
-    public HostSession Host(string device) { return new HostSession(device, Data, Resources); }
+    public HostSession Host(string device, params string[] options) { return new HostSession(device, Data, Resources, options); }
 
     /// <summary>A team registered on the server for a device, as the first-time flow registers one (without an email).</summary>
     public void Register(string device, string teamName)
@@ -81,11 +81,12 @@ public sealed class HostSession : IDisposable
     readonly StringBuilder output = new StringBuilder();
     int seen;
 
-    public HostSession(string device, string data, string resources)
+    public HostSession(string device, string data, string resources, params string[] options)
     {
         var start = new ProcessStartInfo("dotnet") { RedirectStandardInput = true, RedirectStandardOutput = true, UseShellExecute = false };
         foreach (var arg in new[] { Path.Combine(AppContext.BaseDirectory, "Host.dll"), "--device", device, "--data", data, "--resources", resources })
             start.ArgumentList.Add(arg);
+        foreach (var option in options) start.ArgumentList.Add(option);
         process = Process.Start(start);
         process.OutputDataReceived += (sender, e) => { lock (output) output.AppendLine(e.Data); };
         process.BeginOutputReadLine();
@@ -138,7 +139,7 @@ public sealed class HostSession : IDisposable
 
     public void Dispose()
     {
-        Send("quit");
+        if (!process.HasExited) Send("quit");
         if (!process.WaitForExit(10000)) process.Kill();
         process.Dispose();
     }

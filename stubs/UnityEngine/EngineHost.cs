@@ -95,10 +95,12 @@ namespace UnityEngine
             GUI.Press(text);
         }
 
-        /// <summary>The windows and controls the last pass of OnGUI laid out, one a line.</summary>
+        /// <summary>The windows and controls the last pass of OnGUI laid out, one a line, and the on-screen keyboard when one is open.</summary>
         public static IList<string> GuiControls()
         {
-            return GUI.Drawn;
+            var controls = new List<string>(GUI.Drawn);
+            if (TouchScreenKeyboard.open != null) controls.Add("keyboard open: " + TouchScreenKeyboard.open.text);
+            return controls;
         }
 
         /// <summary>Types the text into the open on-screen keyboard and closes it; false when none is open.</summary>
