@@ -17,7 +17,12 @@ namespace Host
                 case "screen": return Screen();
                 case "click":
                     if (parts.Length < 2) break;
-                    return Click(Find(parts[1], true));
+                    return Click(Find(line.Trim().Substring(6).Trim(), true));
+                case "drag":
+                    if (parts.Length < 3) break;
+                    string rest = line.Trim().Substring(5).Trim();
+                    int last = rest.LastIndexOf(' ');
+                    return Drag(Find(rest.Substring(0, last).Trim(), false), Find(rest.Substring(last + 1), false));
                 case "type":
                     if (parts.Length < 2) break;
                     return Type(Find(parts[1], true), parts.Length > 2 ? parts[2] : "");
@@ -44,7 +49,7 @@ namespace Host
                 case "keyboard":
                     return EngineHost.KeyboardEnter(parts.Length < 2 ? "" : line.Trim().Substring(9)) ? "entered on the keyboard" : "no keyboard open";
             }
-            return "commands: screen | click NAME | type NAME TEXT | slide NAME VALUE | touch down NAME X Y | touch move X Y [SECONDS] | touch up | back | key KEY... | gui TEXT | keyboard TEXT | send NAME METHOD [TEXT] | quit";
+            return "commands: screen | click NAME | type NAME TEXT | slide NAME VALUE | touch down NAME X Y | touch move X Y [SECONDS] | touch up | drag FROM TO | back | key KEY... | gui TEXT | keyboard TEXT | send NAME METHOD [TEXT] | quit";
         }
 
         /// <summary>The active panels, each with its labels and buttons.</summary>
@@ -55,23 +60,44 @@ namespace Host
             {
                 if (panel.gameObject.GetComponents<UIPanel>().Any(p => p.alpha == 0f)) continue;
                 text.AppendLine("panel " + panel.name);
-                var inputs = panel.GetComponentsInChildren<UIInput>();
-                foreach (var label in panel.GetComponentsInChildren<UILabel>())
+                var inputs = InLayoutOrder<UIInput>(panel.transform);
+                foreach (var label in InLayoutOrder<UILabel>(panel.transform))
                     if (!string.IsNullOrEmpty(label.text) && !inputs.Any(i => i.label == label)) text.AppendLine("  label " + label.name + ": " + label.text);
                 foreach (var input in inputs)
                     text.AppendLine("  input " + PathBelow(panel.transform, input.transform) + ": " + input.value);
-                foreach (var toggle in panel.GetComponentsInChildren<UIToggle>())
-                    text.AppendLine("  toggle " + PathBelow(panel.transform, toggle.transform) + ": " + (toggle.value ? "on" : "off"));
-                foreach (var slider in panel.GetComponentsInChildren<UISlider>())
+                foreach (var toggle in InLayoutOrder<UIToggle>(panel.transform))
+                    text.AppendLine("  toggle " + PathBelow(panel.transform, toggle.transform) + ": " + (toggle.value ? "on" : "off") + (Hittable(toggle.gameObject) ? "" : " (disabled)"));
+                foreach (var slider in InLayoutOrder<UISlider>(panel.transform))
                     text.AppendLine("  slider " + PathBelow(panel.transform, slider.transform) + ": " + slider.value.ToString("0.00"));
-                foreach (var button in panel.GetComponentsInChildren<UIButton>())
+                foreach (var button in InLayoutOrder<UIButton>(panel.transform))
                     text.AppendLine("  button " + PathBelow(panel.transform, button.transform) + (button.isEnabled ? "" : " (disabled)"));
-                foreach (var area in panel.GetComponentsInChildren<UIEventListener>())
+                foreach (var area in InLayoutOrder<UIEventListener>(panel.transform))
                     if (area.gameObject.GetComponents<UIButton>().Length == 0 && (area.onClick != null || area.onPress != null))
                         text.AppendLine("  area " + PathBelow(panel.transform, area.transform));
             }
             foreach (var control in EngineHost.GuiControls()) text.AppendLine(control);
             return text.Length == 0 ? "no panel" : text.ToString().TrimEnd();
+        }
+
+        /// <summary>
+        /// The components on the active objects below a panel, in the order the screen shows them: a grid's children
+        /// in its layout order (its sort), the others as they stand in the hierarchy.
+        /// </summary>
+        static System.Collections.Generic.List<T> InLayoutOrder<T>(Transform root)
+        {
+            var found = new System.Collections.Generic.List<T>();
+            Collect(root, found);
+            return found;
+        }
+
+        static void Collect<T>(Transform t, System.Collections.Generic.List<T> found)
+        {
+            if (t == null || !t.gameObject.activeSelf) return;
+            found.AddRange(t.gameObject.GetComponents<T>());
+            var grid = t.gameObject.GetComponents<UIGrid>().FirstOrDefault();
+            var children = Enumerable.Range(0, t.childCount).Select(i => t.GetChild(i)).ToList();
+            if (grid != null) children = grid.GetChildList().Concat(children.Where(c => !c.gameObject.activeSelf)).ToList();
+            foreach (var child in children) Collect(child, found);
         }
 
         /// <summary>The object's name, led by its parents' names up to (not including) the panel when it is nested.</summary>
@@ -89,14 +115,40 @@ namespace Host
         static GameObject Find(string name, bool clickable)
         {
             var found = EngineHost.AllObjects().Reverse().Where(go => go.activeInHierarchy && ("/" + PathBelow(null, go.transform)).EndsWith("/" + name));
+            if (!found.Any()) found = ByLabel(name);
             if (clickable)
                 return found.OrderBy(go => go.GetComponents<UIButton>().Length + go.GetComponents<UIEventListener>().Length + go.GetComponents<UIInput>().Length > 0 ? 0 : 1).FirstOrDefault();
             return found.FirstOrDefault();
         }
 
+        /// <summary>
+        /// Where no object has the name: the objects a visible label showing that text belongs to (a list entry named
+        /// like its siblings, known by the player's name it shows), the nearest clickable or draggable one first.
+        /// </summary>
+        static System.Collections.Generic.IEnumerable<GameObject> ByLabel(string text)
+        {
+            foreach (var label in UnityEngine.Object.FindObjectsOfType(typeof(UILabel)).Cast<UILabel>().Reverse())
+            {
+                if (label.text != text || !label.gameObject.activeInHierarchy) continue;
+                for (var t = label.transform; t != null; t = t.parent)
+                    if (t.gameObject.GetComponents<UIButton>().Length + t.gameObject.GetComponents<UIEventListener>().Length + t.gameObject.GetComponents<UIDragDropItem>().Length > 0)
+                    {
+                        yield return t.gameObject;
+                        break;
+                    }
+            }
+        }
+
+        /// <summary>What a touch can hit: an object whose collider is switched off is passed over, as by NGUI's raycast.</summary>
+        static bool Hittable(GameObject target)
+        {
+            return target.GetComponents<Collider2D>().All(c => c.enabled) && target.GetComponents<Collider>().All(c => c.enabled);
+        }
+
         static string Click(GameObject target)
         {
             if (target == null) return "not found";
+            if (!Hittable(target)) return "not clickable: " + target.name;
             UICamera.Notify(target, "OnClick", null);
             return "clicked " + target.name;
         }
@@ -142,9 +194,11 @@ namespace Host
         static Vector2 finger, glideFrom, glideTo;
         static float glideStart, glideSeconds;
 
-        /// <summary>Before each frame: a finger gliding ("touch move X Y SECONDS") moves on a step.</summary>
+        /// <summary>Before each frame: a drag goes on a step, a finger gliding ("touch move X Y SECONDS") moves on a step.</summary>
         public static void BeforeFrame()
         {
+            // Input takes a finger's changes a frame each: the press, the move, then the release over the target.
+            if (dragFrames > 0 && --dragFrames == 0) UICamera.hoveredObject = dropTarget;
             if (glideSeconds <= 0f) return;
             float t = Mathf.Clamp01((Time.realtimeSinceStartup - glideStart) / glideSeconds);
             EngineHost.Touch(0, TouchPhase.Moved, finger = Vector2.Lerp(glideFrom, glideTo, t));
@@ -169,6 +223,27 @@ namespace Host
             input.value = text;
             return "typed into " + target.name;
         }
+
+        /// <summary>
+        /// Drags an object onto another with a finger, a frame at a time as NGUI sees it: down on the object, moved
+        /// sideways past the drag threshold, then lifted over the target (the host's stand-in for the raycast under the
+        /// finger), which gets the drop.
+        /// </summary>
+        static string Drag(GameObject from, GameObject to)
+        {
+            if (from == null || to == null) return "not found";
+            glideSeconds = 0f;
+            UICamera.hoveredObject = from;
+            EngineHost.Touch(0, TouchPhase.Began, finger = new Vector2(100f, 100f));
+            EngineHost.Touch(0, TouchPhase.Moved, finger += new Vector2(100f, 0f));
+            EngineHost.Touch(0, TouchPhase.Ended, finger);
+            dropTarget = to;
+            dragFrames = 3;
+            return "dragging " + from.name + " to " + to.name;
+        }
+
+        static GameObject dropTarget;
+        static int dragFrames;
 
         static string Send(GameObject target, string method, string text)
         {

@@ -129,7 +129,7 @@ public class PromptTests
             using (var player = game.Host("device-0014"))
             {
                 ToMenu(player);
-                player.Until("panel TeamManagementPanel", "click rosterButton");
+                player.Until("slider musicVolumeSlider", "click settingsButton");
                 player.Until("button playGameButton\n", "click back/button");
                 player.Until("label wins:", "click playGameButton");
                 player.Until("panel StartingPitcherPanel", "click next/button");

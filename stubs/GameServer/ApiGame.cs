@@ -19,9 +19,7 @@ namespace GameServer
             withSession["findAnotherOpponent"] = FindAnotherOpponent;
             withSession["purchaseNewOpponents"] = PurchaseNewOpponents;
             withSession["getTeamInfo"] = GetTeamInfo;
-            withSession["getPlayerStreakStatus"] = (u, a) => Streaks(u);
             withSession["selectPitcherSlot"] = SelectPitcherSlot;
-            withSession["setTeamLineup"] = SetTeamLineup;
             withSession["purchasePitcherSlot"] = PurchasePitcherSlot;
             withSession["purchasePitcherEnergy"] = PurchasePitcherEnergy;
             withSession["purchaseTeamBattingBoostUsingCurrency"] = (u, a) => TeamBoost(u, "teamBattingBoost", "isBattingBoosted", null);
@@ -155,12 +153,6 @@ namespace GameServer
             return team["pitcherSlots"].FirstOrDefault(s => s["starterId"].Type != JTokenType.Null && (long)s["starterId"] == starter);
         }
 
-        JToken Streaks(JObject user)
-        {
-            JArray streaks = new JArray(user["roster"]["players"].Select(p => new JObject { { "playerId", p["id"] }, { "streakState", p["streakState"] }, { "streakExpiresOnDelta", null } }));
-            return new JObject { { "playerStreaks", streaks }, { "playerStreakRefreshesOnDelta", new DateTimeOffset(DateTime.UtcNow.Date.AddDays(1), TimeSpan.Zero).ToUnixTimeMilliseconds() - Now() } };
-        }
-
         // The slot's starter takes the mound, batting where the previous starter batted.
         JToken SelectPitcherSlot(JObject user, JObject args)
         {
@@ -177,27 +169,6 @@ namespace GameServer
             }
             UpdateAbilities(user);
             return new JObject { { "battingLineup", roster["battingLineup"].DeepClone() }, { "fieldingLineup", roster["fieldingLineup"].DeepClone() }, { "team", user["team"].DeepClone() } };
-        }
-
-        // Nine batters and nine fielders of the same players (the pitcher first in the field), the rest of the roster's choice on the bench.
-        JToken SetTeamLineup(JObject user, JObject args)
-        {
-            JObject roster = (JObject)user["roster"];
-            HashSet<long> ids = new HashSet<long>(roster["players"].Select(p => (long)p["id"]));
-            List<long> batting = args["battingLineup"].Select(i => (long)i).ToList(), fielding = args["fieldingLineup"].Select(i => (long)i).ToList();
-            List<long> bench = (args["bench"] ?? new JArray()).Select(i => (long)i).ToList();
-            bool valid = batting.Count == 9 && fielding.Count == 9 && batting.Distinct().Count() == 9 && !batting.Except(fielding).Any()
-                && batting.Concat(bench).All(ids.Contains) && !bench.Intersect(batting).Any() && bench.Distinct().Count() == bench.Count;
-            if (!valid) throw new ApiError(1014, "InvalidLineup", "invalid lineup");
-            roster["battingLineup"] = new JArray(batting);
-            roster["fieldingLineup"] = new JArray(fielding);
-            roster["bench"] = new JArray(bench);
-            UpdateAbilities(user);
-            return new JObject
-            {
-                { "battingLineup", roster["battingLineup"].DeepClone() }, { "fieldingLineup", roster["fieldingLineup"].DeepClone() },
-                { "bench", roster["bench"].DeepClone() }, { "team", user["team"].DeepClone() }
-            };
         }
 
         // A new rotation slot; its starter is the first pitcher not already starting from a slot.
@@ -423,7 +394,7 @@ namespace GameServer
             Conclude(user, game, false);
             return new JObject
             {
-                { "playerStreaks", Streaks(user)["playerStreaks"] }, { "leagueGroupMember", null }, { "team", user["team"].DeepClone() },
+                { "playerStreaks", GetPlayerStreakStatus(user, args)["playerStreaks"] }, { "leagueGroupMember", null }, { "team", user["team"].DeepClone() },
                 { "pitcherSlots", user["pitcherSlots"].DeepClone() }, { "pendingFriendlyGames", 0 }
             };
         }
@@ -792,6 +763,33 @@ namespace GameServer
             return halfOver ? home != away : home > away;
         }
 
+        // A finished game as the game history lists it: both teams' names, records and runs by inning.
+        JObject HistoryEntry(JObject game, long id)
+        {
+            JObject entry = new JObject { { "id", id } };
+            foreach (string side in new[] { "away", "home" })
+            {
+                JObject team = (JObject)game[side + "Team"], record = (JObject)FindTeam((long)team["teamId"])["team"];
+                entry[side + "TeamId"] = team["teamId"];
+                entry[side + "TeamName"] = team["name"];
+                entry[side + "TeamLocation"] = team["location"];
+                entry[side + "TeamLevel"] = team["level"];
+                foreach (string ability in new[] { "Batting", "Bench", "Pitching" }) entry[side + ability + "Ability"] = team[ability.ToLower() + "Ability"];
+                entry[side + "ClubhouseName"] = null;
+                entry[side + "ClubhouseId"] = null;
+                entry[side + "TeamWins"] = record["stats"]["wins"];
+                entry[side + "TeamLosses"] = record["stats"]["losses"];
+                entry[side + "TeamLogoSku"] = team["logoSku"];
+                entry[side + "InningRuns"] = team["inningRuns"].DeepClone();
+                entry[side + "HitCount"] = team["hitCount"];
+                entry[side + "ErrorCount"] = team["errorCount"];
+            }
+            entry["isRematchAvailable"] = false;
+            entry["isRematchSuccess"] = false;
+            entry["homeStats"] = null;
+            return entry;
+        }
+
         static void Count(JObject record, string key, int more) { record[key] = ((int?)record[key] ?? 0) + more; }
 
         // Ends the game for the user: rewards by outcome and difficulty, XP towards the next level, records and history.
@@ -842,7 +840,7 @@ namespace GameServer
 
             JArray history = user["gameHistory"] as JArray;
             if (history == null) user["gameHistory"] = history = new JArray();
-            history.Add(new JObject { { "game", game.DeepClone() }, { "finished", Now() }, { "won", won } });
+            history.Add(HistoryEntry(game, history.Count == 0 ? 1 : history.Max(h => (long)h["id"]) + 1));
             user["game"] = null;
             user["gameBatch"] = null;
             return new JObject

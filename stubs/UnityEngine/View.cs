@@ -6,9 +6,11 @@
 //                        into a [Serializable] field. Values: an object path below the root ("." is the root),
 //                        "@Some/Prefab" for another prefab, "none" for nothing, "[x, y]" for an array or list,
 //                        "{a = 1, b = x}" for an instance of a [Serializable] class, or a plain value (number, text,
-//                        true/false, enum name, "x y z" vector).
+//                        true/false, enum name, "x y z" vector); an element of a list of a [Serializable] class
+//                        given as a path is an instance whose objects' blanks go under that path.
 //   @add = A, B          components the object carries
 //   @position = x y z    its local position; @rotation = x y z (Euler angles); @scale = x y z; @active = false
+//   @blank = false       the object carries only what is given it (a blank one takes on any component asked of it)
 using System;
 using System.Collections;
 using System.Collections.Generic;
@@ -90,6 +92,7 @@ namespace UnityEngine
                 if (s.TryGetValue("@scale", out value)) go.transform.localScale = (Vector3)Parse(value, typeof(Vector3));
                 if (s.TryGetValue("@rotation", out value)) go.transform.localEulerAngles = (Vector3)Parse(value, typeof(Vector3));
                 if (s.TryGetValue("@active", out value)) go.activeSelfValue = (bool)Parse(value, typeof(bool));
+                if (s.TryGetValue("@blank", out value)) go.isBlank = (bool)Parse(value, typeof(bool));
             }
             foreach (string path in sectionOrder)
             {
@@ -98,6 +101,7 @@ namespace UnityEngine
                 GameObject go = ObjectAt(root, path);
                 foreach (string typeName in list.Split(','))
                 {
+                    if (typeName.Trim().Length == 0) continue;
                     Type type = FindType(typeName.Trim());
                     if (go.components.Find(c => !c.destroyed && type.IsInstanceOfType(c)) == null) Resources.AddBlankComponent(go, type);
                 }
@@ -214,6 +218,7 @@ namespace UnityEngine
                     new Place { view = view, root = root, section = fields }.Apply(instance, "");
                     return instance;
                 }
+                if (Resources.IsSerializableClass(type)) return Resources.SerializedAt(type, root, text);
                 if (!typeof(Object).IsAssignableFrom(type)) return Parse(text, type);
                 if (text.StartsWith("@")) return Resources.Load(text.Substring(1), type);
                 GameObject go = ObjectAt(root, text);
