@@ -1,5 +1,5 @@
-// Stand-in for the game server's prompts: the user's system message and login prompt in the initial data, push
-// device tokens, and inventory space bought with credits.
+// Stand-in for the game server's prompts: the user's system message and login prompt in the initial data, and
+// inventory space bought with credits.
 using System;
 using System.Linq;
 using Newtonsoft.Json.Linq;
