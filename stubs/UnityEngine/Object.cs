@@ -155,7 +155,7 @@ namespace UnityEngine
             Array array = value as Array;
             if (array != null)
             {
-                if (array.GetType().GetElementType().IsValueType) return array.Clone();
+                if (array.GetType().GetElementType().IsValueType && !IsSerializableStruct(array.GetType().GetElementType())) return array.Clone();
                 Array copy = Array.CreateInstance(array.GetType().GetElementType(), array.Length);
                 for (int i = 0; i < array.Length; i++) copy.SetValue(Remap(array.GetValue(i), map, serialized, depth), i);
                 return copy;
@@ -166,7 +166,7 @@ namespace UnityEngine
                 foreach (object item in (IList)value) list.Add(Remap(item, map, serialized, depth));
                 return list;
             }
-            if (serialized && value != null && depth < 7 && Resources.IsSerializableClass(value.GetType()))
+            if (serialized && value != null && depth < 7 && (Resources.IsSerializableClass(value.GetType()) || IsSerializableStruct(value.GetType())))
             {
                 object copy = CreateBlank(value.GetType());
                 for (Type t = value.GetType(); t != null && t != typeof(object); t = t.BaseType)
@@ -175,6 +175,12 @@ namespace UnityEngine
                 return copy;
             }
             return value;
+        }
+
+        // A [Serializable] struct of the game's (a row of a reward table) holds references to remap too.
+        static bool IsSerializableStruct(Type t)
+        {
+            return t.IsValueType && !t.IsPrimitive && !t.IsEnum && t.IsDefined(typeof(SerializableAttribute), false) && !t.Assembly.GetName().Name.StartsWith("System");
         }
 
         static bool IsSerialized(FieldInfo f)
