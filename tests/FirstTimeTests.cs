@@ -148,7 +148,8 @@ public class FirstTimeTests
             Assert.True(RunUntil(() =>
             {
                 if (Shown<InGameSimulationFTEPanel>() != null || Shown<PlayerUpToBatPanel>() != null) Run("click clickObject");
-                if (Shown<PausePitchingPanel>() != null) Run("click ButtonPause");
+                if (Shown<PausePitchingPanel>() != null || Shown<PauseBattingPanel>() != null) Run("click ButtonPause");
+                if (Shown<ManagerDecisionPanel>() != null) Run("click noClick");
                 return Shown<ResolvePitchCommand>() != null;
             }, 120));
 
