@@ -61,6 +61,7 @@ public class GameTests
             for (int i = 0; i < 400 && !screen.Contains("panel EndOfGameScorePanel"); i++)
             {
                 if (screen.Contains("panel PausePitchingPanel")) player.Send("click ButtonPause");
+                if (screen.Contains("panel ManagerDecisionPanel")) player.Send("click noClick");
                 Thread.Sleep(500);
                 screen = player.Screen();
             }

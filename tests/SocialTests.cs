@@ -145,7 +145,7 @@ public class SocialTests
             using (var loons = Menu(game, "device-0002", false))
             {
                 loons.Until("label teamNamePlayer: Harbor Hawks", "click friendsButton");
-                loons.Until("label messageText: Good luck this week", "click friend1/actionsSection/actionsButton");
+                loons.Until("label messageText: Good luck this week", "click friend2/actionsSection/actionsButton");
                 Assert.DoesNotContain("Exception", loons.Output);
             }
             var friends = Call(game, "device-0001", "getFriendsData")["result"]["friends"];

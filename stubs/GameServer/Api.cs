@@ -66,6 +66,7 @@ namespace GameServer
             StoreMethods();
             SocialMethods();
             PromptMethods();
+            FriendlyMethods();
         }
 
         // Each area's methods, registered from the file of its own (ApiGame.cs, ApiTeam.cs, ...).
@@ -74,6 +75,7 @@ namespace GameServer
         partial void StoreMethods();
         partial void SocialMethods();
         partial void PromptMethods();
+        partial void FriendlyMethods();
 
         /// <summary>Answers one API call (method as it follows /rpc/) with the JSON envelope.</summary>
         public string Handle(string method, string body)
@@ -365,7 +367,7 @@ namespace GameServer
             r["leaderboardCollectAvailable"] = false;
             r["friendCollectAvailable"] = false;
             r["clubhouseActionRequired"] = false;
-            r["pendingFriendlyGames"] = 0;
+            r["pendingFriendlyGames"] = PendingFriendlyGames(user);
             return r;
         }
 

@@ -74,7 +74,7 @@ namespace GameServer
 
         JObject FindTeam(long teamId)
         {
-            return users.Concat(opponents).FirstOrDefault(t => (long)t["team"]["teamId"] == teamId);
+            return users.Concat(opponents).Concat(leagueTeams).FirstOrDefault(t => (long)t["team"]["teamId"] == teamId);
         }
 
         // An opponent near the user's level, other than the one to leave out.
@@ -235,8 +235,13 @@ namespace GameServer
             slot["energyLastValue"] = energy - 1;
             slot["energyRegenStartDelta"] = 0;
             slot["startTime"] = DateTime.UtcNow.ToString("yyyy-MM-ddTHH:mm:ssZ");
+            return StartGameResult(user, NewGame(user, opponent, args["arcadeBatters"] as JArray));
+        }
 
-            JObject home = GameTeam(user, args["arcadeBatters"] as JArray);
+        // A game of the user's team at home against the opponent, the user's game from now on.
+        JObject NewGame(JObject user, JObject opponent, JArray arcadeBatters)
+        {
+            JObject home = GameTeam(user, arcadeBatters);
             JObject away = GameTeam(opponent, null);
             int rating = (int)user["team"]["rating"], other = (int)opponent["team"]["rating"];
             JObject game = new JObject
@@ -256,7 +261,7 @@ namespace GameServer
             user["gameOpponent"] = opponent["team"]["teamId"];
             user["team"]["isBattingBoosted"] = false;
             user["team"]["isPitchingBoosted"] = false;
-            return StartGameResult(user, game);
+            return game;
         }
 
         JObject ActiveGame(JObject user, JObject args)
@@ -273,7 +278,7 @@ namespace GameServer
                 { "game", game.DeepClone() }, { "pitcherSlotResult", StarterSlot(user).DeepClone() },
                 { "homeTeamStats", FindTeam((long)game["homeTeam"]["teamId"])["team"]["stats"].DeepClone() },
                 { "awayTeamStats", FindTeam((long)game["awayTeam"]["teamId"])["team"]["stats"].DeepClone() },
-                { "numberOfFriends", 0 }, { "relieverFriends", new JArray() }, { "friendRelieversRefreshOnDelta", 0 }, { "friend", null }, { "pendingFriendlyGames", 0 }
+                { "numberOfFriends", 0 }, { "relieverFriends", new JArray() }, { "friendRelieversRefreshOnDelta", 0 }, { "friend", FriendOfGame(user, game) }, { "pendingFriendlyGames", PendingFriendlyGames(user) }
             };
         }
 
@@ -349,7 +354,7 @@ namespace GameServer
             JObject game = (JObject)ActiveGame(user, args).DeepClone();
             JArray plays = new JArray(), states = new JArray();
             long userTeamId = (long)user["team"]["teamId"];
-            while ((int)game["state"] == 1 && !ArcadeBatterUp(game, userTeamId))
+            while ((int)game["state"] == 1 && !ArcadeBatterUp(game, userTeamId) && !HandOffDue(game))
             {
                 JObject play = Play(game);
                 plays.Add(play);
@@ -375,7 +380,7 @@ namespace GameServer
         JToken QuickGameSim(JObject user, JObject args)
         {
             JObject game = ActiveGame(user, args);
-            while ((int)game["state"] == 1) Play(game);
+            while ((int)game["state"] == 1 && !HandOffDue(game)) Play(game);
             return Resolved(user);
         }
 
@@ -384,6 +389,7 @@ namespace GameServer
             JObject game = (JObject)user["game"];
             JObject result = new JObject { { "game", game.DeepClone() }, { "gameSummary", null } };
             if ((int)game["state"] == 2) result["gameSummary"] = Conclude(user, game, true);
+            else if (HandOffDue(game)) HandOff(user, game);
             return result;
         }
 
@@ -395,7 +401,7 @@ namespace GameServer
             return new JObject
             {
                 { "playerStreaks", GetPlayerStreakStatus(user, args)["playerStreaks"] }, { "leagueGroupMember", null }, { "team", user["team"].DeepClone() },
-                { "pitcherSlots", user["pitcherSlots"].DeepClone() }, { "pendingFriendlyGames", 0 }
+                { "pitcherSlots", user["pitcherSlots"].DeepClone() }, { "pendingFriendlyGames", PendingFriendlyGames(user) }
             };
         }
 
@@ -796,22 +802,25 @@ namespace GameServer
         JObject Conclude(JObject user, JObject game, bool played)
         {
             JObject team = (JObject)user["team"], stats = (JObject)team["stats"];
-            JObject mine = (JObject)game["homeTeam"], theirs = (JObject)game["awayTeam"];
+            JObject mine = UserTeam(user, game), theirs = (JObject)(mine == game["homeTeam"] ? game["awayTeam"] : game["homeTeam"]);
             int runs = mine["inningRuns"].Sum(r => (int)r), against = theirs["inningRuns"].Sum(r => (int)r);
             bool won = played && runs > against;
             JObject rules = (JObject)defs["gameRewards"];
             int difficulty = (int)game["interactiveState"]["opponentDifficulty"];
             int coins = played ? (int)rules[won ? "winCurrency" : "lossCurrency"] : 0, bonus = played ? (int)rules["difficultyCurrency"][difficulty - 1] : 0;
             int xp = played ? (int)rules[won ? "winXp" : "lossXp"] : 0, bonusXp = played ? (int)rules["difficultyXp"][difficulty - 1] : 0;
+            // A revenge won earns the rematch bonus on top.
+            bool revenge = won && game["interactiveState"]["rematchId"].Type != JTokenType.Null;
+            int rematch = revenge ? (int)rules["rematchCurrency"] : 0, rematchXp = revenge ? (int)rules["rematchXp"] : 0;
             JObject balance = (JObject)user["balance"];
-            balance["basic"] = (long)balance["basic"] + coins + bonus;
+            balance["basic"] = (long)balance["basic"] + coins + bonus + rematch;
 
             Count(stats, won ? "wins" : "losses", 1);
             Count(stats, "gamesPlayed", 1);
             Count(stats, "runs", runs);
             Count(stats, "hits", (int)mine["hitCount"]);
             Count(stats, "homeruns", (int)mine["homerunCount"]);
-            Count(stats, "earnings", coins + bonus);
+            Count(stats, "earnings", coins + bonus + rematch);
             bool streak = ((bool?)stats["isWinStreak"] ?? false) == won;
             stats["streakValue"] = streak ? ((int?)stats["streakValue"] ?? 0) + 1 : 1;
             stats["isWinStreak"] = won;
@@ -825,8 +834,8 @@ namespace GameServer
                 Count(career, "games", 1);
             }
 
-            team["xpTotal"] = (int)team["xpTotal"] + xp + bonusXp;
-            team["xpEarnedThisLevel"] = (int)team["xpEarnedThisLevel"] + xp + bonusXp;
+            team["xpTotal"] = (int)team["xpTotal"] + xp + bonusXp + rematchXp;
+            team["xpEarnedThisLevel"] = (int)team["xpEarnedThisLevel"] + xp + bonusXp + rematchXp;
             JArray levelUpItems = new JArray();
             while ((int)team["xpEarnedThisLevel"] >= (int)team["xpTotalThisLevel"])
             {
@@ -841,15 +850,16 @@ namespace GameServer
             JArray history = user["gameHistory"] as JArray;
             if (history == null) user["gameHistory"] = history = new JArray();
             history.Add(HistoryEntry(game, history.Count == 0 ? 1 : history.Max(h => (long)h["id"]) + 1));
+            GameConcluded(user, game, played, won);
             user["game"] = null;
             user["gameBatch"] = null;
             return new JObject
             {
-                { "rewards", new JObject { { "outcomeCurrency", coins }, { "difficultyCurrency", bonus }, { "rematchCurrency", 0 }, { "outcomeXp", xp }, { "difficultyXp", bonusXp }, { "rematchXp", 0 } } },
+                { "rewards", new JObject { { "outcomeCurrency", coins }, { "difficultyCurrency", bonus }, { "rematchCurrency", rematch }, { "outcomeXp", xp }, { "difficultyXp", bonusXp }, { "rematchXp", rematchXp } } },
                 { "leagueRewards", null }, { "team", team.DeepClone() }, { "balance", balance.DeepClone() }, { "progressGoalValue", user["progressGoalValue"] },
                 { "gameRewardsItemContainer", null }, { "levelUpRewardsItemContainer", levelUp }, { "leaderboardRewardsItemContainer", null },
                 { "lineup", Lineup(user) }, { "leagueRewardsItemContainer", null }, { "leagueMember", null }, { "pitcherSlots", user["pitcherSlots"].DeepClone() },
-                { "clubhouseMember", null }, { "pendingFriendlyGames", 0 }
+                { "clubhouseMember", null }, { "pendingFriendlyGames", PendingFriendlyGames(user) }
             };
         }
     }

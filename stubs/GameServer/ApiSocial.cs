@@ -189,6 +189,7 @@ namespace GameServer
             r["hasFreeFriendlyGame"] = true;
             r["state"] = 0;
             r["friendlyGame"] = null;
+            FriendlyGameWith(me, other, r);
             r["friendshipState"] = friendship == null ? 1 : (int)friendship["state"];
             r["senderTeamId"] = friendship == null ? null : friendship["senderTeamId"];
             r["acceptanceAcknowledged"] = friendship == null || friendship["acknowledged"].Any(t => (long)t == me);
@@ -205,7 +206,7 @@ namespace GameServer
             return new JObject
             {
                 { "friends", friends }, { "referralsCompleted", user["user"]["referralsCompleted"] }, { "referralsCollected", user["user"]["referralsCollected"] },
-                { "friendCollectAvailable", ReferralRewardsLeft(user) > 0 }, { "pendingFriendlyGames", 0 }, { "friendlyWins", Stat((JObject)user["team"], "friendlyWins") },
+                { "friendCollectAvailable", ReferralRewardsLeft(user) > 0 }, { "pendingFriendlyGames", PendingFriendlyGames(user) }, { "friendlyWins", Stat((JObject)user["team"], "friendlyWins") },
                 { "friendlyLosses", Stat((JObject)user["team"], "friendlyLosses") }
             };
         }
@@ -440,7 +441,7 @@ namespace GameServer
             r["points"] = m["points"];
             r["winStreakCount"] = m["winStreakCount"];
             r["winStreakExpiresOnDelta"] = (int)m["winStreakCount"] > 0 ? tomorrow : 0;
-            r["numRevengesRemaining"] = Settings["revengeDailyAllowance"];
+            r["numRevengesRemaining"] = RevengesLeft(m);
             r["revengesResetOnDelta"] = tomorrow;
             r["nextDivision"] = next;
             r["createdOnDelta"] = (long)LeagueEvent()["startsOnDelta"];
@@ -451,7 +452,7 @@ namespace GameServer
         JObject GameHistoryEntry(JToken game, int index, long me)
         {
             bool lostAway = (long)game["awayTeamId"] == me && game["homeRuns"].Sum(x => (int)x) > game["awayRuns"].Sum(x => (int)x);
-            JObject r = new JObject { { "id", 9000 + index }, { "isRematchAvailable", lostAway }, { "isRematchSuccess", false } };
+            JObject r = new JObject { { "id", 9000 + index }, { "isRematchAvailable", lostAway && game["rematched"] == null }, { "isRematchSuccess", (bool?)game["rematched"] == true } };
             foreach (string side in new[] { "away", "home" })
             {
                 long teamId = (long)game[side + "TeamId"];
