@@ -45,6 +45,24 @@ public class GameTests
         Assert.Equal(0, count);
     }
 
+    /// <summary>All batters simulated, the game played fast until the panel shows; the bench coach and the manager play on.</summary>
+    internal static void Simulate(HostSession player, string until)
+    {
+        NoActiveBatters(player);
+        player.Until("button ButtonNormalGame", "click ButtonPlay");
+        player.Until("panel InGameSimulationPanel", "click ButtonNormalGame");
+        player.Until("timeLabel: FAST", "click ButtonSpeed");
+        string screen = "";
+        for (int i = 0; i < 400 && !screen.Contains("panel " + until); i++)
+        {
+            if (screen.Contains("panel PausePitchingPanel") || screen.Contains("panel PauseBattingPanel")) player.Send("click ButtonPause");
+            if (screen.Contains("panel ManagerDecisionPanel")) player.Send("click noClick");
+            Thread.Sleep(500);
+            screen = player.Screen();
+        }
+        player.Until("panel " + until);
+    }
+
     [Fact]
     public void ASimulatedGameRunsToItsEndAndPaysOut()
     {
@@ -52,19 +70,7 @@ public class GameTests
         using (var player = game.Host("device-0001"))
         {
             ToTheLineup(player);
-            NoActiveBatters(player);
-            player.Until("button ButtonNormalGame", "click ButtonPlay");
-            player.Until("panel InGameSimulationPanel", "click ButtonNormalGame");
-            player.Until("timeLabel: FAST", "click ButtonSpeed");
-            // The bench coach comes up when the pitcher tires, the manager in some spots (then the bench coach); a click plays on.
-            string screen = "";
-            for (int i = 0; i < 400 && !screen.Contains("panel EndOfGameScorePanel"); i++)
-            {
-                if (screen.Contains("panel PausePitchingPanel") || screen.Contains("panel PauseBattingPanel")) player.Send("click ButtonPause");
-                if (screen.Contains("panel ManagerDecisionPanel")) player.Send("click noClick");
-                Thread.Sleep(500);
-                screen = player.Screen();
-            }
+            Simulate(player, "EndOfGameScorePanel");
             string score = player.Until("button ButtonNext");
             Assert.Contains("label inningsLabel: ", score);
             player.Until("panel EndOfGameEarningsPanel", "click nextButton");

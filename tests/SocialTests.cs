@@ -13,7 +13,7 @@ using Xunit;
 public class SocialTests
 {
     /// <summary>The seeded device's menu (a data folder of its own), its store hint closed the first time.</summary>
-    static HostSession Menu(TestGame game, string device, bool first = true)
+    internal static HostSession Menu(TestGame game, string device, bool first = true)
     {
         var player = new HostSession(device, Path.Combine(game.root, device), game.Resources);
         player.PassTitle();
@@ -42,7 +42,7 @@ public class SocialTests
     }
 
     /// <summary>A server call made as the device's own session.</summary>
-    static JObject Call(TestGame game, string device, string method, string args = "")
+    internal static JObject Call(TestGame game, string device, string method, string args = "")
     {
         var api = game.server.Api;
         string uid = (string)JObject.Parse(api.Handle("authenticateDevice", "{\"did\":\"" + device + "\"}"))["result"]["uid"];
@@ -145,7 +145,7 @@ public class SocialTests
             using (var loons = Menu(game, "device-0002", false))
             {
                 loons.Until("label teamNamePlayer: Harbor Hawks", "click friendsButton");
-                loons.Until("label messageText: Good luck this week", "click friend1/actionsSection/actionsButton");
+                loons.Until("label messageText: Good luck this week", "click friend2/actionsSection/actionsButton");
                 Assert.DoesNotContain("Exception", loons.Output);
             }
             var friends = Call(game, "device-0001", "getFriendsData")["result"]["friends"];
