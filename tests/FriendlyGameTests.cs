@@ -16,8 +16,8 @@ public class FriendlyGameTests
     {
         using (var game = new TestGame())
         {
-            SocialTests.Call(game, "device-0002", "sendFriendship", ",\"teamId\":100");
-            SocialTests.Call(game, "device-0001", "acceptFriendship", ",\"teamId\":1201");
+            game.Call("device-0002", "sendFriendship", ",\"teamId\":100");
+            game.Call("device-0001", "acceptFriendship", ",\"teamId\":1201");
             using (var hawks = SocialTests.Menu(game, "device-0001"))
             {
                 hawks.Until("label teamNamePlayer: Lakeside Loons", "click friendsButton");
@@ -48,7 +48,7 @@ public class FriendlyGameTests
                 hawks.Until("label freeStarts: 1 / 1", "click ButtonChallenge");
                 Assert.DoesNotContain("Exception", hawks.Output);
             }
-            var data = SocialTests.Call(game, "device-0001", "getInitialData")["result"];
+            var data = game.Call("device-0001", "getInitialData")["result"];
             Assert.Contains((long)data["balance"]["basic"], new long[] { 25100, 25250 });
             Assert.Equal(0, (int)data["pendingFriendlyGames"]);
         }
@@ -60,7 +60,7 @@ public class FriendlyGameTests
         using (var game = new TestGame())
         {
             // Last week's place is collected first, so the leagues open on this week.
-            SocialTests.Call(game, "device-0002", "collectLeaguePositionRewards", ",\"id\":201201");
+            game.Call("device-0002", "collectLeaguePositionRewards", ",\"id\":201201");
             using (var loons = SocialTests.Menu(game, "device-0002"))
             {
                 loons.Until("button RevengeGames/Game1/RecentGameEntry/rematchButton", "click leaguesButton");
@@ -77,14 +77,14 @@ public class FriendlyGameTests
                 loons.Until("panel InGameSimulationPanel", "click ButtonNormalGame");
                 Assert.DoesNotContain("Exception", loons.Output);
             }
-            string gameId = (string)SocialTests.Call(game, "device-0002", "getInitialData")["result"]["resumableGameId"];
-            var resumed = SocialTests.Call(game, "device-0002", "resumeGame", ",\"gameId\":\"" + gameId + "\"")["result"]["game"];
+            string gameId = (string)game.Call("device-0002", "getInitialData")["result"]["resumableGameId"];
+            var resumed = game.Call("device-0002", "resumeGame", ",\"gameId\":\"" + gameId + "\"")["result"]["game"];
             Assert.Equal(9000, (long)resumed["interactiveState"]["rematchId"]);
             Assert.Equal(1211, (long)resumed["awayTeam"]["teamId"]);
-            var league = SocialTests.Call(game, "device-0002", "getLeagueData")["result"];
+            var league = game.Call("device-0002", "getLeagueData")["result"];
             Assert.Equal(2, (int)league["thisWeekCurrentMember"]["numRevengesRemaining"]);
             Assert.False((bool)league["recentGames"][0]["isRematchAvailable"]);
-            Assert.Equal(1062, (int)SocialTests.Call(game, "device-0002", "startRematch", ",\"gameHistoryId\":9000")["error"]["code"]);
+            Assert.Equal(1062, (int)game.Call("device-0002", "startRematch", ",\"gameHistoryId\":9000")["error"]["code"]);
         }
     }
 

@@ -23,15 +23,6 @@ public class PromptTests
         return users.First(u => u["devices"].Any(d => (string)d == device));
     }
 
-    /// <summary>From the title to the seeded team's menu with its buttons enabled, past the store hint.</summary>
-    static void ToMenu(HostSession player)
-    {
-        player.PassTitle();
-        player.Until("button storeFTE/fteStoreCloseButton");
-        player.Send("click fteStoreCloseButton");
-        player.Until("button settingsButton\n");
-    }
-
     /// <summary>device-0013 past its system message and login prompt to the menu, with Play back.</summary>
     static void PromptsUserToMenu(HostSession player)
     {
@@ -128,7 +119,7 @@ public class PromptTests
             using (var game = new TestGame(data))
             using (var player = game.Host("device-0014"))
             {
-                ToMenu(player);
+                player.ToMenu();
                 player.Until("slider musicVolumeSlider", "click settingsButton");
                 player.Until("button playGameButton\n", "click back/button");
                 player.Until("label wins:", "click playGameButton");
@@ -156,7 +147,7 @@ public class PromptTests
         using (var game = new TestGame())
         using (var player = game.Host("device-0001"))
         {
-            ToMenu(player);
+            player.ToMenu();
             player.Until("panel TeamManagementPanel", "click rosterButton");
             player.Until("button playGameButton\n", "click back/button");
             game.server.Stop();
@@ -173,7 +164,7 @@ public class PromptTests
         using (var game = new TestGame())
         using (var player = game.Host("device-0001"))
         {
-            ToMenu(player);
+            player.ToMenu();
             player.Until("label message: Do you want to quit the game?", "back");
             player.Send("click ButtonNo");
             Thread.Sleep(1000);
@@ -209,7 +200,7 @@ public class PromptTests
         using (var game = new TestGame())
         using (var player = game.Host("device-0001"))
         {
-            ToMenu(player);
+            player.ToMenu();
             player.Until("button Run Command", "key BackQuote");
             player.Until("toggle Capture?: on", "gui Capture?");
             Action<string> run = command =>
@@ -239,7 +230,7 @@ public class PromptTests
         using (var game = new TestGame())
         using (var player = game.Host("device-0001"))
         {
-            ToMenu(player);
+            player.ToMenu();
             player.Until("label sectionLabel: Misc Section", "key LeftShift Slash");
             player.Until("label sectionLabel: Batting Debug Section", "click Button_Section");
             player.Until("label sectionLabel: Reflection Set Value Section", "click Button_Section");

@@ -3,7 +3,6 @@ using System.IO;
 using System.Threading;
 using Baseball.DAO.League;
 using Baseball.DAO.Results;
-using Newtonsoft.Json.Linq;
 using Xunit;
 
 /// <summary>
@@ -16,38 +15,13 @@ public class SocialTests
     internal static HostSession Menu(TestGame game, string device, bool first = true)
     {
         var player = new HostSession(device, Path.Combine(game.root, device), game.Resources);
-        player.PassTitle();
-        if (first)
+        if (first) player.ToMenu();
+        else
         {
-            player.Until("button storeFTE/fteStoreCloseButton");
-            player.Send("click fteStoreCloseButton");
+            player.PassTitle();
+            player.Until("button settingsButton\n");
         }
-        player.Until("button settingsButton\n");
         return player;
-    }
-
-    /// <summary>
-    /// Clicks a button that shows before it listens (its panel's tweens run first) until what follows the click shows.
-    /// </summary>
-    static string ClickUntil(HostSession player, string name, string text)
-    {
-        int from = player.Output.Length;
-        for (int i = 0; i < 40 && player.Output.IndexOf(text, from, System.StringComparison.Ordinal) < 0; i++)
-        {
-            player.Send("click " + name);
-            player.Send("screen");
-            Thread.Sleep(1000);
-        }
-        return player.Until(text);
-    }
-
-    /// <summary>A server call made as the device's own session.</summary>
-    internal static JObject Call(TestGame game, string device, string method, string args = "")
-    {
-        var api = game.server.Api;
-        string uid = (string)JObject.Parse(api.Handle("authenticateDevice", "{\"did\":\"" + device + "\"}"))["result"]["uid"];
-        string sid = (string)JObject.Parse(api.Handle("getSession", "{\"uid\":\"" + uid + "\",\"did\":\"" + device + "\"}"))["result"]["sid"];
-        return JObject.Parse(api.Handle(method, "{\"sid\":\"" + sid + "\"" + args + "}"));
     }
 
     [Fact]
@@ -64,7 +38,7 @@ public class SocialTests
                 player.Until("label title: Hit Parade", "click gameToggle");
                 Assert.DoesNotContain("Exception", player.Output);
             }
-            var again = Call(game, "device-0001", "collectAchievementReward", ",\"achievementId\":\"ach.wins\"");
+            var again = game.Call("device-0001", "collectAchievementReward", ",\"achievementId\":\"ach.wins\"");
             Assert.Equal(1234, (int)again["error"]["code"]);
         }
     }
@@ -92,14 +66,14 @@ public class SocialTests
             {
                 var winners = player.Until("button nextButton", "click leaderboardsButton");
                 Assert.Contains("label localTeamName: Harbor Hawks", winners);
-                ClickUntil(player, "nextButton", "button collectButton");
+                player.ClickUntil("nextButton", "button collectButton");
                 player.Until("label valueColumnHeader: Wins", "click collectButton");
                 player.Until("label label: 26,000");
                 var hits = player.Until("label valueColumnHeader: Hits", "click rightBoard/toggle");
                 player.Until("label otherValue: 400");
                 Assert.DoesNotContain("Exception", player.Output);
             }
-            Assert.Equal(1092, (int)Call(game, "device-0001", "collectLeaderboardRewards", ",\"participantId\":501")["error"]["code"]);
+            Assert.Equal(1092, (int)game.Call("device-0001", "collectLeaderboardRewards", ",\"participantId\":501")["error"]["code"]);
         }
     }
 
@@ -131,7 +105,7 @@ public class SocialTests
                 // The referral is collected first (500 coins, and 5 gold at the first milestone), then the friend made
                 // by the code is announced and the Loons' request accepted.
                 hawks.Until("panel FriendReferBonusPanel", "click friendsButton");
-                ClickUntil(hawks, "collectButton", "label updateLabel: IS NOW YOUR FRIEND");
+                hawks.ClickUntil("collectButton", "label updateLabel: IS NOW YOUR FRIEND");
                 hawks.Until("label label: 155");
                 hawks.Until("button inPendingFriendListEntryGrid/friend1/incomingButtons/acceptButton");
                 hawks.Until("LAKESIDE LOONS is now your friend.", "click inPendingFriendListEntryGrid/friend1/incomingButtons/acceptButton");
@@ -148,7 +122,7 @@ public class SocialTests
                 loons.Until("label messageText: Good luck this week", "click friend2/actionsSection/actionsButton");
                 Assert.DoesNotContain("Exception", loons.Output);
             }
-            var friends = Call(game, "device-0001", "getFriendsData")["result"]["friends"];
+            var friends = game.Call("device-0001", "getFriendsData")["result"]["friends"];
             Assert.Equal(new[] { 1, 1, 2, 1, 1 }, System.Linq.Enumerable.ToArray(System.Linq.Enumerable.Select(friends, f => (int)f["friendshipState"])));
         }
     }
@@ -161,10 +135,10 @@ public class SocialTests
         {
             var winners = player.Until("button nextButton", "click leaguesButton");
             Assert.Contains("label localTeamName: Lakeside Loons", winners);
-            ClickUntil(player, "nextButton", "label itemDescriptionLabel: 1500 Coins");
-            ClickUntil(player, "collectButton", "label newDivisionLabel: DIVISION II");
+            player.ClickUntil("nextButton", "label itemDescriptionLabel: 1500 Coins");
+            player.ClickUntil("collectButton", "label newDivisionLabel: DIVISION II");
             // Promoted last week: all the leagues show first, then the group's standings.
-            ClickUntil(player, "nextButton", "panel LeaguesProgressPanel");
+            player.ClickUntil("nextButton", "panel LeaguesProgressPanel");
             var standings = player.Until("label currentNameLabel: Lakeside Loons", "click back/button");
             Assert.Contains("label label: 26,500", standings);
             Assert.Contains("label promotionNameLabel: Granite Goats", standings);
@@ -215,7 +189,7 @@ public class SocialTests
             }
             using (var loons = Menu(game, "device-0002", false))
                 loons.Until("label messageText: Glad to be here", "click clubhouseButton");
-            var sandlot = Call(game, "device-0001", "getClubhouseData", ",\"id\":1")["result"];
+            var sandlot = game.Call("device-0001", "getClubhouseData", ",\"id\":1")["result"];
             Assert.Equal(1213, (long)sandlot["members"][0]["teamId"]);
             Assert.Equal(1, (int)sandlot["members"][0]["role"]);
             Assert.Equal(1, (int)sandlot["members"][2]["state"]);

@@ -1,44 +1,16 @@
-using System.Diagnostics;
-using System.Threading;
 using Xunit;
 
 /// <summary>The store, the currencies and the menu's rewards through the host program.</summary>
 public class StoreTests
 {
-    /// <summary>The seeded team's menu, its store hint closed.</summary>
-    static void ToMenu(HostSession player)
-    {
-        player.PassTitle();
-        player.Until("button storeFTE/fteStoreCloseButton");
-        player.Send("click fteStoreCloseButton");
-        player.Until("button settingsButton\n");
-    }
-
     /// <summary>The returning team's menu: today's login bonus and the VIP perks come first.</summary>
     static void ToMenuCollecting(HostSession player)
     {
         player.PassTitle();
         player.Until("button collectRewardButton");
-        ClickUntil(player, "collectRewardButton", "panel VIPPerksPanel");
+        player.ClickUntil("collectRewardButton", "panel VIPPerksPanel");
         player.Until("button collectButton");
-        ClickUntil(player, "collectButton", "button settingsButton\n");
-    }
-
-    /// <summary>
-    /// Clicks until the text shows: the reveals listen to their collect buttons only once their animations have
-    /// played, and the buttons show before that.
-    /// </summary>
-    static string ClickUntil(HostSession player, string name, string text)
-    {
-        var clock = Stopwatch.StartNew();
-        while (!player.Output.Contains(text) && clock.Elapsed.TotalSeconds < 60)
-        {
-            player.Send("click " + name);
-            Thread.Sleep(1000);
-            player.Send("screen");
-            Thread.Sleep(500);
-        }
-        return player.Until(text);
+        player.ClickUntil("collectButton", "button settingsButton\n");
     }
 
     [Fact]
@@ -47,12 +19,12 @@ public class StoreTests
         using (var game = new TestGame())
         using (var player = game.Host("device-0001"))
         {
-            ToMenu(player);
+            player.ToMenu();
             player.Until("button grid/Item_00000/Packs/ButtonBuy", "click storeButton");
             player.Until("label awardCount: 5 ITEMS AWARDED", "click Item_00000/Packs/ButtonBuy");
             player.Until("button collectButton");
             // 25,000 coins less the standard pack's 1,500.
-            ClickUntil(player, "collectButton", "label label: 23,500");
+            player.ClickUntil("collectButton", "label label: 23,500");
             Assert.DoesNotContain("Exception", player.Output);
         }
     }
@@ -63,14 +35,14 @@ public class StoreTests
         using (var game = new TestGame())
         using (var player = game.Host("device-0001"))
         {
-            ToMenu(player);
+            player.ToMenu();
             player.Until("panel StoreNavPanel", "click storeButton");
             player.Until("label playerPackPositionLabel: Starting Pitcher", "click playersToggle");
             player.Until("label guaranteedRankLabel: Rank 4 Pitcher", "click Item_10/ButtonDetails");
             player.Until("button ButtonBuy");
             var reveal = player.Until("label rightPlayerLabel: New player joins your team!", "click ButtonBuy");
             Assert.Contains("label primaryPosition: SP", reveal);
-            ClickUntil(player, "collectButton", "button entryGridPlayerPacks/Item_10/ButtonBuy (disabled)");
+            player.ClickUntil("collectButton", "button entryGridPlayerPacks/Item_10/ButtonBuy (disabled)");
             // 150 credits less the pitcher pack's 40.
             player.Until("label label: 110");
             Assert.DoesNotContain("Exception", player.Output);
@@ -100,7 +72,7 @@ public class StoreTests
         using (var game = new TestGame())
         using (var player = game.Host("device-0001"))
         {
-            ToMenu(player);
+            player.ToMenu();
             player.Until("label pointsLeft: 80 points to VIP 2", "click premiumCurrencyButton");
             player.Until("label notSignedInLabel: You are not signed in to Google Play.");
             player.Until("[PlayGameServices] authenticate: not signed in", "click platformSignInButton");
@@ -116,7 +88,7 @@ public class StoreTests
         using (var game = new TestGame())
         using (var player = game.Host("device-0001"))
         {
-            ToMenu(player);
+            player.ToMenu();
             player.Until("label coinAmountLabel: 5,000", "click softCurrencyButton");
             player.Until("label message: PURCHASE COMPLETE", "click Pack11/purchaseButton");
             player.Send("click ButtonOK");
@@ -137,11 +109,11 @@ public class StoreTests
                 player.PassTitle();
                 var bonus = player.Until("button collectRewardButton");
                 Assert.Contains("label todaysRewardNameLabel: 500 Coins", bonus);
-                ClickUntil(player, "collectRewardButton", "panel VIPPerksPanel");
+                player.ClickUntil("collectRewardButton", "panel VIPPerksPanel");
                 var perks = player.Until("button collectButton");
                 Assert.Contains("label nameLabel: 5 Gold", perks);
                 // 25,000 coins and 15 credits, 500 coins of the day and 5 credits and 500 coins of perks.
-                ClickUntil(player, "collectButton", "label softCurrency: 26,000");
+                player.ClickUntil("collectButton", "label softCurrency: 26,000");
                 player.Until("label premiumCurrency: 20");
             }
             using (var player = game.Host("device-0004"))
@@ -162,7 +134,7 @@ public class StoreTests
         using (var game = new TestGame())
         using (var player = game.Host("device-0001"))
         {
-            ToMenu(player);
+            player.ToMenu();
             var rewards = player.Until("label levelProgressText: 400 / 1000", "click xpProgressButton");
             Assert.Contains("label nameLabel: 1000 Coins", rewards);
             player.Until("panel MenuPanel", "click back/button");

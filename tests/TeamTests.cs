@@ -33,13 +33,6 @@ public class TeamTests
         throw new Xunit.Sdk.XunitException("the menu's buttons never came on");
     }
 
-    /// <summary>A session on the server for the seeded device, for setting up its state as other screens would.</summary>
-    static string Session(TestGame game, string device)
-    {
-        string uid = Regex.Match(game.server.Api.Handle("authenticateDevice", "{\"did\":\"" + device + "\"}"), "\"uid\":\"([^\"]+)\"").Groups[1].Value;
-        return Regex.Match(game.server.Api.Handle("getSession", "{\"uid\":\"" + uid + "\",\"did\":\"" + device + "\"}"), "\"sid\":\"([^\"]+)\"").Groups[1].Value;
-    }
-
     /// <summary>Looks at the screen until the listing up to the given line matches the pattern; returns that listing.</summary>
     static string UntilListing(HostSession player, string endLine, string pattern)
     {
@@ -228,9 +221,9 @@ public class TeamTests
                 player.Until("label playerName: Lou Ortiz", "click ButtonPurchase");
                 Assert.DoesNotContain("Exception", player.Output);
             }
-            Assert.Contains("\"logoSku\":\"TORRIFEN_simple_c\"", game.server.Api.Handle("getInitialData", "{\"sid\":\"" + Session(game, "device-0001") + "\"}"));
+            Assert.Contains("\"logoSku\":\"TORRIFEN_simple_c\"", game.Call("device-0001", "getInitialData").ToString(Newtonsoft.Json.Formatting.None));
             // Another rename elsewhere leaves 40 credits, too few for the next one: the code offers credits instead.
-            game.server.Api.Handle("renameTeam", "{\"sid\":\"" + Session(game, "device-0001") + "\",\"name\":\"Bay Hawks\",\"location\":\"Bayport\",\"currencyType\":2}");
+            game.Call("device-0001", "renameTeam", ",\"name\":\"Bay Hawks\",\"location\":\"Bayport\",\"currencyType\":2");
             using (var player = game.Host("device-0001"))
             {
                 Title(player);
@@ -256,7 +249,7 @@ public class TeamTests
         using (var game = new TestGame())
         {
             // A first pack opening leaves the hub's training tip due (PackOpeningCommand sets this).
-            game.server.Api.Handle("updateStoryProgress", "{\"sid\":\"" + Session(game, "device-0001") + "\",\"key\":\"fte_pack\",\"value\":\"2\"}");
+            game.Call("device-0001", "updateStoryProgress", ",\"key\":\"fte_pack\",\"value\":\"2\"");
             using (var player = game.Host("device-0001"))
             {
                 Title(player);

@@ -3,6 +3,7 @@ using System.Diagnostics;
 using System.IO;
 using System.Text;
 using System.Threading;
+using Newtonsoft.Json.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -72,6 +73,14 @@ public sealed class TestGame : IDisposable
             + "\",\"teamLocation\":\"Riverside\",\"logoSku\":\"logo.anchors\",\"startingMLBPlayer\":\"mlb.1\"}");
         Assert.Contains("\"status\":\"ok\"", reply);
     }
+
+    /// <summary>A server call made as the device's own session.</summary>
+    public JObject Call(string device, string method, string args = "")
+    {
+        string uid = (string)JObject.Parse(server.Api.Handle("authenticateDevice", "{\"did\":\"" + device + "\"}"))["result"]["uid"];
+        string sid = (string)JObject.Parse(server.Api.Handle("getSession", "{\"uid\":\"" + uid + "\",\"did\":\"" + device + "\"}"))["result"]["sid"];
+        return JObject.Parse(server.Api.Handle(method, "{\"sid\":\"" + sid + "\"" + args + "}"));
+    }
 }
 
 /// <summary>The host program driven as a player drives it: commands in, what it prints out.</summary>
@@ -135,6 +144,30 @@ public sealed class HostSession : IDisposable
         Until("panel TitlePanel");
         Send("send TitlePanel OnFinishedLogoFlow");
         Send("send TitlePanel OnFinishedFadeOut");
+    }
+
+    /// <summary>From the title to the seeded team's menu with its buttons enabled, past the store hint.</summary>
+    public void ToMenu()
+    {
+        PassTitle();
+        Until("button storeFTE/fteStoreCloseButton");
+        Send("click fteStoreCloseButton");
+        Until("button settingsButton\n");
+    }
+
+    /// <summary>
+    /// Clicks a button that shows before it listens (its panel's tweens run first) until what follows the click shows.
+    /// </summary>
+    public string ClickUntil(string name, string text)
+    {
+        int from = Output.Length;
+        for (int i = 0; i < 40 && Output.IndexOf(text, from, StringComparison.Ordinal) < 0; i++)
+        {
+            Send("click " + name);
+            Send("screen");
+            Thread.Sleep(1000);
+        }
+        return Until(text);
     }
 
     public void Dispose()
