@@ -123,8 +123,6 @@ namespace GameServer
             Count((JObject)FindTeam((long)f["awayTeamId"])["team"]["stats"], homeWon ? "friendlyLosses" : "friendlyWins", 1);
         }
 
-        static int Runs(JToken team) { return team["inningRuns"].Sum(r => (int)r); }
-
         // The challenger collects the coins of the game's outcome once it is over.
         JToken CollectFriendlyGameReward(JObject user, JObject args)
         {
@@ -133,10 +131,7 @@ namespace GameServer
             if (f == null) throw new ApiError(1020, "InvalidGame", "no friendly game to collect");
             bool won = Runs(f["game"]["homeTeam"]) > Runs(f["game"]["awayTeam"]);
             int coins = (int)defs["gameRewards"][won ? "winCurrency" : "lossCurrency"];
-            JObject rewards = GrantReward(user, new JArray(new JObject
-            {
-                { "itemType", 1 }, { "quantity", coins }, { "displayName", coins + " Coins" }, { "description", "" }, { "assetUrl", "" }, { "sku", "coins.friendly" }, { "context", "" }
-            }));
+            JObject rewards = GrantReward(user, new JArray(Item(1, coins + " Coins", "coins.friendly", coins)));
             f.Remove();
             return new JObject { { "friendsData", FriendsData(user) }, { "balance", user["balance"].DeepClone() }, { "rewards", rewards }, { "pendingFriendlyGames", PendingFriendlyGames(user) } };
         }

@@ -95,18 +95,19 @@ namespace GameServer
 
         static JObject OpponentResult(JObject team)
         {
-            JObject r = BaseTeam(team);
+            JObject r = BaseTeam((JObject)team["team"]);
             r["leagueGroupPosition"] = null;
             r["standingsBonus"] = 0;
             r["stats"] = team["team"]["stats"].DeepClone();
             return r;
         }
 
+        // The BaseTeamResult fields of a team object.
         static JObject BaseTeam(JObject team)
         {
             JObject r = new JObject();
             foreach (string key in new[] { "teamId", "name", "location", "logoSku", "level", "rating", "battingAbility", "benchAbility", "pitchingAbility" })
-                r[key] = team["team"][key];
+                r[key] = team[key];
             return r;
         }
 
@@ -284,7 +285,7 @@ namespace GameServer
         // A team as it plays a game: its players with their game counts, lineups, and its starter fresh on the mound.
         static JObject GameTeam(JObject team, JArray arcadeBatters)
         {
-            JObject t = BaseTeam(team);
+            JObject t = BaseTeam((JObject)team["team"]);
             t["id"] = team["team"]["teamId"];
             JArray players = new JArray();
             foreach (JObject p in team["roster"]["players"])
@@ -459,13 +460,7 @@ namespace GameServer
             double edge = Math.Max(0.5, Math.Min(2.0, (bat + 10) / (pitch + 10))) * quality;
             int[] outcomes = { 4, 6, 7, 8, 9 };
             double[] weights = { 60 / edge, 25 * edge, 8 * edge, 1.5 * edge, 4 * edge * edge };
-            double roll = random.NextDouble() * weights.Sum();
-            for (int i = 0; i < outcomes.Length; i++)
-            {
-                roll -= weights[i];
-                if (roll < 0) return outcomes[i];
-            }
-            return 4;
+            return Draw(outcomes, weights);
         }
 
         // The outcome as the client reads it: the pitch, its result and where the batter and each runner ended up.
@@ -749,21 +744,29 @@ namespace GameServer
             double power = Math.Max(0.5, Math.Min(2.0, ((int)batter["battingPower"] + 10) / (bat + 10)));
             int[] outcomes = { 4, 13, 12, 6, 7, 8, 9 };
             double[] weights = { 46 / edge, 20 / edge, 8 * edge, 16 * edge, 5 * edge * power, 1 * edge, 3 * edge * power };
+            return Draw(outcomes, weights);
+        }
+
+        // One of the outcomes, drawn by weight.
+        int Draw(int[] outcomes, double[] weights)
+        {
             double roll = random.NextDouble() * weights.Sum();
             for (int i = 0; i < outcomes.Length; i++)
             {
                 roll -= weights[i];
                 if (roll < 0) return outcomes[i];
             }
-            return 4;
+            return outcomes[0];
         }
+
+        static int Runs(JToken team) { return team["inningRuns"].Sum(r => (int)r); }
 
         // Over from the ninth on, as the client reckons it: the home team ahead after the top or at any time in the bottom, or not tied after a full inning.
         static bool IsOver(JObject game, bool halfOver)
         {
             JObject inning = (JObject)game["inning"];
             if ((int)inning["number"] < 9) return false;
-            int home = game["homeTeam"]["inningRuns"].Sum(r => (int)r), away = game["awayTeam"]["inningRuns"].Sum(r => (int)r);
+            int home = Runs(game["homeTeam"]), away = Runs(game["awayTeam"]);
             if ((int)inning["frame"] == 1) return halfOver && home > away;
             return halfOver ? home != away : home > away;
         }
@@ -802,7 +805,7 @@ namespace GameServer
         {
             JObject team = (JObject)user["team"], stats = (JObject)team["stats"];
             JObject mine = UserTeam(user, game), theirs = (JObject)(mine == game["homeTeam"] ? game["awayTeam"] : game["homeTeam"]);
-            int runs = mine["inningRuns"].Sum(r => (int)r), against = theirs["inningRuns"].Sum(r => (int)r);
+            int runs = Runs(mine), against = Runs(theirs);
             bool won = played && runs > against;
             JObject rules = (JObject)defs["gameRewards"];
             int difficulty = (int)game["interactiveState"]["opponentDifficulty"];

@@ -91,8 +91,7 @@ namespace GameServer
         // The BaseTeamResult fields of a team, with its clubhouse when it has joined one.
         JObject BaseTeam(long teamId)
         {
-            JObject team = TeamById(teamId), r = new JObject();
-            foreach (string key in new[] { "teamId", "name", "location", "logoSku", "level", "rating", "battingAbility", "benchAbility", "pitchingAbility" }) r[key] = team[key];
+            JObject r = BaseTeam(TeamById(teamId));
             JObject club = ClubhouseOfTeam(teamId);
             if (club != null)
             {
@@ -320,11 +319,8 @@ namespace GameServer
             if (left <= 0) throw new ApiError(1097, "MaxReferralsRewarded", "no referral rewards to collect");
             JObject friendSettings = (JObject)Settings["friendSettings"];
             int from = (int)user["user"]["referralsCollected"], to = from + left;
-            JArray items = new JArray(new JObject
-            {
-                { "itemType", 1 }, { "quantity", left * (int)friendSettings["referralRewardCoins"] }, { "displayName", left * (int)friendSettings["referralRewardCoins"] + " Coins" },
-                { "description", "" }, { "assetUrl", "" }, { "sku", "coins.referral" }, { "context", "" }
-            });
+            int coins = left * (int)friendSettings["referralRewardCoins"];
+            JArray items = new JArray(Item(1, coins + " Coins", "coins.referral", coins));
             foreach (JProperty milestone in ((JObject)friendSettings["referralRewardMilestones"]).Properties())
                 if (int.Parse(milestone.Name) > from && int.Parse(milestone.Name) <= to) items.Add(milestone.Value.DeepClone());
             user["user"]["referralsCollected"] = to;

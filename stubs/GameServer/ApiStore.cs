@@ -67,9 +67,9 @@ namespace GameServer
             return new JObject { { "balance", user["balance"].DeepClone() }, { "itemContainer", container } };
         }
 
-        static JObject Item(int itemType, string displayName, string sku)
+        static JObject Item(int itemType, string displayName, string sku, int quantity = 1)
         {
-            return new JObject { { "itemType", itemType }, { "quantity", 1 }, { "displayName", displayName }, { "description", "" }, { "assetUrl", "" }, { "sku", sku }, { "context", "" } };
+            return new JObject { { "itemType", itemType }, { "quantity", quantity }, { "displayName", displayName }, { "description", "" }, { "assetUrl", "" }, { "sku", sku }, { "context", "" } };
         }
 
         // A new player from a pool template on the user's roster (not in the lineup); counts towards the inventory.

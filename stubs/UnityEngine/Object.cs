@@ -183,7 +183,8 @@ namespace UnityEngine
             return t.IsValueType && !t.IsPrimitive && !t.IsEnum && t.IsDefined(typeof(SerializableAttribute), false) && !t.Assembly.GetName().Name.StartsWith("System");
         }
 
-        static bool IsSerialized(FieldInfo f)
+        // A field Unity serializes: public or marked [SerializeField], neither [NonSerialized] nor readonly.
+        internal static bool IsSerialized(FieldInfo f)
         {
             if (f.IsNotSerialized || f.IsInitOnly) return false;
             if (f.IsPublic) return true;

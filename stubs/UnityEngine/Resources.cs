@@ -135,7 +135,7 @@ namespace UnityEngine
             {
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                 {
-                    if (f.IsNotSerialized || f.IsInitOnly || (!f.IsPublic && !IsMarkedSerialized(f)) || place.Has(prefix + f.Name)) continue;
+                    if (!Object.IsSerialized(f) || place.Has(prefix + f.Name)) continue;
                     Type ft = f.FieldType;
                     object current = f.GetValue(target);
                     if (ft == typeof(GameObject) || typeof(Component).IsAssignableFrom(ft))
@@ -191,13 +191,6 @@ namespace UnityEngine
         }
 
         static bool IsObjectType(Type t) { return typeof(Object).IsAssignableFrom(t); }
-
-        static bool IsMarkedSerialized(FieldInfo f)
-        {
-            foreach (object a in f.GetCustomAttributes(false))
-                if (a.GetType().Name == "SerializeField") return true;
-            return false;
-        }
 
         internal static string FindFile(string path, string extension = null)
         {
