@@ -30,11 +30,12 @@ public class GameHistoryEntry : MonoBehaviour
 		bool isLocalHome = result.homeTeamId == ApplicationSession.Instance.activeUser.team.id;
 		opponentTeamLabel.text = isLocalHome ? result.awayTeamName : result.homeTeamName;
 
-		// Win or loss and the row colour are decided by home runs against away runs. A tie shows
-		// "LOSE".
-		winLossTitleLabel.text = homeTotalRuns > awayTotalRuns ? "WIN" : "LOSE";
+		// Win or loss and the row colour are decided by the user's runs against the opponent's. A
+		// tie shows "LOSE".
+		bool isWin = isLocalHome ? homeTotalRuns > awayTotalRuns : awayTotalRuns > homeTotalRuns;
+		winLossTitleLabel.text = isWin ? "WIN" : "LOSE";
 		teamLevelLabel.text = isLocalHome ? result.homeTeamLevel.ToString() : result.awayTeamLevel.ToString();
-		backgroundSprite.color = homeTotalRuns > awayTotalRuns ? winColor : loseColor;
+		backgroundSprite.color = isWin ? winColor : loseColor;
 		scoreLabel.text = homeTotalRuns.ToString() + " - " + awayTotalRuns.ToString();
 
 		winCountLabel.text = isLocalHome ? result.homeTeamWins.ToString() : result.awayTeamWins.ToString();

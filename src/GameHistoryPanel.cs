@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Collections.Generic;
 using UnityEngine;
 using Baseball.DAO.Results;
@@ -52,10 +53,12 @@ public class GameHistoryPanel : BasePanel {
 			awayTotalRuns = 0;
 
 			GameHistoryEntryResult gameResult = result.gameResults[i];
-			// Only the most recent game fills the line score and run totals; older entries get
-			// zero totals.
+			// Only the most recent game fills the line score; every entry gets its own run totals.
 			if (isMostRecentGame) {
 				SetInningScores(gameResult, ref homeTotalRuns, ref awayTotalRuns);
+			} else {
+				homeTotalRuns = gameResult.homeInningRuns.Sum();
+				awayTotalRuns = gameResult.awayInningRuns.Sum();
 			}
 
 			// The most recent game goes under its own parent, and the rest go into the grid that
@@ -77,25 +80,26 @@ public class GameHistoryPanel : BasePanel {
 		opponentTeamNameLabel.text = result.homeTeamId != ApplicationSession.Instance.activeUser.team.id ?
 			result.homeTeamName : result.awayTeamName;
 
-		// Indexes teamInningScores by inning, so there must be at least as many labels as
-		// homeInningRuns entries or this throws. For example, runs of [1,0,2] fill three labels
-		// and give a total of 3.
+		// A game longer than the row of labels shows its last innings, as the away side's count
+		// sets them; the totals add up every inning. For example, runs of [1,0,2] fill three
+		// labels and give a total of 3.
+		int firstShown = Mathf.Max(0, result.awayInningRuns.Count - teamInningScores.Count);
 		for (int i = 0; i < result.homeInningRuns.Count; i++) {
 			int inningScore = result.homeInningRuns[i];
 			homeTotalRuns += inningScore;
-			teamInningScores[i].text = inningScore.ToString();
+			if (i >= firstShown)
+				teamInningScores[i - firstShown].text = inningScore.ToString();
 		}
 
 		homeTotalRunsLabel.text = homeTotalRuns.ToString();
 		homeTotalHitsLabel.text = result.homeHitCount.ToString();
 		homeTotalErrorsLabel.text = result.homeErrorCount.ToString();
 
-		// The same rule applies to opponentInningScores: there must be at least as many labels as
-		// awayInningRuns entries.
 		for (int i = 0; i < result.awayInningRuns.Count; i++) {
 			int inningScore = result.awayInningRuns[i];
 			awayTotalRuns += inningScore;
-			opponentInningScores[i].text = inningScore.ToString();
+			if (i >= firstShown)
+				opponentInningScores[i - firstShown].text = inningScore.ToString();
 		}
 
 		awayTotalRunsLabel.text = awayTotalRuns.ToString();

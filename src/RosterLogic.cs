@@ -290,6 +290,9 @@ public class RosterLogic
 	private static void RemovePlayerFromRoster(PlayerResult player)
 	{
 		ApplicationSession.Instance.activeUser.roster.players.Remove(player);
+		ApplicationSession.Instance.activeUser.roster.bench.Remove(player.id);
+		foreach (PitcherSlotResult slot in ApplicationSession.Instance.AllPitcherSlots)
+			slot.relieverIds.Remove(player.id);
 	}
 
 	public static IEnumerable<PlayerResult> AllPlayersInStartingLineup {

@@ -1,4 +1,5 @@
 using System.IO;
+using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading;
 using Xunit;
@@ -63,6 +64,11 @@ public class GameTests
         player.Until("panel " + until);
     }
 
+    static int Hits(string listing)
+    {
+        return Regex.Matches(listing, @"label hits: (\d+)").Sum(m => int.Parse(m.Groups[1].Value));
+    }
+
     [Fact]
     public void ASimulatedGameRunsToItsEndAndPaysOut()
     {
@@ -73,6 +79,10 @@ public class GameTests
             Simulate(player, "EndOfGameScorePanel");
             string score = player.Until("button ButtonNext");
             Assert.Contains("label inningsLabel: ", score);
+            // The box score holds this game's lines: both teams' hits add up to the line score's.
+            string details = player.Until("button closeButton", "click ButtonDetails");
+            Assert.Equal(Hits(score), Hits(details.Substring(details.LastIndexOf("panel EndOfGameDetailsPanel"))));
+            player.Until("button ButtonNext", "click closeButton");
             player.Until("panel EndOfGameEarningsPanel", "click nextButton");
             string earned = player.Until("label totalCoins: ");
             player.Until("panel MenuPanel", "click nextButton");

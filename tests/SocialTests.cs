@@ -67,7 +67,7 @@ public class SocialTests
                 var winners = player.Until("button nextButton", "click leaderboardsButton");
                 Assert.Contains("label localTeamName: Harbor Hawks", winners);
                 player.ClickUntil("nextButton", "button collectButton");
-                player.Until("label valueColumnHeader: Wins", "click collectButton");
+                player.Until("label valueColumnHeader: Earnings", "click collectButton");
                 player.Until("label label: 26,000");
                 var hits = player.Until("label valueColumnHeader: Hits", "click rightBoard/toggle");
                 player.Until("label otherValue: 400");
@@ -85,8 +85,8 @@ public class SocialTests
             using (var loons = Menu(game, "device-0002"))
             {
                 // A request from the team's info, opened from the leaderboard.
-                loons.Until("area leaderboardGrid/10/TeamInfo", "click leaderboardsButton");
-                loons.Until("label teamName: HARBOR HAWKS", "click leaderboardGrid/10/TeamInfo");
+                loons.Until("area leaderboardGrid/6/TeamInfo", "click leaderboardsButton");
+                loons.Until("label teamName: HARBOR HAWKS", "click leaderboardGrid/6/TeamInfo");
                 loons.Until("Your friend request to BAYPORT HARBOR HAWKS has been sent.", "click ButtonFriend");
                 Assert.DoesNotContain("Exception", loons.Output);
             }

@@ -124,7 +124,7 @@ public class TeamTests
     }
 
     [Fact]
-    public void CombiningTradesInTwoReservesForTheirCost()
+    public void CombiningTradesInAReserveAndABenchPlayerForTheirCost()
     {
         using (var game = new TestGame())
         {
@@ -133,9 +133,9 @@ public class TeamTests
                 Hub(player);
                 player.Until("button RightButton", "click combineButton");
                 player.Until("label playerName: Marsh", "click RightButton");
-                player.Until("label cardName: Pruett", "click Marsh");
+                player.Until("label cardName: Hollis", "click Marsh");
                 player.Send("click Mercer");
-                player.Send("click Pruett");
+                player.Send("click Hollis");
                 // Two rookies' value at a rookie target gives the chance the server draws on.
                 player.Until("label selectedCount: 2 / 4");
                 player.Until("label upgradeChance: 45%");
@@ -144,6 +144,10 @@ public class TeamTests
                 UntilListing(player, "button ButtonSkills", listing => listing.Contains("panel PlayerCombinePanel") && !listing.Contains("cardName: Mercer"));
                 player.Until("button LeftButton", "click ButtonContinue");
                 player.Until("button lineupButton\n", "click back/button");
+                // The bench player traded in has left the fielders' bench.
+                player.Until("button LeftButton", "click lineupButton");
+                Assert.DoesNotContain("Hollis", player.Until("button inactiveGrid/zzzzStore/ButtonStore", "click RightButton"));
+                player.Until("button LeftButton", "click back/button");
                 player.Until("label softCurrency: 24,800", "click back/button");
                 Assert.DoesNotContain("Exception", player.Output);
             }
@@ -153,7 +157,7 @@ public class TeamTests
                 player.Until("button RightButton", "click combineButton");
                 string reserves = player.Until("label playerName: Farris", "click RightButton");
                 Assert.DoesNotContain("Mercer", reserves);
-                Assert.DoesNotContain("Pruett", reserves);
+                Assert.DoesNotContain("Hollis", reserves);
             }
         }
     }
@@ -258,7 +262,9 @@ public class TeamTests
                 player.Until("button LeftButton", "click trainingButton");
                 player.Until("button historyButton\n", "click back/button");
                 string history = player.Until("button ButtonBack", "click historyButton");
-                Assert.Contains("label opponentTeamLabel: Dockside Dukes", history);
+                // Older wins at home and away, each with its own score (home - away).
+                Assert.Matches(@"WIN\n  label opponentTeamLabel: Dockside Dukes\n(.*\n){2}  label scoreLabel: 4 - 3\n", history);
+                Assert.Matches(@"WIN\n  label opponentTeamLabel: Mill City Millers\n(.*\n){2}  label scoreLabel: 1 - 2\n", history);
                 Assert.Contains("label opponentTeamNameLabel: Cedar Gulls", history);
                 Assert.Contains("label homeTotalRunsLabel: 4", history);
                 player.Until("button historyButton\n", "click ButtonBack");

@@ -295,6 +295,7 @@ namespace GameServer
                 g["careerAtBats"] = (int?)p["battingStats"]["atBats"] ?? 0;
                 g["gameHits"] = 0;
                 g["gameAtBats"] = 0;
+                g["battingStats"] = new JObject { { "playerId", p["id"] }, { "atBats", 0 }, { "runs", 0 }, { "hits", 0 }, { "runsBattedIn", 0 }, { "strikeOuts", 0 }, { "walks", 0 } };
                 g["buffs"] = new JArray();
                 g["pitchingStats"] = new JObject { { "outs", 0 }, { "hits", 0 }, { "runs", 0 }, { "earnedRuns", 0 }, { "walks", 0 }, { "strikeOuts", 0 }, { "homeRuns", 0 } };
                 players.Add(g);
@@ -515,8 +516,8 @@ namespace GameServer
             return new JObject { { "balance", balance.DeepClone() }, { "arcadePitch", PrepareArcadePitch(user, game) } };
         }
 
-        // A substitution on the user's team: the incoming player takes the outgoing one's place in the lineups (a
-        // pitcher comes in fresh); with control bought, the pinch hitter bats under the user's control.
+        // A substitution on the user's team: the incoming player takes the outgoing one's place in the lineups and at
+        // the plate (a pitcher comes in fresh); with control bought, the pinch hitter bats under the user's control.
         JToken Substitute(JObject user, JObject args, long outgoing, long incoming, bool control)
         {
             JObject game = ActiveGame(user, args), team = UserTeam(user, game);
@@ -535,6 +536,7 @@ namespace GameServer
                 foreach (JToken i in ids.Where(i => (long)i == incoming).ToList()) i.Remove();
             }
             if ((long)team["pitcher"]["playerId"] == outgoing) team["pitcher"] = Pitcher(Player(team, incoming));
+            if ((long)game["inning"]["batter"]["playerId"] == outgoing) game["inning"]["batter"]["playerId"] = incoming;
             if (control) game["interactiveState"]["allowArcadeControlNextBatter"] = true;
             return new JObject { { "game", game.DeepClone() }, { "outgoingPlayerId", outgoing }, { "incomingPlayerId", incoming }, { "balance", user["balance"].DeepClone() } };
         }
@@ -677,6 +679,14 @@ namespace GameServer
             if (outcome == 9) batting["homerunCount"] = (int)batting["homerunCount"] + 1;
             if (hit) batter["gameHits"] = (int)batter["gameHits"] + 1;
             if (atBat) batter["gameAtBats"] = (int)batter["gameAtBats"] + 1;
+            // The game's box score: the batter's line, and a run for each runner who scores.
+            JObject line = (JObject)batter["battingStats"];
+            Count(line, "atBats", atBat ? 1 : 0);
+            Count(line, "hits", hit ? 1 : 0);
+            Count(line, "runsBattedIn", scoring.Count);
+            Count(line, "strikeOuts", outcome == 13 ? 1 : 0);
+            Count(line, "walks", outcome == 12 ? 1 : 0);
+            foreach (long runner in scoring) Count((JObject)Player(batting, runner)["battingStats"], "runs", 1);
             JObject pitching = (JObject)pitcherPlayer["pitchingStats"];
             pitching["outs"] = (int)pitching["outs"] + outs - before;
             pitching["hits"] = (int)pitching["hits"] + (hit ? 1 : 0);

@@ -136,7 +136,7 @@ namespace GameServer
             purchased.Add(pack["sku"]);
             return new JObject
             {
-                { "balance", user["balance"].DeepClone() }, { "players", new JArray(NewPlayer(user, template)) }, { "purchasedSkus", purchased.DeepClone() }
+                { "players", new JArray(NewPlayer(user, template)) }, { "balance", user["balance"].DeepClone() }, { "purchasedSkus", purchased.DeepClone() }
             };
         }
 

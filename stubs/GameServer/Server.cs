@@ -1,4 +1,5 @@
-// Stand-in for the game's server: an HTTP listener on 127.0.0.1 serving the media files and the JSON API.
+// Stand-in for the game's server: an HTTP listener on 127.0.0.1 serving the media files, the JSON API and the survey
+// service's campaign summary.
 using System;
 using System.IO;
 using System.Net;
@@ -77,6 +78,11 @@ namespace GameServer
                     string body;
                     using (StreamReader reader = new StreamReader(ctx.Request.InputStream, Encoding.UTF8)) body = reader.ReadToEnd();
                     Reply(ctx, 200, "application/json; charset=utf-8", Encoding.UTF8.GetBytes(Api.Handle(path.Substring(5), body)));
+                }
+                else if (path == "/peanut/campaigns_summary/")
+                {
+                    // The survey service's plain stand-in: no surveys and no offers, as the PeanutLabs plugin stand-in has none.
+                    Reply(ctx, 200, "application/json; charset=utf-8", Encoding.UTF8.GetBytes("{\"surveys\":{\"count\":0,\"total_reward\":0},\"offers\":{\"count\":0,\"total_reward\":0}}"));
                 }
                 else if (path.StartsWith("/media/"))
                 {

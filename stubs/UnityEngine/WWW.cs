@@ -12,10 +12,12 @@ namespace UnityEngine
 {
     public sealed class WWW : IDisposable
     {
-        static readonly HttpClient client = new HttpClient(new HttpClientHandler
+        // A pooled connection is dropped after 5 idle seconds, before a server closes it (HttpListener after 15).
+        static readonly HttpClient client = new HttpClient(new SocketsHttpHandler
         {
             AutomaticDecompression = DecompressionMethods.None,
-            UseCookies = false
+            UseCookies = false,
+            PooledConnectionIdleTimeout = TimeSpan.FromSeconds(5)
         }) { Timeout = Timeout.InfiniteTimeSpan };
 
         readonly string requestUrl;
