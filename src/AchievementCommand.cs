@@ -66,11 +66,12 @@ public class AchievementCommand : TypedBaseCommand<AchievementCommand> {
 		ExecuteRequestCommand erc = ExecuteRequestCommand.Create(this, progressRequest, "Getting Achievement Progress");
 		yield return StartCoroutine(erc.RunAndWait());
 		erc.Destroy();
-		// On failure Exit is called, but the coroutine still goes on to read the response after
-		// yielding.
+		// On failure Exit is called and the coroutine stops after yielding, without reading the
+		// response.
 		if(erc.result != ExecuteRequestCommand.Result.Success) {
 			Exit();
 			yield return 1;
+			yield break;
 		}
 		AchievementLogic.HandleAchievementProgress(progressRequest.response.result);
 	}
