@@ -265,7 +265,7 @@ public class AvatarAnimation
 			float length = GetLength(p);
 			// A time exactly equal to the length stays within one cycle, so a looping clip is only
 			// accumulated once time goes past its end.
-			if (time <= length)
+			if (time <= length || length <= 0f)
 			{
 				return GetRawRootPose(p, time);
 			}
