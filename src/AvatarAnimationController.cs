@@ -293,7 +293,7 @@ public class AvatarAnimationController : MonoBehaviour, AvatarAnimation.IParamet
                 var exitTime = (transition.exitTime ?? 0.0f) * length;
                 // The exit is reached within the remaining time: bank this state's root motion up
                 // to the exit and move on.
-                if (time >= exitTime) {
+                if (stateStartTime + time >= exitTime) {
                     pose.Apply(info.GetRootPose(this, stateStartTime, exitTime));
                     state = transition.next;
                     transitionOffset = transition.transitionOffset;
@@ -309,7 +309,8 @@ public class AvatarAnimationController : MonoBehaviour, AvatarAnimation.IParamet
                     continue;
                 }
             }
-            pose.Apply(info.GetRootPose(this, time));
+            pose.Apply(info.GetRootPose(this, stateStartTime, stateStartTime + time));
+            time += stateStartTime;
             break;
         }
         LogFormat("Play: actualState={0}", state);
