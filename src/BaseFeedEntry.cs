@@ -59,7 +59,7 @@ public abstract class BaseFeedEntry : MonoBehaviour
 
     private string ColorTeamInMessage(BaseFeedMessageResult message)
     {
-        // Only the first match supplies teamName, but every match is replaced with that same name.
+        // Each match is replaced with its own team name.
         string teamNamePattern = "\\^&\\^(.*?)\\^&\\^";                 //Searches for ^&^ Team Name ^&^
 
         var matchGroup = Regex.Match(message.text, teamNamePattern);
@@ -82,7 +82,7 @@ public abstract class BaseFeedEntry : MonoBehaviour
 
             string hexColoredMessageText = Regex.Replace(message.text, teamNamePattern, (m) =>
             {
-                return teamNameColor + teamName + defaultColorInHex;
+                return teamNameColor + m.Groups[1].Value + defaultColorInHex;
             });
 
             return hexColoredMessageText;
