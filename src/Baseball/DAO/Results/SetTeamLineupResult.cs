@@ -6,7 +6,8 @@ namespace Baseball.DAO.Results
     /// <summary>
     /// Lineups and bench as player ids, with the updated team.
     /// </summary>
-    public class SetTeamLineupResult : MonoBehaviour
+    [System.Serializable]
+    public class SetTeamLineupResult
     {
         public List<long> battingLineup;
         public List<long> fieldingLineup;
