@@ -39,14 +39,9 @@ namespace Baseball.DAO.Results
 
         protected long GetTotalMilliseconds()
         {
-            // Built from the day of month and the time of day of availableOnDate, not from a
-            // difference to now. Reading the value back does not return the delta that was set.
-            long retVal = (long)(new TimeSpan(
-                availableOnDate.Day,
-                availableOnDate.Hour,
-                availableOnDate.Minute,
-                availableOnDate.Second,
-                availableOnDate.Millisecond)).TotalMilliseconds;
+            // Built from the difference between availableOnDate and now, so reading the value
+            // back returns the time remaining until availability.
+            long retVal = (long)(availableOnDate - DateTime.Now).TotalMilliseconds;
 
             return retVal;
         }
