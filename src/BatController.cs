@@ -75,8 +75,9 @@ public class BatController : MonoBehaviour
 		
 		// ToAngleAxis returns degrees, but Rigidbody.angularVelocity takes radians per second.
 		deltaRotation.ToAngleAxis(out deltaAngle, out dropAxis);
+		if(deltaAngle > 180.0f) deltaAngle -= 360.0f;
 		
-		Vector3 v = dropAxis * (deltaAngle / Time.deltaTime);
+		Vector3 v = dropAxis * (deltaAngle * Mathf.Deg2Rad / Time.deltaTime);
 		
 		return v;
 	}
