@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using System.Xml;
@@ -80,7 +81,7 @@ public class BinaryXmlReader : XmlReader
         index -= this.intTable.Length;
         if (index < this.floatTable.Length)
         {
-            return this.floatTable[index].ToString();
+            return this.floatTable[index].ToString(CultureInfo.InvariantCulture);
         }
         index -= this.floatTable.Length;
         return this.stringTable[index];
@@ -369,7 +370,7 @@ public class BinaryXmlReader : XmlReader
     {
         get
         {
-            return (this.attributeIds.Length / 2);
+            return ((this.attributeIds != null) ? (this.attributeIds.Length / 2) : 0);
         }
     }
 
