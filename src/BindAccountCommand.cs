@@ -28,12 +28,13 @@ public class BindAccountCommand : TypedBaseCommand<BindAccountCommand>
 		GameObject clickTarget = click.Pop();
 		if (clickTarget == bindPanel.cancelButton.gameObject)
 		{
-			// Completion is signaled in the reminder and then again right after it, so a cancel
-			// calls NotifyComplete twice.
+			// Completion is signaled in the reminder.
 			yield return StartCoroutine(BindAccountReminder());
 		}
-		
-		NotifyComplete();
+		else
+		{
+			NotifyComplete();
+		}
 	}
 
 	private void CreateHandle()
