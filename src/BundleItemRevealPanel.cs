@@ -93,6 +93,9 @@ public class BundleItemRevealPanel : BasePanel
 	private List<int>							itemCountPerPage	= new List<int>();
 	private List<Item>							itemsToDisplay		= new List<Item>();
 	private List<ItemRevealEntry>				allEntries			= new List<ItemRevealEntry>();
+	private Dictionary<Item, ItemResult>		displayItemSources	= new Dictionary<Item, ItemResult>();
+	private Dictionary<Item, TrainingCardResult>	trainingCardSources	= new Dictionary<Item, TrainingCardResult>();
+	private Item								revealingItem;
 	private PurchaseResult						purchaseResult;
 
 	public BundleItemRevealPanel()
@@ -221,6 +224,7 @@ public class BundleItemRevealPanel : BasePanel
 			// check and a card check, so it creates two entries.
 			if( IsDisplayItem( current ) )
 			{
+				revealingItem = current;
 				CreateDisplayEntry();
 			}
 
@@ -244,7 +248,9 @@ public class BundleItemRevealPanel : BasePanel
 	{
 		ItemRevealEntry		e = CreateEntry;
 
-		e.PrimeForDisplayItem( NextDisplayItem );
+		ItemResult			source;
+
+		e.PrimeForDisplayItem( displayItemSources.TryGetValue( revealingItem, out source ) ? source : NextDisplayItem );
 			
 		e.gameObject.name += "_Display_ " + e.Item.itemType;			
 
@@ -255,7 +261,9 @@ public class BundleItemRevealPanel : BasePanel
 	{
 		ItemRevealEntry		e = CreateEntry;
 
-		e.PrimeForTrainingCard( item, GetTrainingCard );
+		TrainingCardResult	source;
+
+		e.PrimeForTrainingCard( item, trainingCardSources.TryGetValue( item, out source ) ? source : GetTrainingCard );
 			
 		e.gameObject.name += "_Card";
 
@@ -301,6 +309,8 @@ public class BundleItemRevealPanel : BasePanel
 			if( NotAnItem( DisplayItems[i] ) ) continue;
 
 			Item		item = DisplayItems[i].ToItem();
+
+			displayItemSources[item] = DisplayItems[i];
 		
 			itemsToDisplay.Add( item );
 		}
@@ -329,6 +339,8 @@ public class BundleItemRevealPanel : BasePanel
 			Item		card = TrainingCards[i].ToItem();
 
 			card.displayName = cards[i].displayName;
+
+			trainingCardSources[card] = TrainingCards[i];
 
 			itemsToDisplay.Add( card );
 		}
