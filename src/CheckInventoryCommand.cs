@@ -78,12 +78,13 @@ public class CheckInventoryCommand : TypedBaseCommand<CheckInventoryCommand>
         yield return StartCoroutine(inventoryCommand.RunAndWait());
         inventoryCommand.Destroy();
 
-        // Exit is called but the method carries on, so the panel is still refreshed, shown and
-        // listened to after exit.
+        // Once back under capacity the command exits; otherwise the panel is refreshed, shown and
+        // listened to again.
         if (!UserLogic.IsInventoryOverCapacity())
         {
             result = CheckInventoryCommand.Result.Success;
             Exit();
+            yield break;
         }
 
         inventoryFullPanel.Refresh();
