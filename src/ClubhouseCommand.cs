@@ -9,6 +9,7 @@ using UnityEngine;
 public class ClubhouseCommand : TypedBaseCommand<ClubhouseCommand>
 {
     private ClubhouseDataResult clubhouseData;
+    private bool clubhouseInfoFailed;
 
     private BaseCommand activeCommand;
     private ClubhouseShellPanel shellPanel;
@@ -29,9 +30,12 @@ public class ClubhouseCommand : TypedBaseCommand<ClubhouseCommand>
         // A null id here means the story progress has no club yet; the server request is still
         // sent with that null id.
         long? clubhouseId = ClubhouseLogic.ClubhouseIdFromStoryProgress;
-        // If the request fails, Exit is called but execution still continues with clubhouseData
-        // null.
+        // If the request fails, Exit is called and the rest of the flow is skipped.
         yield return StartCoroutine(GetClubhouseInfo(clubhouseId));
+        if (clubhouseInfoFailed)
+        {
+            yield break;
+        }
 
         // Acceptance is checked before removal; both read clubhouseData, so the request must
         // finish first.
@@ -70,9 +74,10 @@ public class ClubhouseCommand : TypedBaseCommand<ClubhouseCommand>
         yield return StartCoroutine(erc.RunAndWait());
         erc.Destroy();
 
-        // On failure clubhouseData is left at its previous value and the caller's checks still
-        // run.
-        if (erc.result != ExecuteRequestCommand.Result.Success)
+        // On failure clubhouseData is left at its previous value and the caller's checks are
+        // skipped.
+        clubhouseInfoFailed = erc.result != ExecuteRequestCommand.Result.Success;
+        if (clubhouseInfoFailed)
         {
             Exit();
             yield break;
@@ -121,7 +126,7 @@ public class ClubhouseCommand : TypedBaseCommand<ClubhouseCommand>
         // IsPrivateClubhouse dereferences clubhouseData, so the in-game branch needs data to be
         // present.
         return (AcceptedWhileInMenu(clubhouseId) ||
-            (ClubhouseLogic.WasAcceptedWhileInGame && IsPrivateClubhouse));
+            (ClubhouseLogic.WasAcceptedWhileInGame && clubhouseData != null && IsPrivateClubhouse));
     }
 
     private bool AcceptedWhileInMenu(long? clubhouseId)
