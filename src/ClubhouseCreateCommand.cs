@@ -80,7 +80,7 @@ public class ClubhouseCreateCommand : TypedBaseCommand<ClubhouseCreateCommand>
 
             // Each button is checked with a separate if, but a single click target matches at most
             // one button.
-            if(clickTarget == creationPanel.createButton.gameObject)
+            if(clickTarget == creationPanel.createButton.gameObject && !string.IsNullOrEmpty(clubhouseSettings.clubhouseName))
             {
                 yield return StartCoroutine(FinalizeClubhouse());
             }
