@@ -61,8 +61,10 @@ public class ClubhouseInfoCommand : TypedBaseCommand<ClubhouseInfoCommand>
 
     private IEnumerator GetClubInfo()
     {
-        // The panel is built even if the fetch failed, because Exit does not stop this coroutine.
+        // The panel is built only if the fetch succeeded.
         yield return StartCoroutine(GetClubhouseData());
+        if (clubhouseData == null)
+            yield break;
         CreatePanel();
         StartCoroutine(ListenForClick());
     }
@@ -75,9 +77,12 @@ public class ClubhouseInfoCommand : TypedBaseCommand<ClubhouseInfoCommand>
         yield return StartCoroutine(erc.RunAndWait());
         erc.Destroy();
 
-        // Exit is called without yield break, so the response result is still read afterwards.
+        // On failure the command exits and the response result is not read.
         if (erc.result != ExecuteRequestCommand.Result.Success)
+        {
             Exit();
+            yield break;
+        }
 
         clubhouseData = clubhouseDataRequest.response.result;
     }
