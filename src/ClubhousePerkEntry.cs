@@ -64,7 +64,7 @@ public class ClubhousePerkEntry : MonoBehaviour
 
     private void ShowMaxLevel()
     {
-        maxLevelSection.SetActive(false);
+        maxLevelSection.SetActive(true);
         currencySprite.gameObject.SetActive(false);
         DisableButton();
     }
