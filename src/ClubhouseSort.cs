@@ -59,8 +59,11 @@ public class ClubhouseSort
 
             case ClubhouseSort.SortType.JoinAvailability:
                 // This comparer only reads memberCount when join availability ties, and it does so
-                // without checking for a missing clubhouse.
-                clubhouseResultEntries.Sort(CompareClubhouseJoinAvailability);
+                // without checking for a missing clubhouse, so the entries are checked first.
+                if (HasAllValidClubhouses(clubhouseResultEntries))
+                {
+                    clubhouseResultEntries.Sort(CompareClubhouseJoinAvailability);
+                }
                 break;
             
             default:
