@@ -141,6 +141,7 @@ public class CombinePlayersCommand : TypedBaseCommand<CombinePlayersCommand> {
             // Combine successful or has more players to combine
             if(cardCmd.result == CombineAddCardsCommand.Result.Continue) {
                 // Continue clears the preselected player, so the flow restarts at type choice.
+                combineDeepLink = null;
                 selectedPlayerToImprove = null;
                 Setup();
                 return;
@@ -156,9 +157,10 @@ public class CombinePlayersCommand : TypedBaseCommand<CombinePlayersCommand> {
     }
 
     private void OnBackButton() {
-        // This does not return, so the branches below still run after NotifyComplete.
+        // A preselected player ends the command here, so the branches below do not run.
         if(selectedPlayerToImprove != null) {
             NotifyComplete();
+            return;
         }
 
         if(activeCommand == null || activeCommand is PlayerChoiceCommand) {
