@@ -160,9 +160,10 @@ public class CreateTeamCommand : TypedBaseCommand<CreateTeamCommand>
 	{
 		yield return StartCoroutine(RegisterUser());
 		
-		// On a failed registration the Next button stays hidden, so the flow stops here.
+		// On a failed registration the flow exits with a failed result.
 		if (result != Result.Ok)
 		{
+			yield return StartCoroutine(ExitCreateTeam());
 			yield break;
 		}
 		
