@@ -43,7 +43,7 @@ public class DailyLoginCommand : TypedBaseCommand<DailyLoginCommand>
 
 		// The pack check uses the locally known reward type, while the pack contents come from the
 		// server response.
-		if (DailyLoginLogic.TodaysLoginReward.itemType == ItemType.Pack)
+		if (claimedLoginRewards != null && DailyLoginLogic.TodaysLoginReward.itemType == ItemType.Pack)
 		{
 			yield return StartCoroutine(ShowPackReveals(claimedLoginRewards.itemContainer));
 		}
