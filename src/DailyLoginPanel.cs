@@ -114,8 +114,8 @@ public class DailyLoginPanel : BasePanel
 	}
 
 	/// <summary>
-	/// First call shows newInfoView without setting currentInfoView, so it stays at its default
-	/// (TodaysRewards); a later call for that same view is then ignored.
+	/// First call shows newInfoView and records it as currentInfoView; a later call for that
+	/// same view is then ignored.
 	/// </summary>
 	public IEnumerator SetCurrentInfoView(InfoView newInfoView)
 	{
@@ -123,6 +123,7 @@ public class DailyLoginPanel : BasePanel
 		{
 			yield return StartCoroutine(ShowInfoView(infoView: newInfoView));
 			isInfoAreaHidden = false;
+			currentInfoView = newInfoView;
 			yield break;
 		}
 		if (newInfoView == currentInfoView) yield break;
