@@ -464,15 +464,15 @@ public class DebugPanel : BasePanel
 
             if (isProperty)
             {
-                // A property's static-ness is taken from its getter, so a property without a
-                // getter fails here.
-                if (property.GetGetMethod().IsStatic && !isStatic)
+                // A property's static-ness is taken from its getter, or from its setter when it has
+                // no getter.
+                if (IsPropertyStatic(property) && !isStatic)
                 {
                     valueTypeInput.label.text = "Property is Static";
                     SetReflectionDebugElementsColor(Color.red);
                     return;
                 }
-                else if (!property.GetGetMethod().IsStatic && isStatic)
+                else if (!IsPropertyStatic(property) && isStatic)
                 {
                     valueTypeInput.label.text = "Property is Instance";
                     SetReflectionDebugElementsColor(Color.red);
@@ -503,14 +503,14 @@ public class DebugPanel : BasePanel
             {
                 if (isProperty)
                 {
-                    object value = property.GetValue(property.GetGetMethod().IsStatic ? null : foundObject, null);
-                    // A member holding null makes ToString throw here.
-                    valueGetValueInput.label.text = value.ToString();
+                    object value = property.GetValue(IsPropertyStatic(property) ? null : foundObject, null);
+                    // A member holding null is shown as "(null)".
+                    valueGetValueInput.label.text = (value ?? "(null)").ToString();
                 }
                 else
                 {
                     object value = field.GetValue(field.IsStatic ? null : foundObject);
-                    valueGetValueInput.label.text = value.ToString();
+                    valueGetValueInput.label.text = (value ?? "(null)").ToString();
                 }
             }
             else
@@ -522,27 +522,27 @@ public class DebugPanel : BasePanel
                     if (valueTypeInput.label.text.Contains(("int")))
                     {
                         int value = Int32.Parse(valueValueInput.label.text);
-                        property.SetValue(property.GetGetMethod().IsStatic ? null : foundObject, value, null);
+                        property.SetValue(IsPropertyStatic(property) ? null : foundObject, value, null);
                     }
                     else if (valueTypeInput.label.text.Contains(("float")))
                     {
                         float value = float.Parse(valueValueInput.label.text);
-                        property.SetValue(property.GetGetMethod().IsStatic ? null : foundObject, value, null);
+                        property.SetValue(IsPropertyStatic(property) ? null : foundObject, value, null);
                     }
                     else if (valueTypeInput.label.text.Contains(("double")))
                     {
                         double value = Double.Parse(valueValueInput.label.text);
-                        property.SetValue(property.GetGetMethod().IsStatic ? null : foundObject, value, null);
+                        property.SetValue(IsPropertyStatic(property) ? null : foundObject, value, null);
                     }
                     else if (valueTypeInput.label.text.Contains(("string")))
                     {
                         string value = valueValueInput.label.text;
-                        property.SetValue(property.GetGetMethod().IsStatic ? null : foundObject, value, null);
+                        property.SetValue(IsPropertyStatic(property) ? null : foundObject, value, null);
                     }
                     else if (valueTypeInput.label.text.Contains(("bool")))
                     {
                         bool value = Boolean.Parse(valueValueInput.label.text);
-                        property.SetValue(property.GetGetMethod().IsStatic ? null : foundObject, value, null);
+                        property.SetValue(IsPropertyStatic(property) ? null : foundObject, value, null);
                     }
                     else
                     {
@@ -607,24 +607,23 @@ public class DebugPanel : BasePanel
     {
         string typeName = baseTypeName;
         string fullLocInfo = typeof(AudioSource).AssemblyQualifiedName;
-        if (!typeName.Contains(fullLocInfo))
+        if (!typeName.StartsWith("UnityEngine."))
         {
-            // The template is prefixed with the assembly-qualified name plus "." before the
-            // "UnityEngine." check and the AudioSource replacement.
-            typeName = typeName.Insert(0, fullLocInfo + ".");
+            // The class name is given the "UnityEngine." namespace before it goes into the
+            // template.
+            typeName = typeName.Insert(0, "UnityEngine.");
         }
 
-        if (typeName.Length < fullLocInfo.Length + baseTypeName.Length + "UnityEngine.".Length ||
-            !typeName.Substring(fullLocInfo.Length + 1, "UnityEngine".Length).Equals("UnityEngine"))
-        {
-            typeName = typeName.Insert(fullLocInfo.Length + 1, "UnityEngine.");
-        }
-
-        // Every "AudioSource" in the string is replaced, including the one inside the template's
-        // own type name.
-        typeName = typeName.Replace("AudioSource", baseTypeName);
+        // Only the template's own full type name is replaced, so the assembly part stays as is.
+        typeName = fullLocInfo.Replace(typeof(AudioSource).FullName, typeName);
 
         return typeName;
+    }
+
+    private static bool IsPropertyStatic(PropertyInfo property)
+    {
+        MethodInfo accessor = property.GetGetMethod(true) ?? property.GetSetMethod(true);
+        return accessor != null && accessor.IsStatic;
     }
 
     /// <summary>
@@ -775,14 +774,14 @@ public class DebugPanel : BasePanel
                 else if (isPropertyToggle.value)
                 {
                     PropertyInfo foundProperty = ReflectionSearchForProperty(o.GetType(), fieldName, fieldType, isStaticToggle.value);
-                    // The value is read with o as the target, and a null value makes ToString
-                    // throw.
-                    foundValuesLabel.text += (foundProperty != null) ? foundProperty.GetValue(o, null).ToString() + "\n" : "...\n";
+                    // The value is read with o as the target, and a null value is shown as
+                    // "(null)".
+                    foundValuesLabel.text += (foundProperty != null) ? (foundProperty.GetValue(o, null) ?? "(null)").ToString() + "\n" : "...\n";
                 }
                 else
                 {
                     FieldInfo foundField = ReflectionSearchForField(o.GetType(), fieldName, fieldType, isStaticToggle.value);
-                    foundValuesLabel.text += (foundField != null) ? foundField.GetValue(o).ToString() + "\n" :"...\n";
+                    foundValuesLabel.text += (foundField != null) ? (foundField.GetValue(o) ?? "(null)").ToString() + "\n" :"...\n";
                 }
                 numListed++;
             }
