@@ -84,7 +84,11 @@ public class DoubleTapDetector : MonoBehaviour
                 OnDoubleTap(this);
 
             if (loop)
+            {
+                while (activeMode == Mode.Mouse && Input.GetMouseButton(mouseButton))
+                    yield return null;
                 yield return null;
+            }
             else
                 yield break;
         }
