@@ -318,8 +318,7 @@ public class EndOfGameLevelUpPanel : BasePanel
 	}
 
 	/// <summary>
-	/// Every call adds one more onFinished delegate and none is removed, so earlier handlers fire
-	/// again on later tweens.
+	/// Every call adds one one-shot onFinished delegate, which is removed after it has fired.
 	/// </summary>
 	private void PlayTween(int tweenGroup, AnimationState stateOnComplete, GameObject target)
 	{
@@ -328,7 +327,7 @@ public class EndOfGameLevelUpPanel : BasePanel
 		EventDelegate.Add(playTween.onFinished, () =>
 		{
 			currentState = stateOnComplete;
-		});
+		}, true);
 		playTween.Play(true);
 	}
 }
