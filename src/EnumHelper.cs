@@ -303,9 +303,10 @@ public class EnumHelper
 	public static T ParseOrDefault<T>(string s, T defaultValue) where T : struct
 	{
 		T result = defaultValue;
-		// On failure TryParse writes default(T) over result, so the defaultValue set above is lost
-		// and default(T) is returned.
-		TryParse(s, out result);
+		// On failure TryParse writes default(T) over result, so defaultValue is assigned again
+		// and returned.
+		if (!TryParse(s, out result))
+			result = defaultValue;
 		return result;
 	}
 	
