@@ -199,7 +199,7 @@ public class ErrorDialogConfig
 
 		public bool IsMatch (string s)
 		{
-			return regex.IsMatch (s);
+			return s != null && regex.IsMatch (s);
 		}
 	}
 
