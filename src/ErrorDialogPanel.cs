@@ -59,11 +59,14 @@ public class ErrorDialogPanel : BasePanel
 	{
 		headerMessage.text = mainText;
 		errorMessage.text = subText;
-		// Zero or one text shows the single button, but buttonText[0] is still read, so an empty
-		// array throws here; texts past the second are ignored.
+		// Zero or one text shows the single button, whose label is set only when a text is given;
+		// texts past the second are ignored.
 		if (buttonText.Length <= 1)
 		{
-			SetLabel(buttonCenter, buttonText[0]);
+			if (buttonText.Length == 1)
+			{
+				SetLabel(buttonCenter, buttonText[0]);
+			}
 			oneButtonSection.SetActive(true);
 			return;
 		}
