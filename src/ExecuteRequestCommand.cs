@@ -202,7 +202,9 @@ public class ExecuteRequestCommand: TypedBaseCommand<ExecuteRequestCommand> {
 		// The activity panel is gone before either branch so the dialog is not covered.
 		if (getSessionCommand.result != GetSessionCommand.Result.Ok) {
 			// Session refresh failed: show failure dialog
-			ShowFailureDialog ();
+			if (!ShowFailureDialog ()) {
+				Exit(Result.Failed);
+			}
 		} else {
 			// User presses confirm button on dialog to restart app
 			ConfirmationCommand cc = ConfirmationCommand.Create(this, ConfirmationPanel.ConfirmationType.Confirm, null, StringTable.GetExpandedString("popup.sessionExpiredDesc"), StringTable.GetExpandedString("popup.sessionExpired"), null, false);
