@@ -25,7 +25,7 @@ public static class FileHelper
 		// Takes a file path and creates its parent folder. A bare file name gives an empty
 		// directory, and Directory.Exists returns false for it.
 		string directory = Path.GetDirectoryName(path);
-		if (!Directory.Exists(directory)) {
+		if (!string.IsNullOrEmpty(directory) && !Directory.Exists(directory)) {
 			Directory.CreateDirectory(directory);
 		}
 	}
