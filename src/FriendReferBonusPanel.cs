@@ -67,8 +67,8 @@ public class FriendReferBonusPanel : BasePanel {
 
     public void Init(int referralCount, int currentTier, Dictionary<string, ItemResult> tierDictionary) {
         //Progress Bar
-        if (currentTier > 1) {
-            // Completed tiers are marked only when currentTier is above 1. The loop covers indices
+        if (currentTier > 0) {
+            // Completed tiers are marked only when currentTier is above 0. The loop covers indices
             // 0 through currentTier-1.
             for (int i = 0; i < currentTier; i++) {
                 PlayTween(completedRewardTweenGroup, this.tiers[i]);
