@@ -223,9 +223,10 @@ public class FrontEndCommand : TypedBaseCommand<FrontEndCommand>
 		Log("Registered -> " + UserLogic.IsPlatformBound);
 		if(!UserLogic.IsPlatformBound)
 		{
-			// Binding is best effort after a successful handshake. This wait has no timeout,
-			// unlike the one in AuthPlatform.
-			while (AchievementManager.instance.authenticateInProgress)
+			// Binding is best effort after a successful handshake. This wait uses the same
+			// timeout as the one in AuthPlatform.
+			float timeout = Time.realtimeSinceStartup + gameCenterTimeout;
+			while (Time.realtimeSinceStartup < timeout && AchievementManager.instance.authenticateInProgress)
 			{
 				yield return null;
 			}
