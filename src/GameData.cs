@@ -60,14 +60,13 @@ public class GameData
 
     /// <summary>
     /// Opponents without a league position sort before ranked ones. When both lack one, the
-    /// comparer returns -1 in both directions, which is inconsistent, so their relative order is
-    /// not stable.
+    /// comparer treats them as equal, so their relative order is not stable.
     /// </summary>
     public void SortOpponentsByRank()
     {
         suggestedOpponents.Sort((a, b) =>
         {
-            if (!a.team.leagueGroupPosition.HasValue) return -1;
+            if (!a.team.leagueGroupPosition.HasValue) return b.team.leagueGroupPosition.HasValue ? -1 : 0;
             if (!b.team.leagueGroupPosition.HasValue) return 1;
             return a.team.leagueGroupPosition.Value.CompareTo(b.team.leagueGroupPosition.Value);
         });
