@@ -40,9 +40,12 @@ public class GameIntroCommand : TypedBaseCommand<GameIntroCommand>
 	{
 		EventLogic.LogAppLaunchStartSwingTraining();
 		
-		// titlePanel is null when the two-argument Create overload was used. That overload cannot
-		// reach this line without a title panel.
-		yield return StartCoroutine(titlePanel.FadeOut());
+		// titlePanel is null when the two-argument Create overload was used. The fade is skipped
+		// when there is no title panel.
+		if (titlePanel != null)
+		{
+			yield return StartCoroutine(titlePanel.FadeOut());
+		}
 
 		battingIntroPanel = FTEBattingIntroPanel.Create();
 		SwingTrainingCommand swingTrainingCommand = SwingTrainingCommand.Create(this, titlePanel, backdropPanel, battingIntroPanel);
