@@ -134,11 +134,12 @@ public class GameLoaderPanel : BasePanel {
 		awayTeam.teamCity.text = gameResult.game.awayTeam.location.ToUpper();
 		awayTeam.teamLogo.sku = gameResult.game.awayTeam.logoSku;
 
-		// The away side always shows gameData.opponent's clubhouse, and the home side always shows
-		// the user's clubhouse. Both assume the user is the home team.
-		awayTeam.clubhouseInfo.SetActive(!string.IsNullOrEmpty(gameData.opponent.clubhouseName));
-		if (!string.IsNullOrEmpty(gameData.opponent.clubhouseName)) {
-			awayTeam.clubhouseName.text = gameData.opponent.clubhouseName;
+		// Each side shows the clubhouse of whichever team, user or gameData.opponent, plays there.
+		string awayClubhouseName = ApplicationLogic.IsUserTeam(gameResult.game.homeTeam.teamId) ?
+			gameData.opponent.clubhouseName : ClubhouseLogic.ClubhouseName;
+		awayTeam.clubhouseInfo.SetActive(!string.IsNullOrEmpty(awayClubhouseName));
+		if (!string.IsNullOrEmpty(awayClubhouseName)) {
+			awayTeam.clubhouseName.text = awayClubhouseName;
 		}
 	}
 
@@ -149,9 +150,11 @@ public class GameLoaderPanel : BasePanel {
 
 		// The clubhouse block is hidden when the name is null or empty, and the label is only set
 		// when there is a name.
-		homeTeam.clubhouseInfo.SetActive(!string.IsNullOrEmpty(ClubhouseLogic.ClubhouseName));
-		if (!string.IsNullOrEmpty(ClubhouseLogic.ClubhouseName)) {
-			homeTeam.clubhouseName.text = ClubhouseLogic.ClubhouseName;
+		string homeClubhouseName = ApplicationLogic.IsUserTeam(gameResult.game.homeTeam.teamId) ?
+			ClubhouseLogic.ClubhouseName : gameData.opponent.clubhouseName;
+		homeTeam.clubhouseInfo.SetActive(!string.IsNullOrEmpty(homeClubhouseName));
+		if (!string.IsNullOrEmpty(homeClubhouseName)) {
+			homeTeam.clubhouseName.text = homeClubhouseName;
 		}
 	}
 
