@@ -109,7 +109,7 @@ public static class GameLogic
 
 	public static bool DidUserTeamWin => WinningTeam.id == UserTeam.id;
 
-	public static bool DidAwayTeamWin => WinningTeam.id == CurrentGame.awayTeam.teamId;
+	public static bool DidAwayTeamWin => WinningTeam.id == CurrentGame.awayTeam.id;
 
 	public static bool IsPlayerOnTeam(GameTeam team, long playerId)
 	{
