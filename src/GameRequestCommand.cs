@@ -117,9 +117,9 @@ public class GameRequestCommand : TypedBaseCommand<GameRequestCommand>
 		sgr.args.opponentId = GameData.opponent.teamId;
 		sgr.args.arcadeBatters = GameData.activeBatters;
 		
-		// First throws if no slot's starter matches the starting pitcher. It also requires
-		// starterId to be non-null on every slot it checks before the match.
-		PitcherSlotResult chosenPitcher = ApplicationSession.Instance.AllPitcherSlots.First(s => s.starterId.Value == RosterLogic.StartingPitcher.id);
+		// First throws if no slot's starter matches the starting pitcher. Slots without a
+		// starter are skipped.
+		PitcherSlotResult chosenPitcher = ApplicationSession.Instance.AllPitcherSlots.First(s => s.starterId.HasValue && s.starterId.Value == RosterLogic.StartingPitcher.id);
 		
 		sgr.args.energyLastValue = chosenPitcher.energyLastValue;
 		sgr.args.energyRegenStartDelta =chosenPitcher.energyRegenStartDelta;
