@@ -88,7 +88,7 @@ public class GameRewardLogic
 
 	public static int GameLeagueTotal {
 		get {
-			return LeagueRewards.TotalPoints;
+			return LeagueRewards != null ? LeagueRewards.TotalPoints : 0;
 		}
 	}
 
@@ -137,7 +137,7 @@ public class GameRewardLogic
 	private static bool IsLeagueOutcome {
 		get {
 			// Friendly games never use league rewards, even for league members.
-			return !GameLogic.IsFriendlyGame && IsLeagueMember;
+			return !GameLogic.IsFriendlyGame && IsLeagueMember && LeagueRewards != null;
 		}
 	}
 	
