@@ -506,7 +506,7 @@ public class GenericPopupConfig
 				Popup popupCopy = Popup.Clone( reference, popup );
 
 				//move through all the overrides
-				foreach ( PopupOverride popupOverride in popup.overrides )
+				foreach ( PopupOverride popupOverride in popup.overrides ?? new PopupOverride[0] )
 				{
 					switch ( popupOverride.type )
 					{
