@@ -46,7 +46,7 @@ public static class GeometryHelper
 		float lengthXZ = dirVec.magnitude;
 		if (lengthXZ <= radius) {
 			// The point is contained within the circle.
-			return dirVec * -radius / lengthXZ;
+			return lengthXZ > 0f ? center + (dirVec * -radius / lengthXZ) : center;
 		} else {
 			float angleDiffOfDeath = Mathf.Acos(radius / lengthXZ) * Mathf.Rad2Deg;
 			InPlaceRotateY(ref dirVec, angleDiffOfDeath * dir);
