@@ -19,6 +19,7 @@ public class H2HOpponentCommand : TypedBaseCommand<H2HOpponentCommand>
 	public GameData gameData;
 
 	PlayGameDeepLink deepLink;
+	bool requestFailed;
 
 	BaseCommand activeCommand;
 	MenuNavCommand.NavHandle navHandle;
@@ -53,12 +54,16 @@ public class H2HOpponentCommand : TypedBaseCommand<H2HOpponentCommand>
 
 		if (ShowSingleOpponent)
 		{
-				// If this request fails it calls Exit but the coroutine keeps going to the next
-				// steps, since yield break only ends the inner coroutine.
+				// If this request fails it calls Exit and sets requestFailed, so the next steps are
+				// skipped here, since yield break only ends the inner coroutine.
 				yield return StartCoroutine(FindOpponent());
+				if (requestFailed)
+					yield break;
 
 				if (gameData.opponentLineup==null)
 						yield return StartCoroutine(GetTeamInfo());
+				if (requestFailed)
+					yield break;
 	     
                UpdateHandle();		
 			   SingleOpponent();
@@ -80,6 +85,7 @@ public class H2HOpponentCommand : TypedBaseCommand<H2HOpponentCommand>
 		{
 			Debug.LogError("TEAM LINEUP REQUEST FAILED");
 			result = Result.Back;
+			requestFailed = true;
 			Exit();
 			yield break;
 		}
@@ -108,6 +114,7 @@ public class H2HOpponentCommand : TypedBaseCommand<H2HOpponentCommand>
 			{
 				Debug.LogError("TEAM LINEUP REQUEST FAILED");
 				result = Result.Back;
+				requestFailed = true;
 				Exit();
 				yield break;
 			}
@@ -155,7 +162,7 @@ public class H2HOpponentCommand : TypedBaseCommand<H2HOpponentCommand>
 	/// </summary>
 	void SetDeepLinkData()
 	{
-		if (deepLink == null)
+		if (deepLink == null || deepLink.opponent == null)
 			return;
 
 		gameData.opponent = deepLink.opponent;
