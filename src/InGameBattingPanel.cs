@@ -79,7 +79,7 @@ public class InGameBattingPanel : BasePanel {
 
 		// The ready widget is shown only when a homerun is available, after a 2 second delay
 		// unless showReadyWidgetImmediately is set. Otherwise it stays hidden.
-		readyWidget.gameObject.SetActive(!isHomeRunAvailable);
+		readyWidget.gameObject.SetActive(false);
 		if (!isHomeRunAvailable) yield break;
 
 		if (!showReadyWidgetImmediately) {
@@ -161,7 +161,7 @@ public class InGameBattingPanel : BasePanel {
 		Vector2 topLeftToTouch = touch.totalDelta;
 		Vector2 totalSize = dragWidget.localSize;
 		return new Vector2(
-			Mathf.Clamp01((topLeftToTouch.x / (totalSize.x * 0.5f)) + 0.5f),
-			Mathf.Clamp01((topLeftToTouch.y / (totalSize.y * 0.5f)) + 0.5f));
+			Mathf.Clamp01((topLeftToTouch.x / totalSize.x) + 0.5f),
+			Mathf.Clamp01((topLeftToTouch.y / totalSize.y) + 0.5f));
 	}
 }
