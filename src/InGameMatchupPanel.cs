@@ -128,10 +128,11 @@ public class InGameMatchupPanel : BasePanel
 
     public void PrepareForNextPitch()
     {
-        // Leaves state as Hidden, so a later PrepareForBatting returns early without fading.
+        // Sets state to Visible, so a later PrepareForBatting fades the panel out again.
         if (state == State.Visible) return;
         Refresh();
         StartCoroutine(PlayTweenInReverse(fadeTweenGroup));
+        state = State.Visible;
     }
 
     public IEnumerator ShowPostHitBatterData()
