@@ -23,8 +23,10 @@ public class InGameMessagePanel : BasePanel
         if (offsetMessage)
         {
             // Tween group 2 offsets the message; it plays before Show starts the main tween.
+            var mainTweenGroup = panel.playTween.tweenGroup;
             panel.playTween.tweenGroup = 2;
             panel.playTween.Play(true);
+            panel.playTween.tweenGroup = mainTweenGroup;
         }
 
         panel.Show(message, color, OnTweenFinished);
