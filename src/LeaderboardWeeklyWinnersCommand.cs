@@ -129,7 +129,8 @@ public class LeaderboardWeeklyWinnersCommand : TypedBaseCommand<LeaderboardWeekl
 
     bool LocalPlayerEarnedRewards()
     {
-        return firstRewardResult != null && firstRewardResult.rewards != null && firstRewardResult.rewards.Count > 0;
+        return (firstRewardResult != null && firstRewardResult.rewards != null && firstRewardResult.rewards.Count > 0)
+            || (secondRewardResult != null && secondRewardResult.rewards != null && secondRewardResult.rewards.Count > 0);
     }
 
     IEnumerator CollectPacks()
