@@ -35,6 +35,8 @@ public class LeaguesCommand : TypedBaseCommand<LeaguesCommand>
 		// Data must be loaded before WeeklyWinners, which reads leagueData and may set
 		// startInAllLeagues used below.
 		yield return StartCoroutine(GetLeagueData());
+		if (leagueData == null)
+			yield break;
 		yield return StartCoroutine(WeeklyWinners());
 		
 		leaguesPanel = LeaguesPanel.Create(leagueData);
@@ -217,8 +219,8 @@ public class LeaguesCommand : TypedBaseCommand<LeaguesCommand>
 
 		if (erc.result != ExecuteRequestCommand.Result.Success)
 		{
-			// On request failure the command exits; the rest of Leagues still runs, because only
-			// this inner coroutine ends here.
+			// On request failure the command exits and leagueData stays null, so Leagues stops after
+			// this.
 			Exit();
 			yield break;
 		}
@@ -267,7 +269,8 @@ public class LeaguesCommand : TypedBaseCommand<LeaguesCommand>
 		// The collect flag is cleared only after the server confirms the collect.
 		ApplicationSession.Instance.leagueCollectAvailable = false;
 
-		if (leagueData.lastWeekResults.Count > 0)
+		// The winners screen reads this week's group, so without one only the reward below is applied.
+		if (leagueData.lastWeekResults.Count > 0 && leagueData.group != null)
 		{
 			var winnersCommand = LeaguesWeeklyWinnersCommand.Create(this, leagueData, collectRequest.response.result);
 			yield return StartCoroutine(winnersCommand.RunAndWait());
