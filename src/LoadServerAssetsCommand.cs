@@ -325,6 +325,7 @@ public class LoadServerAssetsCommand : TypedBaseCommand<LoadServerAssetsCommand>
   {
     // Total weight counts only tasks queued before Run; later tasks raise progress past 1.
     UpdateTotalWeight();
+    bool anyTaskDropped = false;
 
     while(activeTasks.Count + pendingTasks.Count > 0)
     {
@@ -396,11 +397,19 @@ public class LoadServerAssetsCommand : TypedBaseCommand<LoadServerAssetsCommand>
       else if(allowErrorDialog)
       {
         yield return StartCoroutine(ShowErrorDialog(loadedTask, result));
+        if(pendingTasks.Count == 0 || pendingTasks[0] != loadedTask)
+        {
+          anyTaskDropped = true;
+        }
+      }
+      else
+      {
+        anyTaskDropped = true;
       }
     }
 
     // Reached even when tasks were dropped or closed in the dialog.
-    this.result = Result.Success;
+    this.result = anyTaskDropped ? Result.Failed : Result.Success;
   }
 
   private void UpdateTotalWeight()
