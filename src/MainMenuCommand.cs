@@ -498,7 +498,7 @@ public class MainMenuCommand : TypedBaseCommand<MainMenuCommand>
     {
         if (activeCommand != null)
         {
-            command.OnComplete -= HandleCommandComplete;
+            activeCommand.OnComplete -= HandleCommandComplete;
             activeCommand.Destroy();
         }
 
