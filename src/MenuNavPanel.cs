@@ -92,8 +92,8 @@ public class MenuNavPanel : BasePanel
     }
 
     /// <summary>
-    /// If no user exists yet, balance subscription is deferred to OnUserUpdate and guarded by
-    /// onBalanceUpdateRegistered so it happens once.
+    /// If no user exists yet, balance subscription is deferred to OnUserUpdate, which subscribes
+    /// each updated user once.
     /// </summary>
     void Start()
     {
@@ -334,8 +334,9 @@ public class MenuNavPanel : BasePanel
     void OnUserUpdate(User user)
     {
         Init();
-        if (!onBalanceUpdateRegistered)
+        if (user != null)
         {
+            user.OnBalanceResultUpdated -= OnBalanceResultUpdate;
             user.OnBalanceResultUpdated += OnBalanceResultUpdate;
             onBalanceUpdateRegistered = true;
         }
