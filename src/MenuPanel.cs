@@ -312,6 +312,8 @@ public class MenuPanel : BasePanel
         leagueLogoSection.SetActive(member != null);
         if (member == null)
             return;
+        foreach (Transform child in leagueLogoLocator.transform)
+            Destroy(child.gameObject);
         LeagueLogoEntry.Create(member.division, leagueLogoLocator);
     }
     
@@ -560,12 +562,12 @@ public class MenuPanel : BasePanel
     }
     
     /// <summary>
-    /// Only sets the disabled state; nothing here clears it if leagues become enabled on a later
-    /// Init.
+    /// Sets the disabled state, and clears it if leagues become enabled on a later Init.
     /// </summary>
     private void InitLeaguesButtonState()
     {
         bool leaguesEnabled = UserLogic.LeaguesEnabled;
+        leaguesDisabledObject.SetActive(!leaguesEnabled);
         if (!leaguesEnabled)
         {
             leaguesDisabledObject.SetActive(true);
@@ -576,6 +578,7 @@ public class MenuPanel : BasePanel
     private void InitClubhouseButtonState()
     {
         bool clubhouseEnabled = ClubhouseLogic.IsClubhouseUnlocked;
+        clubhouseDisabledObject.SetActive(!clubhouseEnabled);
         if (!clubhouseEnabled)
         {
             clubhouseDisabledObject.SetActive(true);
