@@ -20,7 +20,7 @@ public static class MockGameLogic
     {
         var gameSession = ApplicationSession.Instance.activeGameSession;
         // Runners fill lineup slots 0 to 2 and the batter is slot 3, so the batting lineup needs
-        // at least four entries. Mock teams have ten.
+        // at least four entries. Mock teams have nine.
         var battingLineup = GameLogic.BattingTeam.battingLineup;
         var pitcherId = GameLogic.FieldingTeam.pitcher.playerId;
         var playSummary = new Baseball.DAO.Game.PlaySummary();
@@ -154,7 +154,7 @@ public static class MockGameLogic
     
     private static Baseball.DAO.Game.GameTeam CreateAwayTeam()
     {
-        // Home players take ids 1 to 10 and away players 11 to 20, so ids never overlap between
+        // Home players take ids 1 to 9 and away players 11 to 19, so ids never overlap between
         // teams. Each team's pitcher is its base id.
         return CreateTeam(kAwayTeamId, "Away Team", 11);
     }
@@ -163,9 +163,9 @@ public static class MockGameLogic
     {
         var empty = new System.Collections.Generic.List<long>();
         var firstIndex = basePlayerId;
-        // Lineups cover ten ids (the base up to base+9), but CreatePlayers makes only nine
-        // players, so the last lineup id has no player.
-        var lastIndex = basePlayerId + 10;
+        // Lineups cover nine ids (the base up to base+8), one for each of the nine
+        // players that CreatePlayers makes.
+        var lastIndex = basePlayerId + 9;
 
         var gameTeam = new Baseball.DAO.Game.GameTeam();
         gameTeam.battingLineup = GetRange(firstIndex, lastIndex);
