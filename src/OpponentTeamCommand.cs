@@ -124,12 +124,16 @@ public class OpponentTeamCommand : TypedBaseCommand<OpponentTeamCommand>
 		if (timeControls != null)
 		{
 			// Subscribed before the request so a huddle break during loading still exits;
-			// OnBreakHuddle is the only place that unsubscribes.
+			// OnBreakHuddle and OnExit unsubscribe.
 			timeControls.OnBreakHuddle += OnBreakHuddle;
 		}
 		// On a failed request this returns with TeamInfo still null and NotifyComplete already
-		// called, yet CreatePanel still runs next.
+		// called, so the view stops there.
 		yield return StartCoroutine(GetTeamInfo());
+		if (TeamInfo == null)
+		{
+			yield break;
+		}
 		CreatePanel();
 		StartCoroutine(OpponentTeamView());
 	}
@@ -220,6 +224,7 @@ public class OpponentTeamCommand : TypedBaseCommand<OpponentTeamCommand>
 				{
 					Result = CommandResult.Update;
 					Exit();
+					break;
 				}
 			}
 		}
@@ -371,6 +376,10 @@ public class OpponentTeamCommand : TypedBaseCommand<OpponentTeamCommand>
 	{
 		// The nav handle is removed on Exit; the panels are removed only on Destroy.
 		MenuNavCommand.Instance.DestroyHandle(navHandle);
+		if (timeControls != null)
+		{
+			timeControls.OnBreakHuddle -= OnBreakHuddle;
+		}
 		base.OnExit();
 	}
 
