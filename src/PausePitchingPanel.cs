@@ -187,7 +187,9 @@ public class PausePitchingPanel : BasePanel {
         playTween.tweenGroup = Def(TweenId.ConfirmEnter).tweenGroup;
         playTween.Play(forward: true);
 
-        panelState = PanelState.Expanded;
+        panelState = (panelState == PanelState.OpenedAndFaded || panelState == PanelState.ExpandedAndFaded) ? PanelState.ExpandedAndFaded :
+            (panelState == PanelState.OpenendAndExhausted || panelState == PanelState.ExpandedAndExhausted) ? PanelState.ExpandedAndExhausted :
+            PanelState.Expanded;
     }
 
     /// <summary>
@@ -203,7 +205,9 @@ public class PausePitchingPanel : BasePanel {
         playTween.tweenGroup = Def(TweenId.ConfirmExit).tweenGroup;
         playTween.Play(forward: true);
 
-        panelState = PanelState.Opened;
+        panelState = (panelState == PanelState.ExpandedAndFaded || panelState == PanelState.OpenedAndFaded) ? PanelState.OpenedAndFaded :
+            (panelState == PanelState.ExpandedAndExhausted || panelState == PanelState.OpenendAndExhausted) ? PanelState.OpenendAndExhausted :
+            PanelState.Opened;
 
         HideFriendRelieverTooltips();
     }
