@@ -49,7 +49,7 @@ public class PitchTrajectory : ClosedTrajectory
         pb.y += Mathf.Sin(breakAngle)*breakDistance;
         // Time at which the z motion reaches the break point, from the quadratic root. A negative
         // discriminant gives NaN here.
-        float t2 = (-v0.z - Mathf.Sqrt(v0.z*v0.z - 4f*a.z*(p0.z - breakDistanceFeet)))/(a.z*2f);
+        float t2 = (-v0.z - Mathf.Sqrt(v0.z*v0.z - 2f*a.z*(p0.z - pb.z)))/a.z;
 
         // Invert the 3x3 matrix
         float t0_2 = t0*t0;
