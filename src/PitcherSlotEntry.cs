@@ -124,6 +124,9 @@ public class PitcherSlotEntry : MonoBehaviour
         {
             Player = RosterLogic.GetPlayerById(result.starterId.Value);
             playerName.text = Player.PlayerName;
+            playerName.gameObject.SetActive(true);
+            selectPitcherSection.SetActive(true);
+            startsSection.SetActive(true);
             CreatePlayerCard(Player);
             // Needs Result and Player to be set first, because SetStarts reads the energy from
             // Result.
@@ -151,9 +154,9 @@ public class PitcherSlotEntry : MonoBehaviour
         // When the team is below def.minTeamLevel, the entry state is Unlockable and the level
         // message is shown. Otherwise the entry state is Locked and the price is shown.
         bool belowRequiredLevel = ApplicationSession.Instance.activeUser.team.level < def.minTeamLevel;
-        unlockSection.SetActive(belowRequiredLevel);
+        unlockSection.SetActive(!belowRequiredLevel);
         // The two sections are always opposite, so exactly one of them is visible.
-        lockedByLevelSection.SetActive(!belowRequiredLevel);
+        lockedByLevelSection.SetActive(belowRequiredLevel);
         if (belowRequiredLevel)
         {
             SlotState = State.Unlockable;
@@ -216,13 +219,16 @@ public class PitcherSlotEntry : MonoBehaviour
     }
 
     /// <summary>
-    /// Each call adds another card child and keeps only the newest as playerCard, so calling Init
-    /// again on a filled slot stacks cards.
+    /// The first call adds the card child, kept as playerCard; later calls re-initialise that card,
+    /// so calling Init again on a filled slot keeps one card, still attached to its click listener.
     /// </summary>
     private void CreatePlayerCard(PlayerResult player)
     {
-        GameObject newObj = NGUITools.AddChild(playerCardParent, playerCardPrefab);
-        playerCard = newObj.GetComponent<PlayerCardHolder>();
+        if (playerCard == null)
+        {
+            GameObject newObj = NGUITools.AddChild(playerCardParent, playerCardPrefab);
+            playerCard = newObj.GetComponent<PlayerCardHolder>();
+        }
         playerCard.Init(player, PlayerCardHolder.Scale.Custom, PlayerCardHolder.SelectionType.None);
     }
 
