@@ -5,11 +5,12 @@ public class PlatformLoginCommand : TypedBaseCommand<PlatformLoginCommand>
 {
 	protected override void OnRun()
 	{
-		// There is no platform sign-in in the editor. Exit does not return, so the coroutine below
-		// still starts.
+		// There is no platform sign-in in the editor, so OnRun returns after Exit and the coroutine
+		// below does not start.
 		if (Application.isEditor)
 		{
 			Exit();
+			return;
 		}
 		StartCoroutine(LogIntoPlatform());
 	}
