@@ -1218,6 +1218,8 @@ public class PlayBuilder
         });
         AddCameraAction(runnerCatch.catchTime - 1f, camBack);
         sceneTimeline.Add(kField, runnerCatch.catchTime - 1f, runTimeline.Play, runTimeline.Update);
+
+        length = runnerCatch.catchTime + 1f;
     }
 
     void MoveInfieldersToCoverBases(ActorId fielder, Vector3 catchPosition)
@@ -4020,6 +4022,7 @@ public class PlayBuilder
             case PitchOutcome.Triple:
                 return JumbotronController.AnimationId.Triple;
             case PitchOutcome.HomeRun:
+            case PitchOutcome.Grandslam:
                 // Three runners on base plus a home run shows the grand slam animation.
                 if (AreBasesLoaded())
                 {
