@@ -146,9 +146,10 @@ public class PlayGameCommand : TypedBaseCommand<PlayGameCommand> {
 			gameLoaderPanel.Hide(true);
 		}
 		
-		// playBallCommand is only assigned in a normal game, so in any other state this call would
-		// be made on null.
-		playBallCommand.Suspend();
+		// playBallCommand is only assigned in a normal game, so in any other state it is null.
+		if (playBallCommand != null) {
+			playBallCommand.Suspend();
+		}
 	}
 	
 	protected override void OnResume() {
@@ -156,7 +157,9 @@ public class PlayGameCommand : TypedBaseCommand<PlayGameCommand> {
 			gameLoaderPanel.Hide(false);
 		}
 		
-		playBallCommand.Resume();
+		if (playBallCommand != null) {
+			playBallCommand.Resume();
+		}
 	}
 
 	protected override void OnExit() {

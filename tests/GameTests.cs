@@ -124,7 +124,10 @@ public class GameTests
             {
                 ToTheLineup(player);
                 player.Until("button ButtonNormalGame", "click ButtonPlay");
-                player.Until("panel InGameSimulationPanel", "click ButtonNormalGame");
+                player.Until("panel GameLoaderPanel", "click ButtonNormalGame");
+                // A link that comes while the game loads asks first; declined, the game goes on.
+                player.Until("OUTSIDE LINK", "send ApplicationCommand OnOpenUrl %7B%22linkType%22%3A%22store%22%2C%22category%22%3A%22Packs%22%7D");
+                player.Until("panel InGameSimulationPanel", "click ButtonNo");
             }
             using (var player = game.Host("device-0001"))
             {
