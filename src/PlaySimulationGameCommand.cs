@@ -56,9 +56,9 @@ public class PlaySimulationGameCommand : TypedBaseCommand<PlaySimulationGameComm
 			PlayLogic.NewBatch(prepareRequest.response.result);
 			
 			
-			// An Interrupt result does not call NextPlay, so the same play is run again on the
-			// next pass.
-			while (PlayLogic.PlaysRemaining)
+			// An Interrupt result does not call NextPlay and leaves the batch.
+			bool interrupted = false;
+			while (!interrupted && PlayLogic.PlaysRemaining)
 			{
 				PlayLogic.PrePlayGameStateUpdate();
 			
@@ -77,6 +77,7 @@ public class PlaySimulationGameCommand : TypedBaseCommand<PlaySimulationGameComm
 					CommandResult = Result.Failed;
 					yield break;
 				case SimOutcomeCommand.Result.Interrupt:
+					interrupted = true;
 					break;
 				}
 			}
