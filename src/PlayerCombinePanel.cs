@@ -246,7 +246,7 @@ public class PlayerCombinePanel : BasePanel
         // Combining is blocked while the chance is under 100%, fewer than three cards are picked,
         // more cards are still available, and neither combine tutorial flag is set. Once either
         // flag is set, any non-empty selection enables the button.
-        if (upgradeChance < 1.0d && 
+        if (upgradeChance < 100.0d && 
             count < 3 && 
             count < this.allCards.Count &&
             !StoryProgressHelper.GetBool(StoryProgressKeys.combineFTE) &&
@@ -277,7 +277,7 @@ public class PlayerCombinePanel : BasePanel
 
     /// <summary>
     /// Updates the odds label and its color as a side effect. It returns a whole percentage from 0
-    /// to 100, not a fraction, which is why the caller compares it with 1.0.
+    /// to 100, not a fraction, which is why the caller compares it with 100.
     /// </summary>
     double CalculateUpgradeChance()
     {
