@@ -161,6 +161,7 @@ public class PlayerSkillsPanel : BasePanel
         HideResetButton();
         HideAssignButton();
         CurrentLevelAvailableForSelection = null;
+        LevelThatHasBeenSelected = null;
 
         ResetDescriptionArea();
         InitSkills(abilityId);
@@ -566,9 +567,9 @@ public class PlayerSkillsPanel : BasePanel
         {
             playerAbilityMultiplier = Mathf.Clamp(playerAbilityMultiplier, 0, maxLevel);
             // Snaps the offset to a marker index. With span 30 and 4 markers the step is 30 / 3 =
-            // 10, so offset 25 gives index 2 and offset 30 gives the last index 3. The step uses
-            // integer division, so a span smaller than markers.Count - 1 makes it zero.
-            playerAbilityMultiplier = Mathf.FloorToInt((float)playerAbilityMultiplier / (float)(maxLevel / (markers.Count - 1)));
+            // 10, so offset 25 gives index 2 and offset 30 gives the last index 3. A zero span
+            // gives index 0.
+            playerAbilityMultiplier = maxLevel == 0 ? 0 : Mathf.Min(Mathf.FloorToInt((float)playerAbilityMultiplier / ((float)maxLevel / (markers.Count - 1))), markers.Count - 1);
 
             dot.transform.position = markers[playerAbilityMultiplier].transform.position;
         }
