@@ -38,6 +38,7 @@ public class ProgressCommand : TypedBaseCommand<ProgressCommand>
         {
             ClickListener click = rewardPanel.CreateClickListener();
             yield return StartCoroutine(click);
+            Exit();
         }
         else
         {
