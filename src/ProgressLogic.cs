@@ -134,7 +134,7 @@ public class ProgressLogic
         get
         {
             var goal = ApplicationSession.Instance.progressGoal;
-            var currentTier = CurrentTier;
+            var currentTier = goal != null ? CurrentTier : null;
             if (goal == null || currentTier == null)
             {
                 return 0.0f;
