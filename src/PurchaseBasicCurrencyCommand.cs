@@ -69,7 +69,8 @@ public class PurchaseBasicCurrencyCommand : TypedBaseCommand<PurchaseBasicCurren
                 if (erc.result != ExecuteRequestCommand.Result.Success)
                 {
                     Debug.LogError("BASIC CURRENCY PURCHASE FAILED");
-                    // On failure the flow ends with navigation still locked.
+                    // On failure the flow ends with navigation unlocked so back can still exit.
+                    AllowNav();
                     yield break;
                 }
 
