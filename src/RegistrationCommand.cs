@@ -76,8 +76,6 @@ public class RegistrationCommand : TypedBaseCommand<RegistrationCommand>
                     }
 
                     teamPanel.Hide(true);
-                    teamPanel.Destroy();
-                    teamPanel = null;
 
                     // This builds a structure compatible with team create
                     regData.teamName = teamParameters.teamName;
@@ -86,7 +84,13 @@ public class RegistrationCommand : TypedBaseCommand<RegistrationCommand>
 
                     yield return StartCoroutine(CreateTeam(regData));
                     if (result == Result.Failed)
+                    {
+                        teamPanel.Hide(false);
                         continue;
+                    }
+
+                    teamPanel.Destroy();
+                    teamPanel = null;
 
                     EventLogic.LogAppLaunchRegister();
                     NotifyComplete();
