@@ -111,13 +111,16 @@ public abstract class Request {
     }
 
     /// <summary>
-    /// Polls each frame until Ok or Failed; a Canceled request never ends this loop.
+    /// Polls each frame until Ok, Failed or Canceled; a Canceled request is already completed by
+    /// CancelRequest.
     /// </summary>
     public IEnumerator WaitForComplete() {
-        while (!IsTerminalState(state)) {
+        while (!IsTerminalState(state) && state != State.Canceled) {
             yield return null;
         }
-        OnComplete(this);
+        if (state != State.Canceled) {
+            OnComplete(this);
+        }
     }
 
     /// <summary>
