@@ -416,8 +416,8 @@ public class ResolvePitchCommand : TypedBaseCommand<ResolvePitchCommand>
 
             // The crosshair's validity colour looks ContactHintBufferTimeSeconds ahead. The value
             // is still valid when the ball will be at or past the start of the contact window by
-            // then. GetPosition is given t, a target-window parameter, plus seconds.
-            var futureTimeStamp = pitchTrajectory.GetPosition(t + ContactHintBufferTimeSeconds).z;
+            // then. GetPosition is given the trajectory time plus the buffer in seconds.
+            var futureTimeStamp = pitchTrajectory.GetPosition(r.ballController.TrajectoryTime + ContactHintBufferTimeSeconds).z;
             strikeZonePanel.UpdateCrosshairForContactValidity(futureTimeStamp <= pitchContactDistance.min);
         }
 
