@@ -110,6 +110,9 @@ public class RosterDefensiveCommand : TypedBaseCommand<RosterDefensiveCommand>
         requestCommand.Destroy();
         if (requestCommand.result != ExecuteRequestCommand.Result.Success)
         {
+            this.navHandle.backButtonState = MenuNavCommand.ButtonState.Visible;
+            this.navHandle = MenuNavCommand.TemplateStreakTimer(this.navHandle);
+            MenuNavCommand.Instance.UpdateHandle(this.navHandle);
             yield break;
         }
         ApplicationSession.Instance.activeUser.roster.battingLineup = this.lineupLogic.battingLineup;
