@@ -45,12 +45,12 @@ public class RosterDragDropContainer : UIDragDropContainer
     #region Public Methods
 
     /// <summary>
-    /// If the slot is occupied, its entry is replaced by a fresh draggable copy of that player in
+    /// If the slot holds another entry, it is replaced by a fresh draggable copy of that player in
     /// inactiveGrid. Then currentEntry takes the dropped entry.
     /// </summary>
     public void DropEntry(RosterEntryBig rosterEntry) 
     {
-        if (currentEntry != null)
+        if (currentEntry != null && currentEntry != rosterEntry)
         {
             // Destroy is deferred to the end of the frame, so currentEntry.Player can still be
             // read below.
