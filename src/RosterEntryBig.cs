@@ -127,6 +127,7 @@ public class RosterEntryBig : UIDragDropItem
     {
         Player = newPlayer;
         playerName.text = newPlayer.PlayerName;
+        playerNameMLB.text = newPlayer.PlayerName;
     }
 
     private Color GetPlayerBorderColor(PlayerType playerType)
