@@ -322,11 +322,11 @@ public class RosterPanel : BasePanel
 
     private void OnReplacedEntry(RosterDragDropContainer container, RosterEntryBig rosterEntry)
     {
-		// The replaced entry is wired straight to the public OnDragStart and OnDragEnd, unlike
-		// entries from CreateInactiveEntries. Dragging it therefore leaves the toggles and store
-		// button enabled.
-		rosterEntry.OnEntryDragStart += OnDragStart;
-		rosterEntry.OnEntryDragEnd += OnDragEnd;
+		// The replaced entry is wired the same way as entries from CreateInactiveEntries, so
+		// dragging it disables the toggles and store button and a list change lays out the grid.
+		rosterEntry.OnListChange += OnListChange;
+		rosterEntry.OnEntryDragStart += OnRosterEntryDragStart;
+		rosterEntry.OnEntryDragEnd += OnRosterEntryDragEnd;
         // Removes destroyed entries, which Unity compares equal to null, before the replaced entry
         // is added back.
         allInactiveEntries.RemoveAll(re => re == null);
