@@ -185,9 +185,13 @@ public class RosterPitchersCommand : TypedBaseCommand<RosterPitchersCommand>
         if (userConfirmedDrop)
         {
             PitcherSlotResult slotResult = this.rosterPitchersPanel.CurrentlySelectedSlot.slot;
-            // On the two early exits the warning panel stays up and the panel and nav stay hidden.
+            // On the two early exits the warning panel is closed and the panel and nav are shown again.
             if (slotResult == null)
             {
+                warningPanel.Destroy();
+                this.rosterPitchersPanel.Hide(false);
+                this.navHandle = MenuNavCommand.TemplateAllowBackOnly(this.navHandle);
+                MenuNavCommand.Instance.UpdateHandle(this.navHandle);
                 container.ConfirmChoice(RosterDragDropContainer.ProceedChoice.Cancel);
                 yield break;
             }
@@ -200,6 +204,10 @@ public class RosterPitchersCommand : TypedBaseCommand<RosterPitchersCommand>
             requestCommand.Destroy();
             if (requestCommand.result != ExecuteRequestCommand.Result.Success)
             {
+                warningPanel.Destroy();
+                this.rosterPitchersPanel.Hide(false);
+                this.navHandle = MenuNavCommand.TemplateAllowBackOnly(this.navHandle);
+                MenuNavCommand.Instance.UpdateHandle(this.navHandle);
                 container.ConfirmChoice(RosterDragDropContainer.ProceedChoice.Cancel);
                 yield break;
             }
