@@ -191,9 +191,9 @@ public class RosterPitchersPanel : BasePanel {
     /// Creates the player slot combinations destroys old slots.
     /// </summary>
     void GenerateSlots() {
-        // With one pitcher slot definition or none, no slots are built and no lineup is opened,
+        // With no pitcher slot definitions, no slots are built and no lineup is opened,
         // leaving the starter, reliever and bench containers empty.
-        if (ApplicationSession.Instance.AllPitcherSlotDefs.Count <= 1) {
+        if (ApplicationSession.Instance.AllPitcherSlotDefs.Count < 1) {
             return;
         }
         int selectedIndex = 0;
@@ -356,9 +356,9 @@ public class RosterPitchersPanel : BasePanel {
     // container delegates
     void OnContainerDrop(RosterDragDropContainer container, RosterEntryBig rosterEntry) {
         StartCoroutine(RepositionInactiveContainer());
-        // Any drop outside the bench marks the lineup changed; a later drop onto the bench resets
-        // the flag to false even if earlier drops changed the lineup.
-        lineupHasChanged = container != inactivePitcherSlot;
+        // Any drop outside the bench marks the lineup changed; a later drop onto the bench keeps
+        // the flag as set by earlier drops.
+        lineupHasChanged |= container != inactivePitcherSlot;
         StartCoroutine(RebuildReliefPitchersAndInactives());
     }
 
