@@ -212,17 +212,17 @@ public class SettingsList : MonoBehaviour
 
 		/// <summary>
 		/// Follows a dotted id through nested objects: "a.b.c" reads data["a"]["b"]["c"]. A missing
-		/// intermediate key throws from the dictionary indexer. A non-object along the path gives
-		/// null.
+		/// key anywhere along the path, or a non-object along it, gives null.
 		/// </summary>
 		private object ReadObject(string name) {
 			Dictionary<string, object> data = this.data;
 			string[] parts = name.Split('.');
 			int partCount = parts.Length;
+			object value;
 			for (int i = 0; i < partCount - 1 && data != null; ++i) {
-				data = data[parts[i]] as Dictionary<string, object>;
+				data = data.TryGetValue(parts[i], out value) ? value as Dictionary<string, object> : null;
 			}
-			return data != null ? data[parts[partCount - 1]] : null;
+			return data != null && data.TryGetValue(parts[partCount - 1], out value) ? value : null;
 		}
 	}
 
