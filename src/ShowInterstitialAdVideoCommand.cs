@@ -182,7 +182,8 @@ public class ShowInterstitialAdVideoCommand : TypedBaseCommand<ShowInterstitialA
     {
         MusicCommand.Instance.StopMusic(1.25f);
 
-        yield return StartCoroutine(videoAdPanel.PreAdVideo());
+        if (videoAdPanel != null)
+            yield return StartCoroutine(videoAdPanel.PreAdVideo());
 
         // Spam video request
         videoAdProvider.PrepareVideo();
@@ -196,7 +197,8 @@ public class ShowInterstitialAdVideoCommand : TypedBaseCommand<ShowInterstitialA
         {
             EventLogic.VideoAdStarted(videoAdProvider.name, placement.ToString());
 
-            videoAdPanel.ShowGoldMessage();
+            if (videoAdPanel != null)
+                videoAdPanel.ShowGoldMessage();
             loaderPanel.Show();
 
             yield return StartCoroutine(videoAdProvider.ShowVideo());
