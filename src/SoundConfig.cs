@@ -74,7 +74,7 @@ public class SoundConfig
 	{
 		string result = source.dir + ( source.dir.Equals( string.Empty ) ? "./" : "/" );
 
-		if ( source.alternates.Length > 0 && allowAlternates )
+		if ( source.alternates != null && source.alternates.Length > 0 && allowAlternates )
 		{
 			float randVal = Random.Range( 0.0f, 1.0f );
 
