@@ -524,7 +524,7 @@ public class StartingLineupPanel : BasePanel
                 yield break;
             }
             TimeSpan remainingTime = TimeHelper.RemainingTimeSpan(member.WinStreakExpiresOn);
-            this.streakTimerLabel.text = remainingTime.Minutes + ":" + TimeHelper.TimeString(remainingTime.Seconds);
+            this.streakTimerLabel.text = (int)remainingTime.TotalMinutes + ":" + TimeHelper.TimeString(remainingTime.Seconds);
             this.streakCountLabel.text = member.winStreakCount.ToString();
             if (!streakTimer.activeSelf)
             {
