@@ -98,10 +98,13 @@ public class StartingPitcherPanel : BasePanel
         {
             return;
         }
-        if (SelectedSlot != null && SelectedSlot.Player.id != slotEntry.Player.id)
+        if (SelectedSlot != null && (SelectedSlot.Player == null || SelectedSlot.Player.id != slotEntry.Player.id))
         {
             SelectedSlot.SetHighlight(false);
-            SelectedSlot.ChargeForGame();
+            if (SelectedSlot.Player != null)
+            {
+                SelectedSlot.ChargeForGame();
+            }
             SelectedSlot.OnStartRegenTick -= OnTick;
         }
         slotEntry.SetHighlight(true);
@@ -223,6 +226,11 @@ public class StartingPitcherPanel : BasePanel
     {
         // Refreshing rebuilds every slot object, so the click listener is detached and re-attached
         // to the new objects.
+        if (SelectedSlot != null)
+        {
+            SelectedSlot.OnStartRegenTick -= OnTick;
+            SelectedSlot = null;
+        }
         ClearEntries();
         SetStartingPitcherSlots();
         clickListener.DetachAll();
