@@ -81,10 +81,12 @@ public class StoreCommand : TypedBaseCommand<StoreCommand>
 			StopCoroutine(listenForStoreClicksRoutine);
 			allStoreClickListener.DetachAll();
 			// Reloading Players reruns LoadPlayerPacks, whose InitStore starts a fresh
-			// ListenForStoreClick; the listener started on the next line is a second one on the
-			// same shared ClickListener.
+			// ListenForStoreClick; a listener is started here only when that reload did not happen.
 			yield return StartCoroutine(LoadCategory(StoreCategory.Players));
-			listenForStoreClicksRoutine = StartCoroutine(ListenForStoreClick());
+			if (!hasAlreadyLoadedPlayerPacksData)
+			{
+				listenForStoreClicksRoutine = StartCoroutine(ListenForStoreClick());
+			}
 		}
 	}
 	
@@ -187,6 +189,10 @@ public class StoreCommand : TypedBaseCommand<StoreCommand>
 			break;
 		case StoreCategory.Players:
 			yield return StartCoroutine(LoadPlayerPacksData());
+			if (!hasAlreadyLoadedPlayerPacksData)
+			{
+				break;
+			}
 			LoadPlayerPacks(category, currentPlayerPackData);
 			ConfigurePlayerPackExpirationTimer();
 			break;
@@ -261,8 +267,7 @@ public class StoreCommand : TypedBaseCommand<StoreCommand>
 	}
 	
 	/// <summary>
-	/// Cached after the first success. On failure Exit is called, but execution still continues
-	/// into reading the response.
+	/// Cached after the first success. On failure Exit is called and the response is not read.
 	/// </summary>
 	private IEnumerator LoadPlayerPacksData() 
 	{
@@ -279,6 +284,7 @@ public class StoreCommand : TypedBaseCommand<StoreCommand>
 		if (erc.result != ExecuteRequestCommand.Result.Success)
 		{
 			Exit();
+			yield break;
 		}
 		
 		currentPlayerPackData = playerPacksDataRequest.response.result;
