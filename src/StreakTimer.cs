@@ -77,10 +77,10 @@ public class StreakTimer : MonoBehaviour
 
 		if (isActive)
 		{
-			// Minutes exclude hours, so 1 h 5 m 9 s left shows as 5:09 if TimeString pads to two
+			// Minutes include hours, so 1 h 5 m 9 s left shows as 65:09 if TimeString pads to two
 			// digits.
 			TimeSpan time = TimeHelper.RemainingTimeSpan(leagueMember.WinStreakExpiresOn);
-			timerLabel.text = time.Minutes + ":" + TimeHelper.TimeString(time.Seconds);
+			timerLabel.text = (int)time.TotalMinutes + ":" + TimeHelper.TimeString(time.Seconds);
 			streakCountLabel.text = leagueMember.winStreakCount.ToString();
 		}
 	}
