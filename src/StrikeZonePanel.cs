@@ -121,9 +121,9 @@ public class StrikeZonePanel : BasePanel
     /// Taps outside a pitch are ignored; a tap during a pitch is turned into panel-local space
     /// before the behavior judges it.
     /// </summary>
-    private void OnPress()
+    private void OnPress(bool isPressed)
     {
-        if (crosshairBehavior != null)
+        if (isPressed && crosshairBehavior != null)
         {
             OnSwing(crosshairBehavior.GetTapResult(ScreenToLocalPos(UICamera.currentTouch.pos)));
         }
