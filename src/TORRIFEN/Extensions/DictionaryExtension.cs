@@ -9,7 +9,7 @@ namespace TORRIFEN.Extensions
 		{
 			foreach (KeyValuePair<K, V> pair in source)
 			{
-				if (pair.Value.Equals(value) || object.ReferenceEquals(pair.Value, value))
+				if (object.ReferenceEquals(pair.Value, value) || (pair.Value != null && pair.Value.Equals(value)))
 				{
 					source.Remove(pair.Key);
 					break;
