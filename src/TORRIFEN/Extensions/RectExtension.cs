@@ -5,13 +5,12 @@ namespace TORRIFEN.Extensions
 	public static class RectExtension
 	{
 		/// <summary>
-		/// Only two opposite corners are tested, with Rect.Contains, whose upper edges are
-		/// exclusive.
+		/// Only two opposite corners are tested, with all edges inclusive.
 		/// </summary>
 		public static bool ContainsRect(this Rect a, Rect b)
 		{
-			return a.Contains(new Vector2(b.xMin, b.yMin))
-				&& a.Contains(new Vector2(b.xMax, b.yMax));
+			return b.xMin >= a.xMin && b.yMin >= a.yMin
+				&& b.xMax <= a.xMax && b.yMax <= a.yMax;
 		}
 
 		/// <summary>
