@@ -78,6 +78,7 @@ public class TeamLogoCommand : TypedBaseCommand<TeamLogoCommand>
 		if (erc.result != ExecuteRequestCommand.Result.Success)
 		{
 			Debug.LogError("SAVING TEAM LOGO FAILED");
+            CommandResult = Result.Cancel;
             yield break;
 		}
         UserLogic.TeamLogoUpdate(logoSku);
