@@ -399,6 +399,7 @@ public class TeamLogoPanel : BasePanel
     // the scroll view.
     deselectedTab.Set( false, false );
     selectedTab.Set( true, false );
+    lastSelectedSimpleTab = selectedTab;
   }
 
   /////
