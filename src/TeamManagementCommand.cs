@@ -40,6 +40,7 @@ public class TeamManagementCommand : TypedBaseCommand<TeamManagementCommand>
             activeCommand.OnComplete -= HandleOnComplete;
             activeCommand.Exit();
             activeCommand.Destroy();
+            activeCommand = null;
         }
         if (deepLink != null)
         {
@@ -232,6 +233,7 @@ public class TeamManagementCommand : TypedBaseCommand<TeamManagementCommand>
     {
         command.OnComplete -= HandleOnComplete;
         command.Destroy();
+        if (activeCommand == command) activeCommand = null;
         if (command is CombinePlayersCommand)
         {
             var combineCommand = command as CombinePlayersCommand;
