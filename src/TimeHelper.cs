@@ -18,14 +18,22 @@ public class TimeHelper
 	public static string RemainingTimeInDaysOrMinutesAndSeconds(DateTime endDelta)
 	{
 		var remaining = endDelta - DateTime.UtcNow;
-		// Reads only the hours part of the span, not the total. Two days and 0 hours falls through
-		// to the minutes:seconds format.
-		if(remaining.Hours > 1)
+		// One day or more shows whole days; under a day shows hours:minutes:seconds, and under an
+		// hour shows minutes:seconds.
+		if(remaining.Days >= 1)
 		{
 			return string.Format(
 				"{0} {1}",
 				remaining.Days.ToString(),
 				StringTable.GetExpandedString("time.dayOrDays"));
+		}
+		else if(remaining.Hours >= 1)
+		{
+			return string.Format(
+				"{0}:{1}:{2}",
+				TimeString(remaining.Hours),
+				TimeString(remaining.Minutes),
+				TimeString(remaining.Seconds));
 		}
 		else
 		{
