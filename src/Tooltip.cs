@@ -210,6 +210,7 @@ public class Tooltip : MonoBehaviour
         CurrentTooltip = this;
         tooltipContents.SetActive(true);
 
+        EventDelegate.Remove(tooltipTween.onFinished, OnHideFinished);
         tooltipTween.tweenGroup = showTooltipTweenGroup;
         tooltipTween.Play(true);
     }
