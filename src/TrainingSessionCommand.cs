@@ -468,7 +468,11 @@ public class TrainingSessionCommand : TypedBaseCommand<TrainingSessionCommand>
 
         if (erc.result != ExecuteRequestCommand.Result.Success)
         {
-            // On failure the nav stays all hidden and the selected cards stay as they were.
+            // On failure the nav and train button are restored and the selected cards stay as they were.
+            navHandle = MenuNavCommand.TemplateAllowBackOnly(navHandle);
+            navHandle = MenuNavCommand.TemplateStreakTimer(navHandle);
+            MenuNavCommand.Instance.UpdateHandle(navHandle);
+            playerTrainingPanel.RefreshDisplay(trainingDefinition);
             yield break;
         }
 
@@ -569,13 +573,15 @@ public class TrainingSessionCommand : TypedBaseCommand<TrainingSessionCommand>
         while (true)
         {
             yield return StartCoroutine(click);
-            playerTrainingPanel.HidePanelForPlayerRename(true);
+            if (playerTrainingPanel != null)
+                playerTrainingPanel.HidePanelForPlayerRename(true);
 
             renameCommand = PlayerRenameCommand.Create(this, playerShellPanel, OnBackButton);
             yield return StartCoroutine(renameCommand.RunAndWait());
             renameCommand.Destroy();
 
-            playerTrainingPanel.HidePanelForPlayerRename(false);
+            if (playerTrainingPanel != null)
+                playerTrainingPanel.HidePanelForPlayerRename(false);
             click.PopAll();
         }
 
