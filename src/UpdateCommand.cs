@@ -53,7 +53,7 @@ public class UpdateCommand : TypedBaseCommand<UpdateCommand>
             titlePanel.Hide(true);
         }
         updatePanel = UpdateAppPanel.Create();
-        updatePanel.Init(true);
+        updatePanel.Init(!mandatoryCheck || versionConfig.updateType == VersionConfig.UpdateType.Mandatory);
 
         var click = updatePanel.CreateClicklistener();
         while (true)

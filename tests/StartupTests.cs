@@ -36,4 +36,20 @@ public class StartupTests
         }
         Directory.Delete(media, true);
     }
+
+    [Fact]
+    public void AnOptionalUpdateCanBePutOffAndTheStartGoesOn()
+    {
+        var media = Path.Combine(Path.GetTempPath(), "game-tests-media-" + System.Guid.NewGuid().ToString("N"));
+        TestGame.Copy(GameServer.Server.DefaultDataDir, media, "updateType=\"None\"", "updateType=\"Optional\"");
+        using (var game = new TestGame(media))
+        using (var player = game.Host("device-0001"))
+        {
+            player.PassTitle();
+            player.Until("button Choice/ButtonUpdateLater");
+            player.Until("panel MenuPanel", "click ButtonUpdateLater");
+            Assert.DoesNotContain("Exception", player.Output);
+        }
+        Directory.Delete(media, true);
+    }
 }
