@@ -27,7 +27,7 @@ public class VIPProgressPanel : BasePanel
 
 	/// <summary>
 	/// Entry names are used as sort keys, so the header, named "0000_Header", is meant to sort
-	/// ahead of the level entries, which are named "0000" plus the level, e.g. "00005".
+	/// ahead of the level entries, which are named by the level padded with zeros, e.g. "00005".
 	/// </summary>
 	private readonly string entryCounterPrefix  = "0000";
 
@@ -98,7 +98,7 @@ public class VIPProgressPanel : BasePanel
 	{
 		var entryObject = NGUITools.AddChild(grid.gameObject, vipEntryPrefab);
 		
-        entryObject.name = entryCounterPrefix + result.level;
+        entryObject.name = result.level.ToString().PadLeft(entryCounterPrefix.Length + 1, '0');
 
 		var entry = entryObject.GetComponent<VIPLevelEntry>();
 
