@@ -46,7 +46,7 @@ public class VisibilityTweener : MonoBehaviour
 	  {
 	    state = VisibilityState.Visible;
       playTween.tweenGroup = showTweenGroup;
-      EventDelegate.Add(playTween.onFinished, () => {OnShowFinished();});
+      EventDelegate.Set(playTween.onFinished, () => {OnShowFinished();});
       playTween.Play(true);
 	  }
 	}
@@ -57,7 +57,7 @@ public class VisibilityTweener : MonoBehaviour
 	  {
 	    state = VisibilityState.Hidden;
       playTween.tweenGroup = playShowInReverseToHide ? showTweenGroup : hideTweenGroup;
-      EventDelegate.Add(playTween.onFinished, () => {OnHideFinished();});
+      EventDelegate.Set(playTween.onFinished, () => {OnHideFinished();});
       playTween.Play(playShowInReverseToHide ? false : true);
 	  }
 	}
