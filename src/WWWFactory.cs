@@ -43,7 +43,7 @@ public class WWWFactory
 	
 	public WWW Create(string url, WWWForm form)
 	{
-		return CreateInternal(url, form.data, null);
+		return CreateInternal(url, form.data, form.headers);
 	}
 	
 	
