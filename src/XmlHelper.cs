@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using System.Text;
 using System.Xml;
@@ -108,7 +109,7 @@ public static class XmlHelper
 
 	/// <summary>
 	/// Expects "r,g,b" or "r,g,b,a". A null or differently sized input returns the default, or
-	/// black if none is given. Parsing uses the current culture and throws on non-numbers.
+	/// black if none is given. Parsing uses the invariant culture and throws on non-numbers.
 	/// </summary>
 	public static Color ConvertFromString(string source, Color? defaultValue = null)
 	{
@@ -116,15 +117,15 @@ public static class XmlHelper
 		Color color = defaultValue.HasValue ? defaultValue.Value : Color.black;
 		if (components.Length == 3)
 		{
-			color = new Color(float.Parse(components[0]), float.Parse(components[1]), float.Parse(components[2]));
+			color = new Color(float.Parse(components[0], CultureInfo.InvariantCulture), float.Parse(components[1], CultureInfo.InvariantCulture), float.Parse(components[2], CultureInfo.InvariantCulture));
 		}
 		else if (components.Length == 4)
 		{
 			color = new Color(
-				float.Parse(components[0]), 
-				float.Parse(components[1]), 
-				float.Parse(components[2]), 
-				float.Parse(components[3]));
+				float.Parse(components[0], CultureInfo.InvariantCulture), 
+				float.Parse(components[1], CultureInfo.InvariantCulture), 
+				float.Parse(components[2], CultureInfo.InvariantCulture), 
+				float.Parse(components[3], CultureInfo.InvariantCulture));
 		}
 		return color;
 
@@ -136,7 +137,7 @@ public static class XmlHelper
 	/// </summary>
 	public static string ConvertToString(Color color)
 	{
-		string result = color.r.ToString() + "," + color.g.ToString() + "," + color.b.ToString() + "," + color.a.ToString();
+		string result = color.r.ToString(CultureInfo.InvariantCulture) + "," + color.g.ToString(CultureInfo.InvariantCulture) + "," + color.b.ToString(CultureInfo.InvariantCulture) + "," + color.a.ToString(CultureInfo.InvariantCulture);
 		return result;
 	}
 
