@@ -391,9 +391,9 @@ public class EndOfGameRewardsPanel : BasePanel {
 				yield break;
 			}
 			var remainingTime = TimeHelper.RemainingTimeSpan(leagueMember.WinStreakExpiresOn);
-			// Only Minutes is shown, so hours are dropped from the text. For example, 1h 2m 5s
-			// shows as "2:" followed by the seconds text.
-			streakTimerLabel.text = remainingTime.Minutes.ToString() + ":" + TimeHelper.TimeString(remainingTime.Seconds);
+			// Minutes include the hours. For example, 1h 2m 5s shows as "62:" followed by the
+			// seconds text.
+			streakTimerLabel.text = ((int)remainingTime.TotalMinutes).ToString() + ":" + TimeHelper.TimeString(remainingTime.Seconds);
 			// The warning tween fires once when under 3 minutes remain; warningPhase stops it from
 			// replaying every tick.
 			if (!warningPhase && remainingTime.TotalSeconds < 180) {

@@ -368,8 +368,8 @@ public class StartingLineupFriendGamePanel : BasePanel
             }
 
             TimeSpan remainingTime = TimeHelper.RemainingTimeSpan(member.WinStreakExpiresOn);
-            // Only minutes and seconds are shown; hours in the remaining time are not displayed.
-            this.streakTimerLabel.text = remainingTime.Minutes + ":" + TimeHelper.TimeString(remainingTime.Seconds);
+            // Minutes include the hours of the remaining time.
+            this.streakTimerLabel.text = (int)remainingTime.TotalMinutes + ":" + TimeHelper.TimeString(remainingTime.Seconds);
             this.streakCountLabel.text = member.winStreakCount.ToString();
             // The show tween plays only on the first tick, when the timer is still inactive.
             if (!this.streakTimer.activeSelf)
