@@ -171,6 +171,7 @@ public class ClubhouseLobbyCommand : TypedBaseCommand<ClubhouseLobbyCommand>
         if (erc.result != ExecuteRequestCommand.Result.Success)
         {
             ExitCommand();
+            yield break;
         }
 
         clubhouseData = clubhouseDataRequest.response.result;
