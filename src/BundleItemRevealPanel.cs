@@ -95,7 +95,6 @@ public class BundleItemRevealPanel : BasePanel
 	private List<ItemRevealEntry>				allEntries			= new List<ItemRevealEntry>();
 	private Dictionary<Item, ItemResult>		displayItemSources	= new Dictionary<Item, ItemResult>();
 	private Dictionary<Item, TrainingCardResult>	trainingCardSources	= new Dictionary<Item, TrainingCardResult>();
-	private Item								revealingItem;
 	private PurchaseResult						purchaseResult;
 
 	public BundleItemRevealPanel()
@@ -224,8 +223,7 @@ public class BundleItemRevealPanel : BasePanel
 			// check and a card check, so it creates two entries.
 			if( IsDisplayItem( current ) )
 			{
-				revealingItem = current;
-				CreateDisplayEntry();
+				CreateDisplayEntry( current );
 			}
 
 			if( IsTrainingCard( current ) )
@@ -244,13 +242,13 @@ public class BundleItemRevealPanel : BasePanel
 		StartCoroutine( OneTick( itemGrid ) );
 	}
 
-	private void CreateDisplayEntry()
+	private void CreateDisplayEntry( Item item )
 	{
 		ItemRevealEntry		e = CreateEntry;
 
 		ItemResult			source;
 
-		e.PrimeForDisplayItem( displayItemSources.TryGetValue( revealingItem, out source ) ? source : NextDisplayItem );
+		e.PrimeForDisplayItem( displayItemSources.TryGetValue( item, out source ) ? source : NextDisplayItem );
 			
 		e.gameObject.name += "_Display_ " + e.Item.itemType;			
 
