@@ -68,7 +68,7 @@ public class ExecuteRequestCommand: TypedBaseCommand<ExecuteRequestCommand> {
 	List<ErrorDialogAction> validResultActions = new List<ErrorDialogAction> { ErrorDialogAction.Retry, ErrorDialogAction.Restart };
 
 	/// <summary>
-	/// Compared against request.error.code; 1077 in OutdatedClientVersion is the equivalent check
+	/// Compared against request.error.code; OutdatedClientVersion makes the equivalent check
 	/// for an old client.
 	/// </summary>
 	const int kSessionExpiredErrorId = 1001;
@@ -187,7 +187,7 @@ public class ExecuteRequestCommand: TypedBaseCommand<ExecuteRequestCommand> {
 	}
 
 	bool OutdatedClientVersion() {
-		return request.error != null && request.error.code == 1077;
+		return request.error != null && request.error.code == (int)ErrorCode.OutdatedClientVersion;
 	}
 
 	IEnumerator RefreshSessionAndRestartApp() {

@@ -358,7 +358,7 @@ public class FriendActionsCommand : TypedBaseCommand<FriendActionsCommand> {
         if( erc.result != ExecuteRequestCommand.Result.Success ) {
             // Only this error code clears the input; on other failures the text stays for another
             // try.
-            if(sendMessageRequest.response.error.code == 1249) { // failed moderation
+            if(sendMessageRequest.response.error.code == (int)ErrorCode.TextIsProfane) { // failed moderation
                 friendActionsPanel.ClearInput();
             }
             yield break;

@@ -431,7 +431,7 @@ public class ClubhouseLobbyCommand : TypedBaseCommand<ClubhouseLobbyCommand>
         {
             // Only this error code clears the typed text. Other failures keep it so it can be
             // resent.
-            if (messageRequest.error.code == 1249)
+            if (messageRequest.error.code == (int)ErrorCode.TextIsProfane)
             {
                 lobbyPanel.ClearInput();
             }
