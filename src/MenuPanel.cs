@@ -570,7 +570,6 @@ public class MenuPanel : BasePanel
         leaguesDisabledObject.SetActive(!leaguesEnabled);
         if (!leaguesEnabled)
         {
-            leaguesDisabledObject.SetActive(true);
             leaguesTooltipLevelLabel.text = ApplicationSession.Instance.settings.unlockLeaguesLevel.ToString();
         }
     }
@@ -581,7 +580,6 @@ public class MenuPanel : BasePanel
         clubhouseDisabledObject.SetActive(!clubhouseEnabled);
         if (!clubhouseEnabled)
         {
-            clubhouseDisabledObject.SetActive(true);
             clubhouseTooltipLevelLabel.text = ApplicationSession.Instance.settings.clubhouseUnlockLevel.ToString();
         }
     }
