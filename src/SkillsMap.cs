@@ -291,6 +291,7 @@ public class SkillsMap {
 			case BuffEffectType.NoHitWonder:
 			case BuffEffectType.IronMan2:
 			case BuffEffectType.Sprinter2:
+			case BuffEffectType.HighHeat:
 				return PlayerAbilityId.PitchingSpeed;
 
 			case BuffEffectType.Eager:
@@ -379,6 +380,7 @@ public class SkillsMap {
 			case BuffEffectType.NoHitWonder:
 			case BuffEffectType.IronMan2:
 			case BuffEffectType.Sprinter2:
+			case BuffEffectType.HighHeat:
 				return StringTable.GetExpandedString("training.categorySpeed");
 
 			case BuffEffectType.Eager:

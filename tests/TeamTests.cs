@@ -189,6 +189,13 @@ public class TeamTests
                 player.Until("label countUnselectedLabel: 1", "click acceptButton/button");
                 player.Until("toggle Tabs/TabPoints: on", "click back/button");
                 player.Until("button LeftButton", "click back/button");
+                // A starter's speed tree shows its skills.
+                player.Until("label playerName: Lindqvist", "click LeftButton");
+                player.Until("area attrib2Toggle", "click Lindqvist");
+                player.Send("click attrib2Toggle/toggleCollider");
+                player.ClickUntil("Tree/Level1/SkillTreeIconEntryUpper", "label skillTitle: High Heat");
+                player.Until("label playerName: Lindqvist", "click back/button");
+                player.Until("button LeftButton", "click back/button");
                 player.Until("button lineupButton\n", "click back/button");
                 player.Until("label premiumCurrency: 130", "click back/button");
                 Assert.DoesNotContain("Exception", player.Output);
