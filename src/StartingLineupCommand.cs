@@ -237,13 +237,12 @@ public class StartingLineupCommand : TypedBaseCommand<StartingLineupCommand>
 
 	IEnumerator CheckLineupAndExit()
 	{
-		// The lineup is saved before the panel closes; a failed save sets Failure, but Ok then
-		// overwrites it.
+		// The lineup is saved before the panel closes; a failed save turns Ok into Failure.
+		result = Result.Ok;
+
 		yield return StartCoroutine(CheckForLineupChange());
 
 		yield return StartCoroutine(lineupPanel.CloseDown());
-
-		result = Result.Ok;
 
 		NotifyComplete();
 	}
