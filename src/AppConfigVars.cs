@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 using System.Xml.Serialization;
 
@@ -78,7 +79,7 @@ public class AppConfigVars
         {
             float[] requestRetryTimesArray = requestRetryTimes.ToArray();
 
-            string[] requestRetryTimesStrings = requestRetryTimesArray.Select(t => t.ToString()).ToArray();
+            string[] requestRetryTimesStrings = requestRetryTimesArray.Select(t => t.ToString(CultureInfo.InvariantCulture)).ToArray();
 
             string requestRetryTimesSsv = string.Join(",", requestRetryTimesStrings);
 
@@ -92,7 +93,7 @@ public class AppConfigVars
             foreach (string t in requestRetryTimesStrings)
             {
                 double result = 0.0;
-                if (double.TryParse(t, out result))
+                if (double.TryParse(t, NumberStyles.Float, CultureInfo.InvariantCulture, out result))
                 {
                     requestRetryTimes.Add((float)result);
                 }

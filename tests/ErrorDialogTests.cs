@@ -1,6 +1,8 @@
 using System;
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
+using System.Xml.Serialization;
 using Baseball.DAO.Results;
 using UnityEngine;
 using Xunit;
@@ -69,5 +71,23 @@ public class ErrorDialogTests : IDisposable
     {
         Assert.Null(ErrorDialogLogic.GetErrorDialogConfig(Failed<GetSessionRequest>(1003, "unknown"), "FrontEndCommand",
             new List<ErrorDialogAction> { ErrorDialogAction.Close }));
+    }
+
+    [Fact]
+    public void TheAppConfigsRetryTimesReadAlikeWhereACommaMarksDecimals()
+    {
+        var culture = CultureInfo.CurrentCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+        try
+        {
+            var vars = (AppConfigVars)new XmlSerializer(typeof(AppConfigVars)).Deserialize(
+                new StringReader("<appConfig><errorAutoRetryTimes>0.5,2</errorAutoRetryTimes></appConfig>"));
+            Assert.Equal(new List<float> { 0.5f, 2f }, vars.requestRetryTimes);
+            Assert.Equal("0.5,2", vars.autoRetryTimesString);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 }
