@@ -148,10 +148,9 @@ public class PlayerPackOpeningPanel : BasePanel {
         playerRevealEntries.Add(rightPlayerRevealEntryLocator.GetComponentInChildren<PackOpeningRevealEntry>());
         playerRevealLabels.Add(rightPlayerLabel);
 
-        // Every reveal gets players[0] and the first label. With two entries, the second pass runs
-        // again with the same player and label.
-        foreach (var playerRevealEntry in playerRevealEntries) {
-            yield return StartCoroutine(RunPlayerPackReveal(playerRevealEntry, playerPackData.players[0], playerRevealLabels[0]));
+        // Each reveal gets the player its entry was initialised with and its own label.
+        for (int i = 0; i < playerRevealEntries.Count; i++) {
+            yield return StartCoroutine(RunPlayerPackReveal(playerRevealEntries[i], playerPackData.players[i], playerRevealLabels[i]));
         }
 
         yield return StartCoroutine(PlayTweenHelper.PlayTweenAndWaitForFinish(playTween, rewardCollectTweenGroup, AnimationOrTween.Direction.Forward)); // Close player presented panel.
