@@ -367,8 +367,7 @@ public class ClubhouseLobbyCommand : TypedBaseCommand<ClubhouseLobbyCommand>
 
     private IEnumerator CollectGoal(GameObject clickTarget)
     {
-        // The nav is hidden for the whole collect flow. A failed request returns early without
-        // showing it again.
+        // The nav is hidden for the whole collect flow and shown again however it ends.
         HideNav();
 
         CollectTeamGoalRequest teamGoalRequest = new CollectTeamGoalRequest();
@@ -381,6 +380,7 @@ public class ClubhouseLobbyCommand : TypedBaseCommand<ClubhouseLobbyCommand>
 
         if (erc.result != ExecuteRequestCommand.Result.Success)
         {
+            ShowNav();
             yield break;
         }
 
