@@ -152,18 +152,17 @@ public class TorrifenAdColonyManager : UnityEngine.MonoBehaviour
 			return;
 		}
 		VideoZone zone = null;
-		// The zone maps are filled in StartSdk, so before the SDK starts no zone name is
-		// registered and this returns early.
-		if (!videoZonesByName.TryGetValue(zoneName, out zone))
-		{
-			Log("prepareVideo: No registered zone for zone name " + zoneName); 
-			return;
-		}
-			
+		// The zone maps are filled in StartSdk, so the SDK is started before the zone is looked up.
 		if (state == State.NoSdk)
 		{
 			Log("prepareVideo: Starting AdColony SDK"); 
 			StartSdk();
+		}
+		
+		if (!videoZonesByName.TryGetValue(zoneName, out zone))
+		{
+			Log("prepareVideo: No registered zone for zone name " + zoneName); 
+			return;
 		}
 		
 		// Polled availability overrides the tracked state, covering an availability event that was
