@@ -311,15 +311,14 @@ public class RenderObjectController : MonoBehaviour
     {
         switch (h) {
             case PlayerHandedness.Left: return AvatarAnimation.Handedness.Left;
-            // A switch hitter bats from the same side as the pitcher's throwing hand, as this code
-            // maps it.
+            // A switch hitter bats from the side opposite the pitcher's throwing hand.
             case PlayerHandedness.Right: return AvatarAnimation.Handedness.Right;
             case PlayerHandedness.Switch:
                 if (pitcherController.handedness == AvatarAnimation.Handedness.Right) {
-                    return AvatarAnimation.Handedness.Right;
+                    return AvatarAnimation.Handedness.Left;
                 }
                 else {
-                    return AvatarAnimation.Handedness.Left;
+                    return AvatarAnimation.Handedness.Right;
                 }
         }
         return AvatarAnimation.Handedness.Right;
