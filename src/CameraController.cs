@@ -71,8 +71,8 @@ public class CameraController : MonoBehaviour
 	
 	public void Clear()
 	{
-		aimTargets.Clear();
-		fovTargets.Clear();
+		aimTargets = new List<CameraControllerTarget>();
+		fovTargets = new List<CameraControllerTarget>();
 		
 		minFov = defaultMinFov;
 		maxFov = defaultMaxFov;
