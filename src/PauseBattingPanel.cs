@@ -198,9 +198,7 @@ public class PauseBattingPanel : BasePanel
                 playTween.Play( true );
                 break;
         }
-        // The Collapse group always plays last and is the tween whose finish ends the wait,
-        // whatever the state was.
-        playTween.tweenGroup = Def( TweenId.Collapse ).tweenGroup;
+        // The wait ends when the group the state chose above finishes.
         EventDelegate.Add(playTween.onFinished, delegate(){
             isClosing = false;
         }, true );
