@@ -235,6 +235,7 @@ public class CreateTeamCommand : TypedBaseCommand<CreateTeamCommand>
 
 	protected override void OnDestroy()
 	{
+		MenuNavCommand.Instance.DestroyHandle(navHandle);
 		if (createTeamPanel != null)
 		{
 			createTeamPanel.Destroy();
