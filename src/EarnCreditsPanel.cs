@@ -51,9 +51,9 @@ public class EarnCreditsPanel : BasePanel
 
 	public void SetCampaigns(PeanutLabsCampaignResult campaigns)
 	{
-		// With one survey or none, the count label is left unchanged, so it keeps whatever text it
-		// already had.
-		if (campaigns == null || campaigns.surveys == null || campaigns.surveys.count <= 1)
+		// With no survey, the count label is left unchanged, so it keeps whatever text it already
+		// had.
+		if (campaigns == null || campaigns.surveys == null || campaigns.surveys.count <= 0)
 		{
 			return;
 		}
