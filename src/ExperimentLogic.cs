@@ -47,12 +47,9 @@ public class ExperimentLogic
 		get { return IsExperimentRunning(Experiment_Outcomesv2); }
 	}
 
-	/// <summary>
-	/// Looks up the outcomesv2 key, so it matches Outcomesv2 rather than the outcomesv3 constant.
-	/// </summary>
 	static public bool Outcomesv3
 	{
-		get { return IsExperimentRunning(Experiment_Outcomesv2); }
+		get { return IsExperimentRunning(Experiment_Outcomesv3); }
 	}
 
 	static public bool NoAds
