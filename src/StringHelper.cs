@@ -10,8 +10,7 @@ public class StringHelper
 
 	public static string AutoCapitalize(string value)
 	{
-		// An empty string throws here, because value[0] is read before any length check.
-		return value == null ? null : char.ToUpper(value[0]) + value.Substring(1);
+		return string.IsNullOrEmpty(value) ? value : char.ToUpper(value[0]) + value.Substring(1);
 	}
 
 	/// <summary>
