@@ -187,15 +187,12 @@ public class PauseBattingPanel : BasePanel
         {
             case PanelState.OpenedTop:
                 playTween.tweenGroup = Def( TweenId.CloseTop ).tweenGroup;
-                playTween.Play( true );
                 break;
             case PanelState.OpenedBottom:
                 playTween.tweenGroup = Def( TweenId.CloseBottom ).tweenGroup;
-                playTween.Play( true );
                 break;
             case PanelState.Expanded:
                 playTween.tweenGroup = Def( TweenId.Collapse ).tweenGroup;
-                playTween.Play( true );
                 break;
         }
         // The wait ends when the group the state chose above finishes.
